@@ -1,0 +1,14 @@
+namespace garvoVo.Logic.PXW.AI
+{
+    using garvoVo.Logic.PXW.Model;
+
+    /// <summary>
+    /// Contract for computer players: one call to choose buy or advance, another to place a bought
+    /// piece.
+    /// </summary>
+    public interface IpxwAI
+    {
+        void DoPlayerTurn(garvoVo.Logic.PXW.Model.PXWGame game, garvoVo.Logic.PXW.Model.PXWPlayer player, garvoVo.Logic.PXW.Model.IPXWMessageManager messageManager);
+        void DoPlacePiece(garvoVo.Logic.PXW.Model.PXWGame game, garvoVo.Logic.PXW.Model.PXWPlayer player, garvoVo.Logic.PXW.Model.IPXWMessageManager messageManager);
+    }
+}

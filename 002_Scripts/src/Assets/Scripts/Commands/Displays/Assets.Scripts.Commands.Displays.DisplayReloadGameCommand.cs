@@ -1,0 +1,52 @@
+using garvoVo.Logic.PXW.Controller;
+using garvoVo.Logic.PXW.Model;
+using Assets.Scripts.GameScreen;
+
+namespace Assets.Scripts.Commands.Displays
+{
+	internal class DisplayReloadGameCommand : DisplayReloadGameCommandBase<PXWGame, PXWPlayer, PXWStatistics>
+	{
+		public DisplayReloadGameCommand(object game, bool isLocal) : base((PXWGame)game, isLocal) { }
+
+        protected override void AdditonalSetup()
+        {
+        }
+
+        protected override void DisplayReloadedGame()
+        {
+			// The flag is cleared first so that the turn or placement commands sent below can
+			// start AI moves again.
+			MainGameScreenManager.Instance.Reloading = false;
+			// The order of checks matters. An ended game shows the end screen, a pending piece
+			// (anything other than -1) resumes placement, and otherwise the current turn is shown.
+			if (game.MetaGameInfos.GameEnded)
+			{
+				MessageManager.Instance.DisplayEndGame(game.MetaGameInfos.WinnerId, true, false);
+				return;
+			}
+			if (game.PieceToPlace != -1)
+			{
+				// False means the timepiece is not moved again for a placement that is only being
+				// resumed.
+				MessageManager.Instance.InteractionPlacePiece(game.CurrentPlayer, game.PieceToPlace, false);
+				return;
+			}
+			else
+            {
+				MessageManager.Instance.DisplayPlayerTurn(game.CurrentPlayer);
+				return;
+            }
+			
+		}
+
+        protected override bool SetToPreviousState()
+        {			
+			return GameLogicController.SetGameToPreviousState(game);
+        }
+
+        protected override bool CheckIfReloading()
+        {
+            return true;
+        }
+    }
+}

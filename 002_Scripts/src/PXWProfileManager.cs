@@ -1,0 +1,56 @@
+using Assets._GarvoVoLibs.Net;
+using Assets._GarvoVoLibs.Web;
+using garvoVo.BaseLogic.BaseModel;
+using garvoVo.BaseLogic.garvoVoMessaging;
+using garvoVo.BaseLogic.garvoVoMessaging.Signals;
+using garvoVo.BaseLogic.garvoVoMessaging.Signals.Statistics;
+using garvoVo.Logic.PXW.Model;
+using I2.Loc;
+using UnityEngine.UI;
+
+public class PXWProfileManager : ProfileManagerBase
+{
+	/// <summary>
+	/// Fills both the profile texts and the shared statistics texts with the same values. The
+	/// statistics are cleared first, so old numbers do not stay visible during the request.
+	/// </summary>
+	protected override void LoadStatistics()
+	{
+		zfMonoBehaviourSingleton<StatisticsManager<PXWStatistics>>.Instance.Clear();
+
+		MessageManager.GameHub.Statistics(new GuidSignal(ID))
+		.Done(signal =>
+		{
+			var highestELOText = zfMonoBehaviourSingleton<StatisticsManager<PXWStatistics>>.Instance.HighestELOText;
+			ELOText.text = highestELOText.text = signal.GameStatistics.CurrentELOScore.ToString();
+
+			var wonMatchesText = zfMonoBehaviourSingleton<StatisticsManager<PXWStatistics>>.Instance.WonMatchesText;
+			GamesWonText.text = wonMatchesText.text = signal.GameStatistics.WonMatches.ToString();
+
+			var lostMatchesText = zfMonoBehaviourSingleton<StatisticsManager<PXWStatistics>>.Instance.LostMatchesText;
+			GamesLostText.text = lostMatchesText.text = signal.GameStatistics.LostMatches.ToString();
+
+			var playedMatchesText = zfMonoBehaviourSingleton<StatisticsManager<PXWStatistics>>.Instance.PlayedMatchesText;
+			GamesPlayedText.text = playedMatchesText.text = signal.GameStatistics.PlayedMatches.ToString();
+
+			FriendlyGamesLostText.text = signal.GameStatistics.LostFriendlyMatches.ToString();
+			FriendlyGamesPlayedText.text = signal.GameStatistics.PlayedFriendlyMatches.ToString();
+			FriendlyGamesWonText.text = signal.GameStatistics.WonFriendlyMatches.ToString();
+
+			// This cast requires the server to return the PXW statistics type, or it throws.
+			zfMonoBehaviourSingleton<StatisticsManager<PXWStatistics>>.Instance.Init((PXWStatistics)signal.GameStatistics);
+		})
+		.Fail(reply =>
+		{
+			var message = "An error occured";
+
+			// A delay of 0 shows the error at once. Confirming it closes the blocker and reopens
+			// the profile.
+			zfMonoBehaviourSingleton<LoadingBlockerManager>.Instance.ShowBlock(message, "Ok", () =>
+			{
+				zfMonoBehaviourSingleton<LoadingBlockerManager>.Instance.HideBlock();
+				ProfileClicked();
+			}, 0f);
+		});
+	}
+}

@@ -1,0 +1,61 @@
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.Rendering;
+using Assets.Scripts.GameScreen;
+using garvoVo.Logic.PXW.Controller;
+using garvoVo.Logic.PXW.Model;
+
+public class PuzzlePieceDropHandler : MonoBehaviour, IDropHandler
+{
+    public void Start()
+    {
+    }
+
+    public void OnDrop(PointerEventData eventData)
+    {
+        // Drops count only for a piece that really lifted, not one still below the trigger
+        // distance.
+        if (PuzzlePieceDragHandler.draggedObject == null || PuzzlePieceDragHandler.draggedObject.DragState != DragState.Dragging)
+        {
+            return;
+        }
+
+        // The same commit logic as the release path, so whichever of the drop and the end of the
+        // drag runs first makes the placement.
+        if (zfMonoBehaviourSingleton<MainGameScreenManager>.Instance.InteractionState == InteractionState.Idle)
+        {
+            int pieceIndex = PuzzlePieceDragHandler.draggedObject.GetComponent<PieceHandler>().PieceIndex;
+
+            zfMonoBehaviourSingleton<PuzzleCircleManager>.Instance.ClearDragging();
+
+            PuzzlePieceDragHandler.draggedObject.DragState = DragState.Waiting;
+            PuzzlePieceDragHandler.draggedObject.GetComponent<BoxCollider>().enabled = true;
+
+            zfMonoBehaviourSingleton<MainGameScreenManager>.Instance.InteractionPlacePiece(
+                zfMonoBehaviourSingleton<GameHolderBase<PXWGame, PXWPlayer, PXWStatistics>>.Instance.GetCurrentGameData().Data.CurrentPlayer,
+                pieceIndex
+                ,false);
+        }
+        else if (zfMonoBehaviourSingleton<MainGameScreenManager>.Instance.InteractionState == InteractionState.PiecePlacing)
+        {
+            var gd = zfMonoBehaviourSingleton<GameHolderBase<PXWGame, PXWPlayer, PXWStatistics>>.Instance.GetCurrentGameData().Data;
+
+            int interactingPlayer = 0;
+            if (gd.CurrentPlayer == gd.PlayerTwoID)
+            {
+                interactingPlayer = 1;
+            }
+
+            // In placing mode a drop counts only if the drag left the piece on a legal board cell.
+            if (PuzzlePieceDragHandler.draggedObject.transform.parent != null && PuzzlePieceDragHandler.draggedObject.transform.parent.gameObject.layer == LayerMask.NameToLayer("Board"))
+            {
+                PuzzlePieceDragHandler.draggedObject.DragState = DragState.Waiting;
+                PuzzlePieceDragHandler.draggedObject.transform.localPosition = Vector3.zero;
+
+                zfMonoBehaviourSingleton<PuzzleCircleManager>.Instance.HidePriceTags();
+
+                zfMonoBehaviourSingleton<MainGameScreenManager>.Instance.PlayerBoardManagers[interactingPlayer].PlaceButton.StartTransition("Enter", null, true);
+            }
+        }
+    }
+}

@@ -1,0 +1,34 @@
+using UnityEngine;
+using UnityEngine.EventSystems;
+using garvoVo.Logic.PXW.Model;
+using garvoVo.Logic.PXW.Messages.Signals;
+using garvoVo.Logic.PXW.Messages;
+using Assets.Scripts.GameScreen;
+
+public class Timeline2DDropHandler : MonoBehaviour, IDropHandler {
+
+    // Use this for initialization
+    public void Start()
+    {
+    }
+
+	public void OnDrop(PointerEventData eventData)
+    {
+        // Only a 2D token that is actually being dragged can advance.
+        if (Player2DTokenDragHandler.draggedObject == null || Player2DTokenDragHandler.draggedObject.DragState != DragState.Dragging)
+        {
+            return;
+        }
+
+        zfMonoBehaviourSingleton<AdvanceInteractionManager>.Instance.Hide();
+
+        Player2DTokenDragHandler.draggedObject.DragState = DragState.Waiting;
+        // Raycasts are restored on the token so it can be grabbed again after the drop.
+        Player2DTokenDragHandler.draggedObject.GetComponent<CanvasGroup>().blocksRaycasts = true;
+        // Requested for the current player; the result comes back from the message layer.
+        zfMonoBehaviourSingleton<MessageManager>.Instance.RequestAdvanceAndEarn(zfMonoBehaviourSingleton<GameHolderBase<PXWGame, PXWPlayer, PXWStatistics>>.Instance.GetCurrentGameData().Data.CurrentPlayer, zfMonoBehaviourSingleton<AchievementsManager>.Instance);
+
+        zfMonoBehaviourSingleton<TutorialScreenManager>.Instance.DisableAnims();
+    }
+
+}

@@ -1,0 +1,29 @@
+using UnityEngine;
+using UnityEngine.EventSystems;
+using garvoVo.Logic.PXW.Model;
+using garvoVo.Logic.PXW.Messages.Signals;
+using garvoVo.Logic.PXW.Messages;
+
+public class TimelineDropHandler : MonoBehaviour, IDropHandler {
+
+    // Use this for initialization
+    public void Start()
+    {
+    }
+
+	public void OnDrop(PointerEventData eventData)
+    {
+        // The 3D counterpart of the 2D timeline drop; it ignores tokens that are not in Dragging
+        // state.
+        if (PlayerTokenDragHandler.draggedObject == null || PlayerTokenDragHandler.draggedObject.DragState != DragState.Dragging)
+        {
+            return;
+        }
+
+        PlayerTokenDragHandler.draggedObject.DragState = DragState.Waiting;
+        // The token's collider is turned back on before the request goes out.
+        PlayerTokenDragHandler.draggedObject.GetComponent<BoxCollider>().enabled = true;
+        zfMonoBehaviourSingleton<MessageManager>.Instance.RequestAdvanceAndEarn(zfMonoBehaviourSingleton<GameHolderBase<PXWGame, PXWPlayer, PXWStatistics>>.Instance.GetCurrentGameData().Data.CurrentPlayer, zfMonoBehaviourSingleton<AchievementsManager>.Instance);
+    }
+
+}
