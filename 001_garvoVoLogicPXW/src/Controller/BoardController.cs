@@ -35,7 +35,7 @@ namespace garvoVo.Logic.PXW.Controller
 		/// Otherwise it places the piece, throwing if it cannot fit. The start coordinate itself
 		/// must always be on the board.
 		/// </summary>
-		public static bool PlacePiece(PXWGame game, Guid PlayerID, Piece piece, Coordinate startCoordinate,bool testonly, IPXWMessageManager messageManager, IPXWAchievementManager achievementManager)
+		public static bool PlacePiece(PXWGame game, Guid PlayerID, Piece piece, Coordinate startCoordinate,bool testonly, IPXWMessageManager messageManager, IPXWAchievementManager achievementManager = null)
         {
 			if (startCoordinate.X >= BOARDLENGTH || startCoordinate.Y >= BOARDLENGTH || startCoordinate.X < 0 || startCoordinate.Y < 0)
 				throw new Exception("Start coordinate of piece is outside of board");

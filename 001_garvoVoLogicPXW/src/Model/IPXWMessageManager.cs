@@ -1,7 +1,6 @@
 namespace garvoVo.Logic.PXW.Model
 {
     using garvoVo.BaseLogic.BaseController;
-    using garvoVo.BaseLogic.Model;
     using garvoVo.Logic.PXW.Controller;
     using System;
 

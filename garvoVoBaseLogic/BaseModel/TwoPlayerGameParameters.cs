@@ -1,0 +1,18 @@
+using System;
+
+namespace garvoVo.BaseLogic.BaseModel
+{
+    /// <summary>
+    /// The two players of a new game: ids, names and pictures, player one first.
+    /// </summary>
+    [Serializable]
+    public class TwoPlayerGameParameters
+    {
+        public Guid Id1 { get; set; }
+        public Guid Id2 { get; set; }
+        public string Name1 { get; set; }
+        public string Name2 { get; set; }
+        public string Pic1 { get; set; }
+        public string Pic2 { get; set; }
+    }
+}
