@@ -1,0 +1,68 @@
+// Stand-in for the platform's in-app purchase store (namespace Store), which the maker's IAPStore
+// asks. It lists the products it is given, by sku, and answers every one of them unpaid (no
+// receipt). Only MarkBoughtForTest, which tests call, can mark a sku bought.
+using System.Collections.Generic;
+using System.Linq;
+
+namespace Store
+{
+    public static class PlatformStore
+    {
+        private static readonly object gate = new object();
+        private static List<string> skus = new List<string>();
+        private static readonly HashSet<string> bought = new HashSet<string>();
+
+        /// <summary>Sets the skus the store lists (the app's products as the store knows them).</summary>
+        public static void SetProducts(IEnumerable<string> productSkus)
+        {
+            lock (gate)
+            {
+                skus = productSkus.Distinct().ToList();
+            }
+        }
+
+        /// <summary>The listed products, in the order they were given.</summary>
+        public static List<PlatformProduct> ListProducts()
+        {
+            lock (gate)
+            {
+                return skus.Select(sku => new PlatformProduct(sku, bought.Contains(sku))).ToList();
+            }
+        }
+
+        /// <summary>True only for a listed sku that a test marked bought.</summary>
+        public static bool HasReceipt(string sku)
+        {
+            lock (gate)
+            {
+                return skus.Contains(sku) && bought.Contains(sku);
+            }
+        }
+
+        /// <summary>
+        /// Test only: marks the sku bought, so the store answers it with a receipt from now on.
+        /// No other code may call this.
+        /// </summary>
+        public static void MarkBoughtForTest(string sku)
+        {
+            lock (gate)
+            {
+                bought.Add(sku);
+            }
+        }
+    }
+
+    /// <summary>A product as the store lists it: its sku and whether it has a receipt.</summary>
+    public class PlatformProduct
+    {
+        public PlatformProduct(string sku, bool hasReceipt)
+        {
+            Sku = sku;
+            HasReceipt = hasReceipt;
+        }
+
+        public string Sku { get; }
+
+        public bool HasReceipt { get; }
+    }
+}

@@ -1,0 +1,58 @@
+// Stand-in for the Unity engine: Color, red, green, blue and alpha from 0 to 1.
+using System;
+
+namespace UnityEngine
+{
+    [Serializable]
+    public struct Color
+    {
+        public float r;
+        public float g;
+        public float b;
+        public float a;
+
+        public Color(float r, float g, float b)
+            : this(r, g, b, 1f)
+        {
+        }
+
+        public Color(float r, float g, float b, float a)
+        {
+            this.r = r;
+            this.g = g;
+            this.b = b;
+            this.a = a;
+        }
+
+        public static Color white
+        {
+            get { return new Color(1f, 1f, 1f, 1f); }
+        }
+
+        public static Color cyan
+        {
+            get { return new Color(0f, 1f, 1f, 1f); }
+        }
+
+        public static Color green
+        {
+            get { return new Color(0f, 1f, 0f, 1f); }
+        }
+
+        public static Color yellow
+        {
+            get { return new Color(1f, 0.92156863f, 0.015686275f, 1f); }
+        }
+
+        public static Color Lerp(Color a, Color b, float t)
+        {
+            t = Mathf.Clamp01(t);
+            return new Color(a.r + (b.r - a.r) * t, a.g + (b.g - a.g) * t, a.b + (b.b - a.b) * t, a.a + (b.a - a.a) * t);
+        }
+
+        public override string ToString()
+        {
+            return "RGBA(" + r.ToString("F3") + ", " + g.ToString("F3") + ", " + b.ToString("F3") + ", " + a.ToString("F3") + ")";
+        }
+    }
+}

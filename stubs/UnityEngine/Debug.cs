@@ -1,0 +1,33 @@
+// Stand-in for the Unity engine: Debug. Log messages go to the console's error stream; nothing is
+// drawn, so DrawRay does nothing.
+using System;
+
+namespace UnityEngine
+{
+    public static class Debug
+    {
+        public static void Log(object message)
+        {
+            Console.Error.WriteLine(message);
+        }
+
+        public static void LogWarning(object message)
+        {
+            Console.Error.WriteLine("Warning: " + message);
+        }
+
+        public static void LogError(object message)
+        {
+            Console.Error.WriteLine("Error: " + message);
+        }
+
+        public static void LogException(Exception exception)
+        {
+            Console.Error.WriteLine("Exception: " + exception);
+        }
+
+        public static void DrawRay(Vector3 start, Vector3 dir)
+        {
+        }
+    }
+}

@@ -1,0 +1,40 @@
+// Stand-in for the Unity engine: UnityEvent, a list of call-backs (such as Button.onClick), and
+// UnityAction, the call-back type.
+using System.Collections.Generic;
+
+namespace UnityEngine.Events
+{
+    public delegate void UnityAction();
+
+    public class UnityEvent
+    {
+        private readonly List<UnityAction> listeners = new List<UnityAction>();
+
+        public void AddListener(UnityAction call)
+        {
+            if (call != null)
+            {
+                listeners.Add(call);
+            }
+        }
+
+        public void RemoveListener(UnityAction call)
+        {
+            listeners.Remove(call);
+        }
+
+        public void RemoveAllListeners()
+        {
+            listeners.Clear();
+        }
+
+        // Calls every listener in the order they were added.
+        public void Invoke()
+        {
+            foreach (var call in listeners.ToArray())
+            {
+                call();
+            }
+        }
+    }
+}
