@@ -1,13 +1,11 @@
 using garvoVo.BaseLogic.BaseController;
 using garvoVo.Logic.PXW.Controller;
-using ChaosLogic.Util;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using Promises;
 using Steamworks;
 using UnityEngine;
-using FullInspector;
 using garvoVo.Logic.PXW.AI;
 using garvoVo.Logic.PXW.Model;
 using garvoVo.BaseLogic.Mechanics.Achievements;

@@ -17,7 +17,7 @@ public class AdvanceInteractionManager : zfMonoBehaviourSingleton<AdvanceInterac
 	public void Show() {
 		tokenDragHandler.Setup();
 
-		var gamedata = GameHolder<PXWGame, PXWPlayer, PXWStatistics>.Instance.GetCurrentGameData();
+		var gamedata = GameHolderBase<PXWGame, PXWPlayer, PXWStatistics>.Instance.GetCurrentGameData();
 		int playernr = 0;
 
 		// Index 0 is player one and index 1 is player two; only the current player's highlight

@@ -27,12 +27,12 @@ public class CancelManager : zfMonoBehaviourSingleton<CancelManager> {
 			return;
 		}
 
-		var currentplayer = GameHolder<PXWGame, PXWPlayer, PXWStatistics>.Instance.GetCurrentGameData().Data.CurrentPlayer;
+		var currentplayer = GameHolderBase<PXWGame, PXWPlayer, PXWStatistics>.Instance.GetCurrentGameData().Data.CurrentPlayer;
 		int playernumber = 0;
 
 		// Player two is index 1 and everyone else is index 0, which selects the board manager to
 		// reset.
-		if( currentplayer == GameHolder<PXWGame, PXWPlayer, PXWStatistics>.Instance.GetCurrentGameData().Data.PlayerTwoID ) {
+		if( currentplayer == GameHolderBase<PXWGame, PXWPlayer, PXWStatistics>.Instance.GetCurrentGameData().Data.PlayerTwoID ) {
 			playernumber = 1;
 		}
 
@@ -62,7 +62,7 @@ public class CancelManager : zfMonoBehaviourSingleton<CancelManager> {
 
 				// reset rotation in outer board position
 				piece.GetComponent<PieceHandler>().ResetOrientation(); // to erase inertia, and rotation etc.
-				PieceController.ResetOrientation( GameHolder<PXWGame, PXWPlayer, PXWStatistics>.Instance.GetCurrentGameData().Data.AllPieces[MainGameScreenManager.Instance.PieceToPlace] ); // the piece's inner data.
+				PieceController.ResetOrientation( GameHolderBase<PXWGame, PXWPlayer, PXWStatistics>.Instance.GetCurrentGameData().Data.AllPieces[MainGameScreenManager.Instance.PieceToPlace] ); // the piece's inner data.
 
 				Go.to( piece.transform, ParameterHolder.Instance.GUIMovementDuration / 2.0f, new GoTweenConfig()
 					.position( dist )

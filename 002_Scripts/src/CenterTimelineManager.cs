@@ -31,7 +31,7 @@ public class CenterTimelineManager : zfMonoBehaviourSingleton<CenterTimelineMana
 	}
 
 	public void SetPiece( Guid playerId, int destination, bool forcebottom ) {
-		var game = GameHolder<PXWGame, PXWPlayer, PXWStatistics>.Instance.GetCurrentGameData().Data;
+		var game = GameHolderBase<PXWGame, PXWPlayer, PXWStatistics>.Instance.GetCurrentGameData().Data;
 		GameObject token = player1Token;
 
 		if( playerId == game.PlayerTwoID ) {
@@ -52,12 +52,12 @@ public class CenterTimelineManager : zfMonoBehaviourSingleton<CenterTimelineMana
 		var def = new Deferred();
 
 		// With no current game the promise resolves at once and no token moves.
-		if( GameHolder<PXWGame, PXWPlayer, PXWStatistics>.Instance.GetCurrentGameData() == null ) {
+		if( GameHolderBase<PXWGame, PXWPlayer, PXWStatistics>.Instance.GetCurrentGameData() == null ) {
 			def.Resolve();
 			return def.Promise();
 		}
 
-		var game = GameHolder<PXWGame, PXWPlayer, PXWStatistics>.Instance.GetCurrentGameData().Data;
+		var game = GameHolderBase<PXWGame, PXWPlayer, PXWStatistics>.Instance.GetCurrentGameData().Data;
 
 		GameObject token = player1Token;
 

@@ -28,10 +28,10 @@ public class HUDPlayer : MonoBehaviour
 
     public Animator MarkerAnimator;
 
-    public void SetupValues(PXWPlayer player, bool nocoins)
+    public void SetupValues(PXWPlayer player, bool nocoins = false)
     {
         // Reads the current game for the 7x7 bonus owner.
-        var game = PXWGameHolder.Instance.GetCurrentGameData().Data;
+        var game = GameHolder.Instance.GetCurrentGameData().Data;
 
         ProfilePicsRepo.Instance.GetProfilePic(player.ImageUrl).Done(tuple => PlayerImage.texture = tuple.Item2);
         if (! nocoins)

@@ -5,9 +5,6 @@ using System.Reflection;
 using _GarvoVoLibs;
 using _GarvoVoSharedScripts.MessageManagerNamespace;
 using garvoVo.Logic.PXW.Messages.Signals;
-using garvoVo.Logic.PXW.Messages.Responses;
-using garvoVo.Logic.PXW.Messages.Requests;
-using Assets._GarvoVoSharedScripts.Collections;
 using garvoVo.BaseLogic.Mechanics.ELO_Rating;
 using Assets._GarvoVoSharedScripts.Helpers;
 using I2.Loc;
@@ -21,7 +18,6 @@ using garvoVo.BaseLogic.MatchMaking;
 using Assets.Scripts.Commands;
 using Assets.Scripts.Commands.Displays;
 using Assets.Scripts.Commands.Requests;
-using _GarvoVoSharedScripts.Statistics;
 using _GarvoVoSharedScripts.Helpers;
 using Assets._GarvoVoLibs.Net.SignalRHubs;
 
@@ -57,6 +53,7 @@ public class MessageManager : ClientMessageManagerBase<PXWGame, PXWPlayer, PXWSt
         // instance.
         GameHub = new Assets.Scripts.Net.garvoVoGamePXWHub();
         SRManager._.SetConnection(gameAssembly, "pxw", GameHub);
+        GameLogic = new GameLogicController();
         
         // Publishes the game-specific singletons through the untyped holder, so shared code can
         // reach them without the generic parameters.
@@ -171,6 +168,44 @@ public class MessageManager : ClientMessageManagerBase<PXWGame, PXWPlayer, PXWSt
         TryRequest(new RequestReadyToPlayCommand(gameId));
     }
 
+    public void DisplayReadyToPlay(Guid gameId)
+    {
+        TryDisplay(new DisplayReadyToPlayCommand(gameId));
+    }
+
+    public void RequestChangeGame(Guid gameid)
+    {
+        TryRequest(new RequestChangeGameCommand(gameid));
+    }
+
+    public void DisplayReplayGame(GameReplayData replay)
+    {
+        TryDisplay(new DisplayReplayGameCommand(replay));
+    }
+
+    /// <summary>
+    /// Drops what is queued and leaves the game screen for the main menu or the running games.
+    /// </summary>
+    public void RequestBackToMenu(bool toRunningGames = false)
+    {
+        EmptyQueues();
+        Assets.Scripts.GameScreen.MainGameScreenManager.Instance.EndGame(toRunningGames);
+    }
+
+    public void RequestSurrenderAction(Guid surrenderingPlayer, Guid gameId)
+    {
+        DisplaySurrender(surrenderingPlayer, gameId);
+    }
+
+    /// <summary>
+    /// Ends the game on screen for the player who did not surrender.
+    /// </summary>
+    public void DisplaySurrender(Guid surrenderId, Guid gameId)
+    {
+        if (GameHolderBase<PXWGame, PXWPlayer, PXWStatistics>._.CurrentGameGuid != gameId) return;
+        GameLogicController.Surrender(GameHolderBase<PXWGame, PXWPlayer, PXWStatistics>._.GetCurrentGameData().Data, surrenderId, this);
+    }
+
     public void NotifyReloadGame(PXWGame game, bool local)
     {
         TryDisplay(new DisplayReloadGameCommand(game, local));
@@ -198,7 +233,7 @@ public class MessageManager : ClientMessageManagerBase<PXWGame, PXWPlayer, PXWSt
         else TryInteraction(new DisplayPlacePieceCommand(playerId, pieceId, orientation, flipped, startCoordinate));
     }
 
-    public override void DisplayEndGameBecauseOfDueTime(int winnerid, Guid gameid, bool priority)
+    public override void DisplayEndGameBecauseOfDueTime(int winnerid, Guid gameid, bool priority = true)
     {
         // Timeouts for a game other than the one on screen are dropped without being displayed.
         if (GameHolderBase<PXWGame, PXWPlayer, PXWStatistics>._.CurrentGameGuid != gameid) return;

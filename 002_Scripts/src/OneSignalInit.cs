@@ -41,10 +41,10 @@ public class OneSignalInit : MonoBehaviour
         {
             // Before the intro is accepted the intro is skipped and nothing else happens for an
             // empty id.
-            if (!IntroManager.Instance.acceptcontinue)
+            if (!PXWIntroManager.Instance.acceptcontinue)
             {
                 Debug.Log("OneSignal SkipAll");
-                IntroManager.Instance.SkipAll();
+                PXWIntroManager.Instance.SkipAll();
             }
             else if (GameHolder.Instance.CurrentGameGuid == Guid.Empty)
             {
@@ -60,13 +60,13 @@ public class OneSignalInit : MonoBehaviour
         }
 
         //if not accepted, load game after the intro, else switch to it
-        if (!IntroManager.Instance.acceptcontinue)
+        if (!PXWIntroManager.Instance.acceptcontinue)
         {
             Debug.Log("OneSignal SkipAll and load game");
-            IntroManager.Instance.SkipAll();
+            PXWIntroManager.Instance.SkipAll();
             // Runs only once the skipped intro finishes, so the menu exists before the game is
             // fetched and loaded.
-            IntroManager.Instance.AfterStartAction = delegate ()
+            PXWIntroManager.Instance.AfterStartAction = delegate ()
             {
                 MenuManager.Instance.PlayClicked();
                 LoadingBlockerManager.Instance.ShowBlock(ScriptLocalization.Get("Loading"), ScriptLocalization.Get("Cancel"), delegate ()

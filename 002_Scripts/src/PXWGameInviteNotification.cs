@@ -1,6 +1,5 @@
 using Assets._GarvoVoSharedScripts.Controller;
 using garvoVo.BaseLogic.BaseModel;
-using garvoVo.Logic.Base.Controller;
 using Promises;
 using garvoVo.Logic.PXW.Controller;
 using garvoVo.Logic.PXW.Model;

@@ -1,11 +1,9 @@
 using Assets.Scripts.Misc;
 using garvoVo.BaseLogic.BaseModel;
 using garvoVo.Logic.PXW.Model;
-using garvoVo.Model.UI;
 using I2.Loc;
 using UnityEngine;
 using UnityEngine.UI;
-using zFlowSource;
 
 /// <summary>
 /// IntroManager, manages Intro screen and fades out the product logo on continue.

@@ -1,4 +1,3 @@
-using Assets._GarvoVoLibs.Web;
 using I2.Loc;
 using garvoVo.BaseLogic.BaseModel;
 using garvoVo.BaseLogic.garvoVoMessaging;

@@ -1,7 +1,5 @@
-using Assets._GarvoVoSharedScripts.garvoVoNotifications;
 using UnityEngine;
 using UnityEngine.UI;
-using zFlowSource;
 
 /// <summary>
 /// Creates tabBar, with settings, help and about pages.

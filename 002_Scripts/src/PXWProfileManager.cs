@@ -1,5 +1,4 @@
 using Assets._GarvoVoLibs.Net;
-using Assets._GarvoVoLibs.Web;
 using garvoVo.BaseLogic.BaseModel;
 using garvoVo.BaseLogic.garvoVoMessaging;
 using garvoVo.BaseLogic.garvoVoMessaging.Signals;

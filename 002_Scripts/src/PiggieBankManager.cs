@@ -1,5 +1,4 @@
 using UnityEngine;
-using Ext;
 using Assets.Scripts.GameScreen;
 using LitJson;
 using Newtonsoft.Json;

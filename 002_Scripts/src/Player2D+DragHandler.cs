@@ -1,5 +1,4 @@
 using Assets.Scripts.GameScreen;
-using QuateVik.Source;
 using UnityEngine;
 using UnityEngine.EventSystems;
 

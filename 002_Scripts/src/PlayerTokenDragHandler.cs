@@ -4,6 +4,7 @@ using garvoVo.Logic.PXW;
 using garvoVo.Logic.PXW.Model;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
+using Assets.Scripts.GameScreen;
 
 public class PlayerTokenDragHandler : MonoBehaviour, IDragHandler, IBeginDragHandler, IEndDragHandler
 {

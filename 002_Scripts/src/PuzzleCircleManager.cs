@@ -52,7 +52,7 @@ public class PuzzleCircleManager : zfMonoBehaviourSingleton<PuzzleCircleManager>
         Clear();
 
         //Initialise Pieces
-        var currentGame = PXWGameHolder.Instance.GetCurrentGameData();
+        var currentGame = GameHolder.Instance.GetCurrentGameData();
         if (currentGame == null)
             return;
 
@@ -105,20 +105,20 @@ public class PuzzleCircleManager : zfMonoBehaviourSingleton<PuzzleCircleManager>
             {
                 Debug.LogError("PriceTag component is null");
             }
-            if(PXWGameHolder.Instance.GetCurrentGameData() == null)
+            if(GameHolder.Instance.GetCurrentGameData() == null)
             {
                 Debug.LogError("Currentgamedata is null");
             }
-            if(PXWGameHolder.Instance.GetCurrentGameData().Data == null)
+            if(GameHolder.Instance.GetCurrentGameData().Data == null)
             {
                 Debug.LogError("Data is null");
             }
-            if(PXWGameHolder.Instance.GetCurrentGameData().Data.AllPieces == null)
+            if(GameHolder.Instance.GetCurrentGameData().Data.AllPieces == null)
             {
                 Debug.LogError("Allpieces is null");
             }
 
-            pricetag.GetComponent<PriceTag>().Init(PXWGameHolder.Instance.GetCurrentGameData().Data.AllPieces[puzzlepieces[i]]
+            pricetag.GetComponent<PriceTag>().Init(GameHolder.Instance.GetCurrentGameData().Data.AllPieces[puzzlepieces[i]]
                 ,circlespot.PriceTagParent);
         }
 
@@ -346,12 +346,12 @@ public class PuzzleCircleManager : zfMonoBehaviourSingleton<PuzzleCircleManager>
 
         // No dragging is offered while reloading, in AI-only play, or when there is no game.
         // ClearDragging has already run, so every piece is then left non-draggable.
-        if (MainGameScreenManager.Instance.Reloading || AIHolderBase<IAIObject<IpxwAI>, IpxwAI>.Instance.AlwaysAI || PXWGameHolder.Instance.GetCurrentGameData() == null)
+        if (MainGameScreenManager.Instance.Reloading || AIHolderBase<IAIObject<IpxwAI>, IpxwAI>.Instance.AlwaysAI || GameHolder.Instance.GetCurrentGameData() == null)
         {
             return;
         }
 
-        PXWGame currentgame = PXWGameHolder.Instance.GetCurrentGameData().Data;
+        PXWGame currentgame = GameHolder.Instance.GetCurrentGameData().Data;
 
         //Get next three pieces
         int piecescount = 0;
@@ -397,7 +397,7 @@ public class PuzzleCircleManager : zfMonoBehaviourSingleton<PuzzleCircleManager>
             // only if the player is still idle by then.
             Run.After(5f,() =>
             {
-                if(MainGameScreenManager.Instance.InteractionState == PXWInteractionState.Idle)
+                if(MainGameScreenManager.Instance.InteractionState == InteractionState.Idle)
                 {
                     AdvanceAndEarnAnimator.SetBool("Playing",true);
                 }

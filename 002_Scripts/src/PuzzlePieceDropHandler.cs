@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.EventSystems;
-using UnityEngine.Rendering;
 using Assets.Scripts.GameScreen;
 using garvoVo.Logic.PXW.Controller;
 using garvoVo.Logic.PXW.Model;

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Steam;
 using Steamworks;
 
 public class SteamStatsAndAchievements : zfMonoBehaviourSingleton<SteamStatsAndAchievements> {

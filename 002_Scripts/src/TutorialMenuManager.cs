@@ -1,6 +1,4 @@
-using Steam;
 using UnityEngine;
-using Assets.Scripts.Floating;
 using UnityEngine.UI;
 
 public class TutorialMenuManager : zfMonoBehaviourSingleton<TutorialMenuManager>

@@ -8,9 +8,6 @@ namespace garvoVo.BaseLogic.BaseController
     /// start, and the game's additional data.
     /// </summary>
     public interface IGameLogicController<TGame, TPlayer, TStatistics>
-        where TGame : IBaseGame<TGame, TPlayer, TStatistics>
-        where TPlayer : IBasePlayer<TPlayer, TStatistics>
-        where TStatistics : IGameStatistics
     {
         TGame CreateNewGame(CustomGameDescription gd);
         void StartGame(TGame game, IMessageManagerBase mm);

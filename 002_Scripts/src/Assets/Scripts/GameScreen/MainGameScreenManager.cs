@@ -1,9 +1,6 @@
 using garvoVo.BaseLogic;
-using garvoVo.BaseLogic.Accounting;
 using garvoVo.BaseLogic.BaseModel;
-using garvoVo.BaseLogic.garvoVoMessaging.Hubs.Game;
 using garvoVo.BaseLogic.garvoVoMessaging.Signals;
-using garvoVo.BaseLogic.garvoVoMessaging.Signals.Base;
 using garvoVo.BaseLogic.garvoVoMessaging.Signals.Chat;
 using garvoVo.BaseLogic.Profile;
 using garvoVo.Logic.PXW;
@@ -2123,7 +2120,7 @@ namespace Assets.Scripts.GameScreen
     {
         Idle,
         PiecePlacing,
-        PlayerTurn,
+        PlayerTurn = Idle,
         BonusShifting
     }
 }

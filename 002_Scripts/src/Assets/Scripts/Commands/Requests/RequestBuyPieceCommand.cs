@@ -15,7 +15,7 @@ namespace Assets.Scripts.Commands.Requests {
 
 		public RequestBuyPieceCommand( Guid playerId, int pieceId ) {
 			signal = new BuyPieceSignal {
-				GameId = GameHolder<PXWGame, PXWPlayer, PXWStatistics>.Instance.CurrentGameGuid,
+				GameId = GameHolderBase<PXWGame, PXWPlayer, PXWStatistics>.Instance.CurrentGameGuid,
 				PlayerId = playerId,
 				PieceId = pieceId
 			};
@@ -25,11 +25,11 @@ namespace Assets.Scripts.Commands.Requests {
 			var def = new Deferred<Exception>();
 
 			try {
-				if( GameHolder<PXWGame, PXWPlayer, PXWStatistics>.Instance.CurrentGameGuid == Guid.Empty ) {
+				if( GameHolderBase<PXWGame, PXWPlayer, PXWStatistics>.Instance.CurrentGameGuid == Guid.Empty ) {
 					def.Resolve();
 				}
 
-				if( !GameHolder<PXWGame, PXWPlayer, PXWStatistics>.Instance.GetCurrentGameData().IsLocal ) {
+				if( !GameHolderBase<PXWGame, PXWPlayer, PXWStatistics>.Instance.GetCurrentGameData().IsLocal ) {
 					MessageManager.GameHub.BuyPiece( signal )
 						.Done( err => { def.Resolve(); } )
 						.Fail( err => { def.Reject(); } );

@@ -16,8 +16,8 @@ namespace Assets.Scripts.Commands.Requests {
 
 			// Adds a game data entry only if the id has none, so existing data for the game is
 			// kept.
-			if( !GameHolder<PXWGame, PXWPlayer, PXWStatistics>.Instance.Games.ContainsKey( game.Id ) ) {
-				GameHolder<PXWGame, PXWPlayer, PXWStatistics>.Instance.Games[game.Id] = new GameData<PXWGame, PXWPlayer, PXWStatistics>();
+			if( !GameHolderBase<PXWGame, PXWPlayer, PXWStatistics>.Instance.Games.ContainsKey( game.Id ) ) {
+				GameHolderBase<PXWGame, PXWPlayer, PXWStatistics>.Instance.Games[game.Id] = new GameData<PXWGame, PXWPlayer, PXWStatistics>();
 			}
 		}
 	}

@@ -14,7 +14,7 @@ namespace Assets.Scripts.Commands.Requests {
 		/// </summary>
 		public RequestPlacePieceCommand( Guid playerId, int pieceId, int orientation, bool flipped, Coordinate startCoordinate ) {
 			signal = new PlacePieceSignal {
-				GameId = GameHolder<PXWGame, PXWPlayer, PXWStatistics>.Instance.CurrentGameGuid,
+				GameId = GameHolderBase<PXWGame, PXWPlayer, PXWStatistics>.Instance.CurrentGameGuid,
 				PlayerId = playerId,
 				PieceId = pieceId,
 				Orientation = orientation,
@@ -27,11 +27,11 @@ namespace Assets.Scripts.Commands.Requests {
 			var def = new Deferred<Exception>();
 
 			try {
-				if( GameHolder<PXWGame, PXWPlayer, PXWStatistics>.Instance.CurrentGameGuid == Guid.Empty ) {
+				if( GameHolderBase<PXWGame, PXWPlayer, PXWStatistics>.Instance.CurrentGameGuid == Guid.Empty ) {
 					def.Resolve();
 				}
 
-				if( !GameHolder<PXWGame, PXWPlayer, PXWStatistics>.Instance.GetCurrentGameData().IsLocal ) {
+				if( !GameHolderBase<PXWGame, PXWPlayer, PXWStatistics>.Instance.GetCurrentGameData().IsLocal ) {
 					MessageManager.GameHub.PlacePiece( signal )
 						.Done( err => { def.Resolve(); } )
 						.Fail( err => { def.Reject(); } );

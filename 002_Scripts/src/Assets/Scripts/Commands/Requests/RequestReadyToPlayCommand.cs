@@ -21,7 +21,7 @@ namespace Assets.Scripts.Commands.Requests {
 			try {
 				// Both branches make the same call, so local and server games show the ready state
 				// the same way.
-				if( ! GameHolder<PXWGame, PXWPlayer, PXWStatistics>.Instance.Games[gameId].IsLocal ) {
+				if( ! GameHolderBase<PXWGame, PXWPlayer, PXWStatistics>.Instance.Games[gameId].IsLocal ) {
 					MessageManager.Instance.DisplayReadyToPlay( gameId );
 				}
 				else {
