@@ -12,7 +12,8 @@
 //   twist DEGREES         a two-finger rotation: raises Twisted in steps summing to DEGREES,
 //                         then TwistEnded
 //   wait SECONDS          runs frames for that much game time
-//   screen                prints every visible UI text as "Name: text"
+//   screen                prints every visible UI text as "Name: text" (active, on the screen,
+//                         not faded out)
 //   quit                  sends OnApplicationQuit and ends
 //
 // NAME is a GameObject name or a path "A/B/C" of names (C's parent is B, B's is A), in double
@@ -536,13 +537,14 @@ namespace UnityEngine
             }
         }
 
-        // Prints every UI text on an active object that no faded-out CanvasGroup hides.
+        // Prints every UI text on an active object that no faded-out CanvasGroup hides and whose
+        // screen point is on the screen.
         private static void Screen(StringBuilder output)
         {
             foreach (var go in Scene.AllObjects(false))
             {
                 var text = go.GetComponent<Text>();
-                if (text == null || !text.enabled || string.IsNullOrEmpty(text.text) || Hidden(go))
+                if (text == null || !text.enabled || string.IsNullOrEmpty(text.text) || Hidden(go) || !OnScreen(go))
                 {
                     continue;
                 }
@@ -561,6 +563,13 @@ namespace UnityEngine
                 }
             }
             return false;
+        }
+
+        // A text moved off the screen (or a 3D one out of the camera's view) is not visible.
+        private static bool OnScreen(GameObject go)
+        {
+            Vector3? point = ScreenPoint(go, new StringBuilder());
+            return point == null || (point.Value.x >= 0f && point.Value.x <= UnityEngine.Screen.width && point.Value.y >= 0f && point.Value.y <= UnityEngine.Screen.height);
         }
 
         // ---- names and points -----------------------------------------------------------------
