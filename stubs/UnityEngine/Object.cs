@@ -214,7 +214,7 @@ namespace UnityEngine
                 return false;
             }
             Type ft = field.FieldType;
-            if (typeof(Delegate).IsAssignableFrom(ft) || typeof(Events.UnityEvent).IsAssignableFrom(ft))
+            if (typeof(Delegate).IsAssignableFrom(ft) || typeof(Events.UnityEvent).IsAssignableFrom(ft) || (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(Events.UnityEvent<>)))
             {
                 return false;
             }

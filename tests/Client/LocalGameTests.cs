@@ -56,6 +56,15 @@ namespace PXW.Tests.Client
         }
 
         [Fact]
+        public void ThePositiveScoreOptionShowsScoresWithoutHoles()
+        {
+            Start();
+            Run("wait 3", "press ContinueButton", "wait 2", "press OptionsButton", "press PositiveToggle", "press BackButton",
+                "press PlayButton", "press Guest", "press StartGameButton", "wait 5");
+            Assert.Equal(("5", "5"), (Text("HUD1Score"), Text("HUD2Score")));
+        }
+
+        [Fact]
         public void DraggingTheTimeTokenAdvancesAndThenTheComputerMoves()
         {
             var game = StartGameAgainst("Medium");

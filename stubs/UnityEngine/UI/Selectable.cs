@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine's UI: Button and Toggle. The host's `press` line invokes a
-// button's onClick, or flips a toggle.
+// button's onClick, or flips a toggle (which calls its onValueChanged).
 using UnityEngine.Events;
 
 namespace UnityEngine.UI
@@ -11,8 +11,25 @@ namespace UnityEngine.UI
         public bool interactable { get; set; } = true;
     }
 
+    // Setting isOn to a new value calls onValueChanged with it, as Unity does.
     public class Toggle : MonoBehaviour
     {
-        public bool isOn { get; set; }
+        private bool on;
+
+        public UnityEvent<bool> onValueChanged { get; set; } = new UnityEvent<bool>();
+
+        public bool isOn
+        {
+            get { return on; }
+            set
+            {
+                if (on == value)
+                {
+                    return;
+                }
+                on = value;
+                onValueChanged.Invoke(value);
+            }
+        }
     }
 }
