@@ -23,9 +23,21 @@ namespace UnityEngine
 
         private static readonly Dictionary<string, MethodInfo> methodCache = new Dictionary<string, MethodInfo>();
 
+        // Unloads the scene: its scripts get OnDestroy, as when Unity unloads a scene.
         internal static void Clear()
         {
-            foreach (var go in AllObjects(true))
+            var all = AllObjects(true);
+            foreach (var go in all)
+            {
+                foreach (var component in go.components.ToArray())
+                {
+                    if (component.awoken && !component.destroyed)
+                    {
+                        Send(component, "OnDestroy");
+                    }
+                }
+            }
+            foreach (var go in all)
             {
                 MarkDestroyed(go);
             }
