@@ -56,7 +56,7 @@ internal sealed class PositionTweenProperty : GoTweenProperty
 
     internal override void Apply(object target, float t)
     {
-        Set((Transform)target, start + (end - start) * t);
+        Set((Transform)target, Vector3.Lerp(start, end, t));
     }
 
     internal override void Finish(object target)
@@ -195,7 +195,7 @@ internal sealed class ScaleTweenProperty : GoTweenProperty
 
     internal override void Apply(object target, float t)
     {
-        ((Transform)target).localScale = start + (end - start) * t;
+        ((Transform)target).localScale = Vector3.Lerp(start, end, t);
     }
 
     internal override void Finish(object target)
@@ -256,7 +256,7 @@ internal sealed class FloatTweenProperty : GoTweenProperty
 
     internal override void Apply(object target, float t)
     {
-        Set(target, start + (end - start) * t);
+        Set(target, Mathf.Lerp(start, end, t));
     }
 
     internal override void Finish(object target)
@@ -323,11 +323,7 @@ internal sealed class MaterialColorTweenProperty : GoTweenProperty
 
     internal override void Apply(object target, float t)
     {
-        ((Material)target).color = new Color(
-            start.r + (end.r - start.r) * t,
-            start.g + (end.g - start.g) * t,
-            start.b + (end.b - start.b) * t,
-            start.a + (end.a - start.a) * t);
+        ((Material)target).color = Color.Lerp(start, end, t);
     }
 
     internal override void Finish(object target)
