@@ -1,5 +1,4 @@
 using System;
-using Assets.Scripts.GameScreen;
 using garvoVo.BaseLogic.BaseModel;
 using Promises;
 
@@ -31,25 +30,9 @@ namespace Assets.Scripts.Commands
             {
                 var game = CreateGameData();
                 game.Data.MetaGameInfos.GameType = GameType.Replay;
-                GameHolderBase<TGame, TPlayer, TStatistics>.Instance.Games[data.GameId] = game;
-                GameHolderBase<TGame, TPlayer, TStatistics>.Instance.CurrentGameGuid = data.GameId;
-
                 SoundManager.Instance.Stop("Theme");
                 SoundManager.Instance.StartPlayingGameMusic();
-                MenuScreenManagerBase<TGame, TPlayer, TStatistics>.Instance.gameObject.SetActive(false);
-                MainGameScreenManager.Instance.gameObject.SetActive(true);
-                MainGameScreenManager.Instance.InitGameScreen(true, false, data.GameId).Done(delegate
-                {
-                    MainGameScreenManager.Instance.PlayerBoardManagers[0].GetComponent<zfTransformTweener>().StartTransition("Enter", null, false);
-                    zfTransitionQueueManager.Instance.Play("PlayStart", delegate
-                    {
-                        MainGameScreenManager.Instance.DoPatchAnimation().Done(delegate
-                        {
-                            MessageManager.Instance.RequestReadyToPlay(data.GameId);
-                            deferred.Resolve();
-                        });
-                    });
-                });
+                DisplayStartGameCommandBase<TGame, TPlayer, TStatistics>.Enter(game, data.GameId, true, deferred);
             }
             catch (Exception exception)
             {

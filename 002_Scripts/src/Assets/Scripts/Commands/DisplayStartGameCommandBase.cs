@@ -56,29 +56,39 @@ namespace Assets.Scripts.Commands
                 {
                     players[aiplayer].IsAI = true;
                 }
-                GameHolderBase<TGame, TPlayer, TStatistics>.Instance.Games[gameId] = game;
-                GameHolderBase<TGame, TPlayer, TStatistics>.Instance.CurrentGameGuid = gameId;
-
-                MenuScreenManagerBase<TGame, TPlayer, TStatistics>.Instance.gameObject.SetActive(false);
-                MainGameScreenManager.Instance.gameObject.SetActive(true);
-                MainGameScreenManager.Instance.InitGameScreen(false, false, gameId).Done(delegate
-                {
-                    MainGameScreenManager.Instance.PlayerBoardManagers[0].GetComponent<zfTransformTweener>().StartTransition("Enter", null, false);
-                    zfTransitionQueueManager.Instance.Play("PlayStart", delegate
-                    {
-                        MainGameScreenManager.Instance.DoPatchAnimation().Done(delegate
-                        {
-                            MessageManager.Instance.RequestReadyToPlay(gameId);
-                            deferred.Resolve();
-                        });
-                    });
-                });
+                Enter(game, gameId, false, deferred);
             }
             catch (Exception exception)
             {
                 deferred.Reject(exception);
             }
             return deferred.Promise();
+        }
+
+        /// <summary>
+        /// Makes the game current, swaps the menu for the game screen (reloading or not), lets the
+        /// first board enter, plays "PlayStart" and the patch animation, asks for the game to be
+        /// started and resolves.
+        /// </summary>
+        internal static void Enter(GameData<TGame, TPlayer, TStatistics> game, Guid gameId, bool reloading, Deferred<Exception> deferred)
+        {
+            GameHolderBase<TGame, TPlayer, TStatistics>.Instance.Games[gameId] = game;
+            GameHolderBase<TGame, TPlayer, TStatistics>.Instance.CurrentGameGuid = gameId;
+
+            MenuScreenManagerBase<TGame, TPlayer, TStatistics>.Instance.gameObject.SetActive(false);
+            MainGameScreenManager.Instance.gameObject.SetActive(true);
+            MainGameScreenManager.Instance.InitGameScreen(reloading, false, gameId).Done(delegate
+            {
+                MainGameScreenManager.Instance.PlayerBoardManagers[0].GetComponent<zfTransformTweener>().StartTransition("Enter", null, false);
+                zfTransitionQueueManager.Instance.Play("PlayStart", delegate
+                {
+                    MainGameScreenManager.Instance.DoPatchAnimation().Done(delegate
+                    {
+                        MessageManager.Instance.RequestReadyToPlay(gameId);
+                        deferred.Resolve();
+                    });
+                });
+            });
         }
     }
 }
