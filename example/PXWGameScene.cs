@@ -77,7 +77,10 @@ public static partial class PXWScene
         Set(screen, "Chat", chat.GetComponent<zfUGUITweener>());
         chat.gameObject.SetActive(false);
 
+        // The in-game menu: open ("Enter") on the screen, closed ("EnterOut") below it.
         var menu = Add<zfUGUITweener>("GameMenu", go.transform);
+        menu.Transitions.Add(new zfUGUITweener.Transition { Name = "Enter", Position = new Vector3(960f, 540f, 0f) });
+        menu.Transitions.Add(new zfUGUITweener.Transition { Name = "EnterOut", Position = new Vector3(960f, -540f, 0f) });
         Btn("MainMenuButton", menu.transform, "Main menu", Calls(screen, "ToMainMenuClicked"));
         Btn("RunningGamesButton", menu.transform, "Online games", Calls(screen, "ToRunningGamesClicked"));
         Btn("SurrenderButton", menu.transform, "Surrender", Calls(screen, "SurrenderClicked"));
