@@ -13,7 +13,7 @@
 //                         then TwistEnded
 //   wait SECONDS          runs frames for that much game time
 //   screen                prints every visible UI text as "Name: text" (active, on the screen,
-//                         not faded out)
+//                         not faded out), and a slider's value as "Name: value"
 //   quit                  sends OnApplicationQuit and ends
 //
 // NAME is a GameObject name or a path "A/B/C" of names (C's parent is B, B's is A), in double
@@ -537,12 +537,17 @@ namespace UnityEngine
             }
         }
 
-        // Prints every UI text on an active object that no faded-out CanvasGroup hides and whose
-        // screen point is on the screen.
+        // Prints every UI text (and a slider's value) on an active object that no faded-out
+        // CanvasGroup hides and whose screen point is on the screen.
         private static void Screen(StringBuilder output)
         {
             foreach (var go in Scene.AllObjects(false))
             {
+                var slider = go.GetComponent<Slider>();
+                if (slider != null && !Hidden(go) && OnScreen(go))
+                {
+                    output.AppendLine(go.name + ": " + slider.value.ToString(CultureInfo.InvariantCulture));
+                }
                 var text = go.GetComponent<Text>();
                 if (text == null || !text.enabled || string.IsNullOrEmpty(text.text) || Hidden(go) || !OnScreen(go))
                 {

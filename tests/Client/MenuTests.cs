@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Linq;
+using UnityEngine;
 using Xunit;
 using static PXW.Tests.Client.ClientScene;
 
@@ -27,6 +29,23 @@ namespace PXW.Tests.Client
             Run("press EndRunningButton", "wait 3");
             Assert.True(File.Exists(Path.Combine(Environment.GetEnvironmentVariable("PXW_DATA"), "games", game.Id + ".gam")));
             Assert.Equal(("Back", null), (Text("BackButton"), Text("PlayButton")));
+        }
+
+        [Fact]
+        public void TheSpeedAndTheScoreOptionAreKeptAcrossARestartAndTheAnimationsRunAtThatSpeed()
+        {
+            Start();
+            Run("wait 3", "press ContinueButton", "wait 2", "press OptionsButton", "drag SpeedSlider 1060 500", "press PositiveToggle");
+            HostLoop.Reset();
+            PXWScene.Build();
+            Run("wait 3", "press ContinueButton", "wait 2", "press OptionsButton");
+            Assert.Equal("3", Text("SpeedSlider"));
+
+            Run("press BackButton", "press PlayButton", "press Guest", "press StartGameButton", "wait 5");
+            Assert.Equal("5", Text("HUD1Score"));
+            P2.TimeIndex = 6;
+            Run("drag AdvanceToken AdvanceTarget", "wait 3");
+            Assert.Equal(1f + 0.5f * 3, CenterTimelineManager.Instance.GetComponentsInChildren<Animator>().First(a => a.name == "Income1").speed);
         }
     }
 }

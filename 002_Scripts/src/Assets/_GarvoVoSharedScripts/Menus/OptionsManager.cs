@@ -1,9 +1,14 @@
+using UnityEngine.UI;
+
 /// <summary>
-/// The options page and the animation speed: the player's speed setting (speedSlider), which the
-/// game may override for a while with SetSpeed (a negative speed returns to the setting).
+/// The options page and the animation speed: the player's speed setting (speedSlider, shown on
+/// SpeedSlider), which the game may override for a while with SetSpeed (a negative speed returns
+/// to the setting).
 /// </summary>
 public class OptionsManager : zfMonoBehaviourSingleton<OptionsManager>
 {
+    public Slider SpeedSlider;
+
     protected bool initialized;
 
     private int speed = -1;
@@ -23,6 +28,7 @@ public class OptionsManager : zfMonoBehaviourSingleton<OptionsManager>
     /// </summary>
     public virtual void Init()
     {
+        SpeedSlider.value = speedSlider;
         initialized = true;
     }
 
