@@ -1,6 +1,8 @@
 using System;
 using System.IO;
 using System.Linq;
+using Assets.Scripts.UIScripts;
+using Steamworks;
 using UnityEngine;
 using Xunit;
 using static PXW.Tests.Client.ClientScene;
@@ -46,6 +48,21 @@ namespace PXW.Tests.Client
             P2.TimeIndex = 6;
             Run("drag AdvanceToken AdvanceTarget", "wait 3");
             Assert.Equal(1f + 0.5f * 3, CenterTimelineManager.Instance.GetComponentsInChildren<Animator>().First(a => a.name == "Income1").speed);
+        }
+
+        [Fact]
+        public void AnAchievementEarnedInALocalGameIsNotQueuedShownOrStored()
+        {
+            StartGameAgainst("Guest");
+            P1.ButtonIncome = 10;
+            P2.TimeIndex = 6;
+            Run("drag AdvanceToken AdvanceTarget", "press GameMenuButton", "press SurrenderButton", "press YesButton");
+            Until(() => Text("Result") != null);
+            Assert.Equal("Surrender", Text("Result"));
+            Assert.Null(Text("Notification"));
+            Assert.False(AchievementsDisplayManager.Instance.AchievementSet("VeryPretty"));
+            SteamUserStats.GetAchievement("VeryPretty", out var stored);
+            Assert.False(stored);
         }
     }
 }
