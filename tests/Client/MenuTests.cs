@@ -64,5 +64,20 @@ namespace PXW.Tests.Client
             SteamUserStats.GetAchievement("VeryPretty", out var stored);
             Assert.False(stored);
         }
+
+        [Fact]
+        public void TheMenuOpensAndClosesTheProfileAchievementsAndSkinsAndRefusesToActivateAnUnpaidSkin()
+        {
+            Start();
+            Run("wait 3", "press ContinueButton", "wait 2", "press ProfileButton");
+            Assert.Equal("Close", Text("ProfileCloseButton"));
+            Run("press ProfileCloseButton", "press AchievementsButton");
+            Assert.Equal(("Close", null), (Text("AchievementsCloseButton"), Text("ProfileCloseButton")));
+
+            Run("press AchievementsCloseButton", "press SkinsButton", "press Activate");
+            Assert.Equal(("selected", null, ""), (Text("SelectedMark"), Text("Loading"), PlayerPrefs.GetString("iap_selectedskin")));
+            Run("press SkinsCloseButton");
+            Assert.Equal((null, null, "Skins"), (Text("Activate"), Text("AchievementsCloseButton"), Text("SkinsButton")));
+        }
     }
 }
