@@ -11,6 +11,8 @@
 //   key KEYCODE           the key is down for one frame and up on the next (e.g. key LeftArrow)
 //   twist DEGREES         a two-finger rotation: raises Twisted in steps summing to DEGREES,
 //                         then TwistEnded
+//   notification ID       a tapped push notification for the game ID (the all-zero id: no
+//                         particular game), handed to OneSignal as its additional data "Id"
 //   wait SECONDS          runs frames for that much game time
 //   screen                prints every visible UI text as "Name: text" (active, on the screen,
 //                         not faded out), and a slider's value as "Name: value"
@@ -20,10 +22,10 @@
 // quotes if it holds spaces (press "Play Button"); the first
 // active match in hierarchy order wins (a UI object's position, under a Canvas, is its screen
 // point; any other object's screen point comes from Camera.main). After each action line (press,
-// click, drag, key, twist) the scene runs for SettleSeconds. An unknown line or name prints a
-// one-line error; an exception thrown by a script is logged and the loop goes on. Frames run at
-// FrameStep of game time each (no real waiting): Start where due, Update on every enabled
-// MonoBehaviour of every active GameObject, then the coroutines, then Destroy takes effect.
+// click, drag, key, twist, notification) the scene runs for SettleSeconds. An unknown line or
+// name prints a one-line error; an exception thrown by a script is logged and the loop goes on.
+// Frames run at FrameStep of game time each (no real waiting): Start where due, Update on every
+// enabled MonoBehaviour of every active GameObject, then the coroutines, then Destroy takes effect.
 // The class lives in the UnityEngine namespace.
 using System;
 using System.Collections.Generic;
@@ -261,6 +263,13 @@ namespace UnityEngine
                         return;
                     }
                     break;
+                case "notification":
+                    if (words.Length == 2)
+                    {
+                        Notification(words[1]);
+                        return;
+                    }
+                    break;
                 case "wait":
                     float seconds;
                     if (words.Length == 2 && TryNumber(words[1], out seconds))
@@ -284,7 +293,7 @@ namespace UnityEngine
                     }
                     break;
                 default:
-                    output.AppendLine("error: unknown command '" + words[0] + "' (press, click, drag, key, twist, wait, screen, quit)");
+                    output.AppendLine("error: unknown command '" + words[0] + "' (press, click, drag, key, twist, notification, wait, screen, quit)");
                     return;
             }
             output.AppendLine("error: cannot read '" + string.Join(" ", words) + "'");
@@ -535,6 +544,12 @@ namespace UnityEngine
             {
                 Debug.LogException(e);
             }
+        }
+
+        private static void Notification(string id)
+        {
+            Raise(() => OneSignal.DeliverOpened(new Dictionary<string, object> { { "Id", id } }));
+            Settle();
         }
 
         // Prints every UI text (and a slider's value) on an active object that no faded-out
