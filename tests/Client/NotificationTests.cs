@@ -39,5 +39,15 @@ namespace PXW.Tests.Client
             Run("notification " + first, "wait 3");
             Assert.Equal((first, "6"), (Game.Id, Text("HUD1Buttons")));
         }
+
+        [Fact]
+        public void TheMatchmakerButtonOpensTheMatchmakingPanelAndItsCloseButtonShutsIt()
+        {
+            Start();
+            Run("wait 3", "press ContinueButton", "wait 2", "press MatchmakerButton");
+            Assert.Equal("Close", Text("MatchmakingCloseButton"));
+            Run("press MatchmakingCloseButton");
+            Assert.Equal((null, "Play"), (Text("MatchmakingCloseButton"), Text("PlayButton")));
+        }
     }
 }
