@@ -14,10 +14,11 @@ namespace PXW.Tests.Client
     /// </summary>
     public static class ClientScene
     {
-        public static void Start()
+        public static void Start(string serverUrl = null)
         {
             Environment.SetEnvironmentVariable("PXW_DATA", Path.Combine(Path.GetTempPath(), "pxw-tests-" + Guid.NewGuid()));
             HostLoop.Reset();
+            if (serverUrl != null) PlayerPrefs.SetString("ServerUrl", serverUrl);
             PXWScene.Build();
             HostLoop.Start();
         }

@@ -1,0 +1,164 @@
+// Stand-in for the game's server: the hub the client calls (see GameHubBase.cs in the client for
+// the calls and their signals). Every move runs through the game's rules; an accepted one is
+// pushed to the other player as its Request*Message.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
+using garvoVo.BaseLogic.garvoVoMessaging.Signals;
+using garvoVo.BaseLogic.Mechanics.Achievements;
+using garvoVo.BaseLogic.garvoVoMessaging.Signals.Chat;
+using garvoVo.BaseLogic.garvoVoMessaging.Signals.Games;
+using garvoVo.Logic.Base.garvoVoMessaging;
+using garvoVo.Logic.PXW.Controller;
+using garvoVo.Logic.PXW.Messages.Messages;
+using garvoVo.Logic.PXW.Messages.Signals;
+using garvoVo.Logic.PXW.Model;
+using garvoVo.Logic.PXW.Model.Dummies;
+using Microsoft.AspNetCore.SignalR;
+using Newtonsoft.Json;
+
+namespace PXW.GameServer
+{
+    public class garvoVoGamePXWHub : Hub
+    {
+        // The user signed in on this connection.
+        private Guid User
+        {
+            get
+            {
+                object user;
+                if (!Context.Items.TryGetValue("user", out user)) throw new HubException("not signed in");
+                return (Guid)user;
+            }
+        }
+
+        public async Task<GuidSignal> RegisterOrLogin(GuidSignal signal)
+        {
+            Guid id = signal.Guid;
+            lock (Store.Lock)
+            {
+                if (!Store.Users.ContainsKey(id))
+                {
+                    id = Guid.NewGuid();
+                    Store.Users[id] = new PXWStatistics();
+                }
+            }
+            Context.Items["user"] = id;
+            await Groups.AddToGroupAsync(Context.ConnectionId, id.ToString());
+            Console.WriteLine("user " + id);
+            return new GuidSignal(id);
+        }
+
+        public MyGamesReplySignal<PXWGame> MyGames(EmptySignal signal)
+        {
+            Guid user = User;
+            lock (Store.Lock)
+            {
+                var mine = Store.Games.Values.Where(game => game.Players.ContainsKey(user)).ToList();
+                return new MyGamesReplySignal<PXWGame>
+                {
+                    UserId = user,
+                    ServerTime = DateTime.UtcNow,
+                    Games = mine.Where(game => !game.MetaGameInfos.GameEnded).ToList(),
+                    UnarchivedEndedGames = mine.Where(game => game.MetaGameInfos.GameEnded && !Store.Archived.Contains((user, game.Id))).ToList()
+                };
+            }
+        }
+
+        public GameReplySignal<PXWGame> Game(GameSignal signal)
+        {
+            lock (Store.Lock)
+            {
+                return new GameReplySignal<PXWGame> { Game = Mine(signal.GameId) };
+            }
+        }
+
+        public BoolSignal ArchiveGame(GuidSignal signal)
+        {
+            lock (Store.Lock)
+            {
+                Store.Archived.Add((User, Mine(signal.Guid).Id));
+            }
+            return new BoolSignal { Done = true };
+        }
+
+        public ChatThreadSignal RequestChatThreadForGame(GuidSignal signal)
+        {
+            lock (Store.Lock)
+            {
+                return new ChatThreadSignal { ChatThread = new ChatThread { ChatMessages = Store.Chats[Mine(signal.Guid).Id].ToList() } };
+            }
+        }
+
+        public ChatThreadSignal RequestNotificationsThreadForUser(StringSignal signal)
+        {
+            lock (Store.Lock)
+            {
+                var thread = Store.Thread(User).Where(message => ((garvoVo.BaseLogic.garvoVoMessaging.NotifyCustomTwoPlayerGameCreated)message.Notification).GamePrefix == signal.String);
+                return new ChatThreadSignal { ChatThread = new ChatThread { ChatMessages = thread.ToList() } };
+            }
+        }
+
+        // The server keeps no achievements: every user has none.
+        public AchievementsReplySignal MyAchievementsForGame(EmptySignal signal)
+        {
+            return new AchievementsReplySignal { AchievementInfo = new AchievementInfo { TriggeredAchievements = new Dictionary<string, Dictionary<string, AchievementTuple>>() } };
+        }
+
+        public Task<GameCommandReplySignal> BuyPiece(BuyPieceSignal signal)
+        {
+            return Move(signal.GameId, signal.PlayerId, game => GameLogicController.BuyPiece(game, signal.PlayerId, signal.PieceId, new DummyMessageManager()),
+                new RequestBuyPieceMessage(signal.PlayerId, signal.PieceId));
+        }
+
+        public Task<GameCommandReplySignal> PlacePiece(PlacePieceSignal signal)
+        {
+            return Move(signal.GameId, signal.PlayerId, game => GameLogicController.PlacePiece(game, signal.PlayerId, signal.PieceId, signal.Orientation, signal.Flipped, signal.Coordinate, new DummyMessageManager(), new DummyAchievementManager()),
+                new RequestPlacePieceMessage(signal.PlayerId, signal.PieceId, signal.Orientation, signal.Flipped, signal.Coordinate));
+        }
+
+        public Task<GameCommandReplySignal> AdvanceAndEarn(AdvanceAndEarnSignal signal)
+        {
+            return Move(signal.GameId, signal.PlayerId, game => GameLogicController.AdvanceAndEarn(game, signal.PlayerId, new DummyMessageManager(), new DummyAchievementManager()),
+                new RequestAdvanceAndEarnMessage(signal.PlayerId));
+        }
+
+        // The caller's game by id.
+        private PXWGame Mine(Guid gameId)
+        {
+            PXWGame game;
+            if (!Store.Games.TryGetValue(gameId, out game) || !game.Players.ContainsKey(User)) throw new HubException("no game " + gameId);
+            return game;
+        }
+
+        // Runs the caller's move through the rules and pushes it to the other player.
+        private async Task<GameCommandReplySignal> Move(Guid gameId, Guid playerId, Action<PXWGame> move, garvoVoMessageBase message)
+        {
+            Guid other;
+            lock (Store.Lock)
+            {
+                var game = Mine(gameId);
+                if (playerId != User || game.MetaGameInfos.GameEnded) throw new HubException("not your move");
+                try
+                {
+                    move(game);
+                }
+                catch (Exception e)
+                {
+                    throw new HubException(e.Message);
+                }
+                other = game.Players.Keys.First(id => id != playerId);
+            }
+            message.GameId = gameId;
+            message.MessageID = Guid.NewGuid();
+            await Push(other, message);
+            return new GameCommandReplySignal();
+        }
+
+        private Task Push(Guid user, garvoVoMessageBase message)
+        {
+            return Clients.Group(user.ToString()).SendAsync("Message", message.MessageType, JsonConvert.SerializeObject(message, JsonHelper.Settings));
+        }
+    }
+}

@@ -1,0 +1,70 @@
+extern alias server;
+using System;
+using System.Linq;
+using garvoVo.BaseLogic.garvoVoMessaging.Signals.Games;
+using garvoVo.Logic.PXW.Messages.Messages;
+using garvoVo.Logic.PXW.Messages.Signals;
+using UnityEngine;
+using Xunit;
+using static PXW.Tests.Client.ClientScene;
+using static PXW.Tests.Online.OnlineScene;
+
+namespace PXW.Tests.Online
+{
+    /// <summary>
+    /// The online jobs: the example's scene against the game server stand-in, the other player a
+    /// plain SignalR connection.
+    /// </summary>
+    public class OnlineGameTests
+    {
+        [Fact]
+        public void TheDeviceSignsInAndKeepsItsUserIdAcrossARestart()
+        {
+            using var online = new OnlineScene();
+            var id = garvoVoIdentityManager.Instance.garvoVoId;
+            HostLoop.Reset();
+            PXWScene.Build();
+            Run("wait 3", "press ContinueButton", "wait 2", "press RunningButton");
+            UntilOnline(() => AccountInformationHolder.Instance.Id != Guid.Empty);
+            Assert.Equal(id, AccountInformationHolder.Instance.Id);
+        }
+
+        [Fact]
+        public void TheListShowsTheGameAndItsInvitation()
+        {
+            using var online = new OnlineScene().WithGame();
+            Run("press RunningButton");
+            UntilOnline(() => Text("TimeLeft") != null);
+            Assert.Equal("pxw game " + online.GameId + " created", Text("Invitation"));
+            Assert.Equal((online.OtherId.ToString(), "Async", "Waiting for Action"), (Text("Opponent"), Text("GameType"), Text("Turn")));
+            Assert.StartsWith("23:59:", Text("TimeLeft"));
+        }
+
+        [Fact]
+        public void OpeningTheInvitationShowsTheGameAsTheServerHoldsIt()
+        {
+            using var online = new OnlineScene().WithGame();
+            Run("press RunningButton");
+            UntilOnline(() => Text("OpenInvitation") != null);
+            Run("press OpenInvitation");
+            UntilOnline(() => Text("AdvanceTarget") != null);
+            Assert.Equal(online.GameId, Game.Id);
+            Assert.Equal(server::PXW.GameServer.Store.Games[online.GameId].PiecesLeft, Game.PiecesLeft);
+        }
+
+        [Fact]
+        public void MovesGoBothWaysAndAMoveOutOfTurnIsRefused()
+        {
+            using var online = new OnlineScene().WithGame().Open();
+            Run("drag AdvanceToken AdvanceTarget");
+            UntilOnline(() => online.Pushed.Count > 0);
+            Assert.Equal(typeof(RequestAdvanceAndEarnMessage).FullName, online.Pushed.Single().Item1);
+
+            Assert.Throws<AggregateException>(() => online.Call<GameCommandReplySignal>("AdvanceAndEarn", new AdvanceAndEarnSignal(Game.PlayerOneID) { GameId = online.GameId }));
+            online.Call<GameCommandReplySignal>("AdvanceAndEarn", new AdvanceAndEarnSignal(online.OtherId) { GameId = online.GameId });
+            UntilOnline(() => Text("HUD2Buttons") == "7");
+            Assert.Equal((2, 7), (P2.TimeIndex, P2.Buttons));
+            Assert.Equal(P2.Buttons.ToString(), Text("HUD2Buttons"));
+        }
+    }
+}
