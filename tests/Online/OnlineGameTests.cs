@@ -66,5 +66,20 @@ namespace PXW.Tests.Online
             Assert.Equal((2, 7), (P2.TimeIndex, P2.Buttons));
             Assert.Equal(P2.Buttons.ToString(), Text("HUD2Buttons"));
         }
+    
+        [Fact]
+        public void NextGameGoesToTheOtherGameWhereItIsTheUsersTurn()
+        {
+            using var online = new OnlineScene().WithGame();
+            var second = server::PXW.GameServer.Store.NewGame(online.OtherId, garvoVoIdentityManager.Instance.garvoVoId, 24);
+            online.Call<GameCommandReplySignal>("AdvanceAndEarn", new AdvanceAndEarnSignal(online.OtherId) { GameId = second });
+            online.Open();
+            var first = Game.Id;
+            UntilOnline(() => Text("NextGameName") != null);
+            Assert.Equal(online.OtherId.ToString(), Text("NextGameName"));
+            Run("press NextGame");
+            UntilOnline(() => Game.Id != first && Text("AdvanceTarget") != null);
+            Assert.Equal(new[] { online.GameId, second }.Single(id => id != first), Game.Id);
+        }
     }
 }
