@@ -74,6 +74,8 @@ public static partial class PXWScene
         chat.AvailableCharMessageImage = Img("NewChatMessage", chat.transform);
         chat.ChatButton = Btn("ChatButton", chat.transform, "Chat", Calls(screen, "ToggleChat")).gameObject;
         chat.ChatButton.AddComponent<Animator>();
+        chat.ChatInput = Add<InputField>("ChatInput", chat.transform);
+        Btn("SendChat", chat.transform, "Send", chat.SendClicked);
         Set(screen, "Chat", chat.GetComponent<zfUGUITweener>());
         chat.gameObject.SetActive(false);
 

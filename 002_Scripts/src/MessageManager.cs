@@ -264,6 +264,7 @@ public class MessageManager : ClientMessageManagerBase<PXWGame, PXWPlayer, PXWSt
     /// </summary>
     protected override void RegisterListeners()
     {
+        (LPManager._).AddListener(typeof(garvoVo.BaseLogic.garvoVoMessaging.NotifyChatMessage), ReceiveChat);
         (LPManager._).AddListener(typeof(RequestBuyPieceMessage), (obj, feedArgs) =>
         {
             var data = (RequestBuyPieceMessage) feedArgs.Message;
@@ -331,6 +332,17 @@ public class MessageManager : ClientMessageManagerBase<PXWGame, PXWPlayer, PXWSt
                 Db.Log("Message Received for game that does not exist on client");
             }
         });
+    }
+
+    /// <summary>
+    /// A chat line of the game on screen, as it arrives from the other player.
+    /// </summary>
+    private void ReceiveChat(object obj, Assets._GarvoVoLibs.Net.Base.LPFeedEventArgs feedArgs)
+    {
+        var data = (garvoVo.BaseLogic.garvoVoMessaging.NotifyChatMessage) feedArgs.Message;
+        if (data.GameId != GameHolderBase<PXWGame, PXWPlayer, PXWStatistics>._.CurrentGameGuid) return;
+        var game = GameHolderBase<PXWGame, PXWPlayer, PXWStatistics>._.GetCurrentGameData().Data;
+        GameChatManager._.AddChat(data.Message, data.Sender == game.PlayerTwoID ? 1 : 0, game.Players[data.Sender].Name, true);
     }
 
     public void DisplayStartTutorial()

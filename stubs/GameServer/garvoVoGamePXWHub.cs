@@ -5,6 +5,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
+using garvoVo.BaseLogic.garvoVoMessaging;
 using garvoVo.BaseLogic.garvoVoMessaging.Signals;
 using garvoVo.BaseLogic.Mechanics.Achievements;
 using garvoVo.BaseLogic.garvoVoMessaging.Signals.Chat;
@@ -91,11 +92,22 @@ namespace PXW.GameServer
             }
         }
 
+        public async Task<BoolSignal> SendChatMessageForGame(ChatSignal signal)
+        {
+            var message = new NotifyChatMessage { Sender = User, Message = signal.Message, GameId = signal.GameId, MessageID = Guid.NewGuid() };
+            lock (Store.Lock)
+            {
+                Store.Chats[Mine(signal.GameId).Id].Add(new ChatMessage { Sender = User, Message = signal.Message });
+            }
+            await Push(Other(signal.GameId), message);
+            return new BoolSignal { Done = true };
+        }
+
         public ChatThreadSignal RequestNotificationsThreadForUser(StringSignal signal)
         {
             lock (Store.Lock)
             {
-                var thread = Store.Thread(User).Where(message => ((garvoVo.BaseLogic.garvoVoMessaging.NotifyCustomTwoPlayerGameCreated)message.Notification).GamePrefix == signal.String);
+                var thread = Store.Thread(User).Where(message => ((NotifyCustomTwoPlayerGameCreated)message.Notification).GamePrefix == signal.String);
                 return new ChatThreadSignal { ChatThread = new ChatThread { ChatMessages = thread.ToList() } };
             }
         }
@@ -132,10 +144,18 @@ namespace PXW.GameServer
             return game;
         }
 
+        // The caller's opponent in a game.
+        private Guid Other(Guid gameId)
+        {
+            lock (Store.Lock)
+            {
+                return Mine(gameId).Players.Keys.First(id => id != User);
+            }
+        }
+
         // Runs the caller's move through the rules and pushes it to the other player.
         private async Task<GameCommandReplySignal> Move(Guid gameId, Guid playerId, Action<PXWGame> move, garvoVoMessageBase message)
         {
-            Guid other;
             lock (Store.Lock)
             {
                 var game = Mine(gameId);
@@ -148,8 +168,8 @@ namespace PXW.GameServer
                 {
                     throw new HubException(e.Message);
                 }
-                other = game.Players.Keys.First(id => id != playerId);
             }
+            Guid other = Other(gameId);
             message.GameId = gameId;
             message.MessageID = Guid.NewGuid();
             await Push(other, message);

@@ -8,6 +8,7 @@
 //   drag NAME TARGET      drag NAME onto TARGET: OnBeginDrag, OnDrag while the pointer moves,
 //                         OnDrop on TARGET's drop handlers, OnEndDrag
 //   drag NAME X Y         the same, ending at the screen point X Y (no drop)
+//   type NAME TEXT        sets the text of the InputField on NAME (the rest of the line)
 //   key KEYCODE           the key is down for one frame and up on the next (e.g. key LeftArrow)
 //   twist DEGREES         a two-finger rotation: raises Twisted in steps summing to DEGREES,
 //                         then TwistEnded
@@ -22,7 +23,7 @@
 // quotes if it holds spaces (press "Play Button"); the first
 // active match in hierarchy order wins (a UI object's position, under a Canvas, is its screen
 // point; any other object's screen point comes from Camera.main). After each action line (press,
-// click, drag, key, twist, notification) the scene runs for SettleSeconds. An unknown line or
+// click, drag, type, key, twist, notification) the scene runs for SettleSeconds. An unknown line or
 // name prints a one-line error; an exception thrown by a script is logged and the loop goes on.
 // Frames run at FrameStep of game time each (no real waiting): Start where due, Update on every
 // enabled MonoBehaviour of every active GameObject, then the coroutines, then Destroy takes effect.
@@ -248,6 +249,13 @@ namespace UnityEngine
                         return;
                     }
                     break;
+                case "type":
+                    if (words.Length >= 3)
+                    {
+                        Type(words[1], string.Join(" ", words, 2, words.Length - 2), output);
+                        return;
+                    }
+                    break;
                 case "key":
                     if (words.Length == 2)
                     {
@@ -293,7 +301,7 @@ namespace UnityEngine
                     }
                     break;
                 default:
-                    output.AppendLine("error: unknown command '" + words[0] + "' (press, click, drag, key, twist, notification, wait, screen, quit)");
+                    output.AppendLine("error: unknown command '" + words[0] + "' (press, click, drag, type, key, twist, notification, wait, screen, quit)");
                     return;
             }
             output.AppendLine("error: cannot read '" + string.Join(" ", words) + "'");
@@ -519,6 +527,18 @@ namespace UnityEngine
             Input.held.Remove(key);
             Input.up.Add(key);
             Frame();
+            Settle();
+        }
+
+        private static void Type(string name, string text, StringBuilder output)
+        {
+            var field = Find(name).Find(go => go.GetComponent<InputField>() != null);
+            if (field == null)
+            {
+                output.AppendLine("error: no active input field named '" + name + "'");
+                return;
+            }
+            field.GetComponent<InputField>().text = text;
             Settle();
         }
 

@@ -1,6 +1,8 @@
 extern alias server;
 using System;
 using System.Linq;
+using garvoVo.BaseLogic.garvoVoMessaging.Signals;
+using garvoVo.BaseLogic.garvoVoMessaging.Signals.Chat;
 using garvoVo.BaseLogic.garvoVoMessaging.Signals.Games;
 using garvoVo.Logic.PXW.Messages.Messages;
 using garvoVo.Logic.PXW.Messages.Signals;
@@ -80,6 +82,24 @@ namespace PXW.Tests.Online
             Run("press NextGame");
             UntilOnline(() => Game.Id != first && Text("AdvanceTarget") != null);
             Assert.Equal(new[] { online.GameId, second }.Single(id => id != first), Game.Id);
+        }
+    
+        [Fact]
+        public void TheChatShowsItsHistorySendsALineAndShowsTheOthersLineAsItArrives()
+        {
+            using var online = new OnlineScene().WithGame();
+            online.Call<BoolSignal>("SendChatMessageForGame", new ChatSignal { GameId = online.GameId, Message = "hello" });
+            online.Open();
+            UntilOnline(() => Text("ChatText") != null);
+            Assert.Equal(online.OtherId + ": hello ", Text("ChatText"));
+
+            Run("press ChatButton", "type ChatInput good luck", "press SendChat", "press ChatButton");
+            UntilOnline(() => online.Pushed.Count > 0);
+            Assert.Contains("good luck", online.Pushed.Single().Item2);
+            online.Call<BoolSignal>("SendChatMessageForGame", new ChatSignal { GameId = online.GameId, Message = "thanks" });
+            UntilOnline(() => Text("ChatText").EndsWith("thanks "));
+            Assert.Equal(online.OtherId + ": hello " + P1.Name + ": good luck " + online.OtherId + ": thanks ", Text("ChatText"));
+            Assert.True(GameChatManager.Instance.AvailableCharMessageImage.gameObject.activeSelf);
         }
     }
 }

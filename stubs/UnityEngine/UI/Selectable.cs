@@ -1,5 +1,5 @@
-// Stand-in for the Unity engine's UI: Button and Toggle. The host's `press` line invokes a
-// button's onClick, or flips a toggle (which calls its onValueChanged).
+// Stand-in for the Unity engine's UI: Button, Toggle and InputField. The host's `press` line invokes a
+// button's onClick, or flips a toggle (which calls its onValueChanged); `type` fills an input field.
 using UnityEngine.Events;
 
 namespace UnityEngine.UI
@@ -31,5 +31,10 @@ namespace UnityEngine.UI
                 onValueChanged.Invoke(value);
             }
         }
+    }
+
+    public class InputField : MonoBehaviour
+    {
+        public string text { get; set; } = "";
     }
 }

@@ -26,4 +26,13 @@ namespace garvoVo.BaseLogic.garvoVoMessaging.Signals.Chat
         public string Message { get; set; }
         public garvoVoMessageBase Notification { get; set; }
     }
+
+    /// <summary>
+    /// A line the signed-in user writes in a game's chat.
+    /// </summary>
+    [Serializable]
+    public class ChatSignal : garvoVoBaseSignal<ChatSignal>
+    {
+        public string Message { get; set; }
+    }
 }

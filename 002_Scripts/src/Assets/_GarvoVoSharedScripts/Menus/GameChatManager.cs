@@ -1,4 +1,5 @@
 using System;
+using garvoVo.BaseLogic.garvoVoMessaging.Signals.Chat;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -11,14 +12,37 @@ public class GameChatManager : zfMonoBehaviourSingleton<GameChatManager>
     public Text ChatText;
     public Image AvailableCharMessageImage;
     public GameObject ChatButton;
+    public InputField ChatInput;
     public bool Shown;
+
+    private string playerName;
+    private Guid gameId;
+    private int playerNumber;
 
     /// <summary>
     /// Readies the chat for the local player of a game; enabled says whether it can be opened.
     /// </summary>
     public void Setup(string playerName, Guid gameId, int playerNumber, bool enabled, Guid playerId)
     {
+        this.playerName = playerName;
+        this.gameId = gameId;
+        this.playerNumber = playerNumber;
         ChatButton.SetActive(enabled);
+    }
+
+    /// <summary>
+    /// Sends the line typed in ChatInput to the game's chat as the local player.
+    /// </summary>
+    public void SendClicked()
+    {
+        var message = ChatInput.text;
+        if (message.Length == 0)
+        {
+            return;
+        }
+        ChatInput.text = string.Empty;
+        MessageManager.GameHub.SendChatMessageForGame(new ChatSignal { GameId = gameId, Message = message })
+            .Done(signal => AddChat(message, playerNumber, playerName, false));
     }
 
     public void Clear()

@@ -23,6 +23,8 @@
 //   Ranking(GuidSignal: user id) -> RankingReplySignal: RankingInfo.MyRankName is "Rank<n>".
 //   Statistics(GuidSignal: user id) -> StatisticsReplySignal: the user's IGameStatistics.
 //   RequestChatThreadForGame(GuidSignal: game id) -> ChatThreadSignal: the game's chat.
+//   SendChatMessageForGame(ChatSignal) -> BoolSignal: adds the user's line to the game's chat;
+//       the other player gets it pushed as NotifyChatMessage.
 //   RequestNotificationsThreadForUser(StringSignal: game prefix) -> ChatThreadSignal: the
 //       user's notifications (ChatMessage.Notification set, e.g. NotifyCustomTwoPlayerGameCreated).
 //                                                                 (Net.Social)
@@ -100,6 +102,11 @@ namespace Assets._GarvoVoLibs.Net.SignalRHubs
         public Promise<ChatThreadSignal> RequestChatThreadForGame(GuidSignal signal)
         {
             return garvoVoSignalRHubRunner.Execute<ChatThreadSignal, GuidSignal>(this, "RequestChatThreadForGame", signal, Guid.NewGuid(), false, false);
+        }
+
+        public Promise<BoolSignal> SendChatMessageForGame(ChatSignal signal)
+        {
+            return garvoVoSignalRHubRunner.Execute<BoolSignal, ChatSignal>(this, "SendChatMessageForGame", signal, Guid.NewGuid(), false, false);
         }
 
         public Promise<StatisticsReplySignal> Statistics(GuidSignal signal)
