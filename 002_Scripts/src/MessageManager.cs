@@ -194,6 +194,12 @@ public class MessageManager : ClientMessageManagerBase<PXWGame, PXWPlayer, PXWSt
 
     public void RequestSurrenderAction(Guid surrenderingPlayer, Guid gameId)
     {
+        // An online game (also one only in the running games list) ends on the server.
+        GameData<PXWGame, PXWPlayer, PXWStatistics> data;
+        if (!GameHolderBase<PXWGame, PXWPlayer, PXWStatistics>._.Games.TryGetValue(gameId, out data) || !data.IsLocal)
+        {
+            GameHub.Surrender(new GuidSignal(gameId));
+        }
         DisplaySurrender(surrenderingPlayer, gameId);
     }
 
@@ -265,6 +271,7 @@ public class MessageManager : ClientMessageManagerBase<PXWGame, PXWPlayer, PXWSt
     protected override void RegisterListeners()
     {
         (LPManager._).AddListener(typeof(garvoVo.BaseLogic.garvoVoMessaging.NotifyChatMessage), ReceiveChat);
+        (LPManager._).AddListener(typeof(garvoVo.BaseLogic.garvoVoMessaging.NotifyGameEnded), ReceiveGameEnded);
         (LPManager._).AddListener(typeof(RequestBuyPieceMessage), (obj, feedArgs) =>
         {
             var data = (RequestBuyPieceMessage) feedArgs.Message;
@@ -343,6 +350,26 @@ public class MessageManager : ClientMessageManagerBase<PXWGame, PXWPlayer, PXWSt
         if (data.GameId != GameHolderBase<PXWGame, PXWPlayer, PXWStatistics>._.CurrentGameGuid) return;
         var game = GameHolderBase<PXWGame, PXWPlayer, PXWStatistics>._.GetCurrentGameData().Data;
         GameChatManager._.AddChat(data.Message, data.Sender == game.PlayerTwoID ? 1 : 0, game.Players[data.Sender].Name, true);
+    }
+
+    /// <summary>
+    /// The end of an online game as the server tells it: the game on screen ends as it did there,
+    /// unless it has already ended here, and then shows the rating changes; a game in the
+    /// background has its entry updated.
+    /// </summary>
+    private void ReceiveGameEnded(object obj, Assets._GarvoVoLibs.Net.Base.LPFeedEventArgs feedArgs)
+    {
+        var data = (garvoVo.BaseLogic.garvoVoMessaging.NotifyGameEnded) feedArgs.Message;
+        if (data.GameId != GameHolderBase<PXWGame, PXWPlayer, PXWStatistics>._.CurrentGameGuid)
+        {
+            if (GameHolderBase<PXWGame, PXWPlayer, PXWStatistics>._.Games.ContainsKey(data.GameId)) MenuScreenManagerBase<PXWGame, PXWPlayer, PXWStatistics>._.UpdateGame(data.GameId);
+            return;
+        }
+        var game = GameHolderBase<PXWGame, PXWPlayer, PXWStatistics>._.GetCurrentGameData().Data;
+        if (!game.MetaGameInfos.GameEnded && data.Surrender) DisplaySurrender(game.Players.Keys.First(id => id != data.WinnerId), data.GameId);
+        else if (!game.MetaGameInfos.GameEnded && !data.RegularWin) GameLogicController.EndGameBecauseOfDueTime(game, data.WinnerId, this);
+        // After the move still waiting to be shown, whose end would clear the ratings.
+        TryInteraction(new DisplayEndOfGameRankingCommand(data.Ranks, data.GameId));
     }
 
     public void DisplayStartTutorial()

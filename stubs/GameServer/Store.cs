@@ -2,9 +2,11 @@
 // games, chats, notifications, archived games).
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using garvoVo.BaseLogic.BaseModel;
 using garvoVo.BaseLogic.garvoVoMessaging;
 using garvoVo.BaseLogic.garvoVoMessaging.Signals.Chat;
+using garvoVo.BaseLogic.Mechanics.ELO_Rating;
 using garvoVo.Logic.PXW.Controller;
 using garvoVo.Logic.PXW.Model;
 
@@ -39,6 +41,42 @@ namespace PXW.GameServer
                 }
             }
             return game.Id;
+        }
+
+        // A user's statistics; a new user starts at a rating of 1000.
+        public static PXWStatistics Statistics(Guid user)
+        {
+            PXWStatistics statistics;
+            if (!Users.TryGetValue(user, out statistics))
+            {
+                Users[user] = statistics = new PXWStatistics { CurrentELOScore = 1000, HighestELOScore = 1000 };
+            }
+            return statistics;
+        }
+
+        /// <summary>
+        /// Adds an ended game to both players' statistics, with their new ratings (Elo, K = 32).
+        /// </summary>
+        public static List<ELOMatchResult> End(PXWGame game)
+        {
+            var winner = game.MetaGameInfos.WinnerId;
+            var loser = game.Players.Keys.First(id => id != winner);
+            var expected = 1 / (1 + Math.Pow(10, (Statistics(loser).CurrentELOScore - Statistics(winner).CurrentELOScore) / 400.0));
+            var change = (int)Math.Round(32 * (1 - expected));
+            var ranks = new List<ELOMatchResult>();
+            foreach (var player in game.Players.Values)
+            {
+                var old = Statistics(player.Id);
+                var won = player.Id == winner;
+                var rating = old.CurrentELOScore + (won ? change : -change);
+                Users[player.Id] = (PXWStatistics)old.Combine(old, new PXWStatistics
+                {
+                    PlayedMatches = 1, WonMatches = won ? 1 : 0, LostMatches = won ? 0 : 1, HighestELOScore = rating,
+                    HoleScore = player.Stats.HoleScore, PatchScore = player.Stats.PatchScore, BonusScore = player.Stats.BonusScore
+                });
+                ranks.Add(new ELOMatchResult { PlayerId = player.Id, OldRating = old.CurrentELOScore, NewRating = rating });
+            }
+            return ranks;
         }
 
         public static List<ChatMessage> Thread(Guid user)

@@ -10,6 +10,7 @@ using garvoVo.BaseLogic.garvoVoMessaging.Signals;
 using garvoVo.BaseLogic.Mechanics.Achievements;
 using garvoVo.BaseLogic.garvoVoMessaging.Signals.Chat;
 using garvoVo.BaseLogic.garvoVoMessaging.Signals.Games;
+using garvoVo.BaseLogic.garvoVoMessaging.Signals.Statistics;
 using garvoVo.Logic.Base.garvoVoMessaging;
 using garvoVo.Logic.PXW.Controller;
 using garvoVo.Logic.PXW.Messages.Messages;
@@ -42,7 +43,7 @@ namespace PXW.GameServer
                 if (!Store.Users.ContainsKey(id))
                 {
                     id = Guid.NewGuid();
-                    Store.Users[id] = new PXWStatistics();
+                    Store.Statistics(id);
                 }
             }
             Context.Items["user"] = id;
@@ -112,6 +113,39 @@ namespace PXW.GameServer
             }
         }
 
+        public StatisticsReplySignal Statistics(GuidSignal signal)
+        {
+            lock (Store.Lock)
+            {
+                return new StatisticsReplySignal { GameStatistics = Store.Statistics(signal.Guid) };
+            }
+        }
+
+        // Rank<n>: n users have a higher rating.
+        public RankingReplySignal Ranking(GuidSignal signal)
+        {
+            lock (Store.Lock)
+            {
+                var rating = Store.Statistics(signal.Guid).CurrentELOScore;
+                return new RankingReplySignal { RankingInfo = new RankingInfo { MyRankName = "Rank" + Store.Users.Values.Count(user => user.CurrentELOScore > rating) } };
+            }
+        }
+
+        // The player to move ran out of time: the caller, the other player, wins.
+        public Task<GameCommandReplySignal> EndGameBecauseOfDueTime(GuidSignal signal)
+        {
+            return Move(signal.Guid, User, game =>
+            {
+                if (game.CurrentPlayer == User || game.MetaGameInfos.NextTurnDueTime > DateTime.UtcNow) throw new Exception("time is not out");
+                GameLogicController.EndGameBecauseOfDueTime(game, User, new DummyMessageManager());
+            }, null);
+        }
+
+        public Task<GameCommandReplySignal> Surrender(GuidSignal signal)
+        {
+            return Move(signal.Guid, User, game => GameLogicController.Surrender(game, User, new DummyMessageManager()), null);
+        }
+
         // The server keeps no achievements: every user has none.
         public AchievementsReplySignal MyAchievementsForGame(EmptySignal signal)
         {
@@ -153,9 +187,11 @@ namespace PXW.GameServer
             }
         }
 
-        // Runs the caller's move through the rules and pushes it to the other player.
+        // Runs the caller's move through the rules and pushes it (if any) to the other player; an
+        // end is pushed to both.
         private async Task<GameCommandReplySignal> Move(Guid gameId, Guid playerId, Action<PXWGame> move, garvoVoMessageBase message)
         {
+            NotifyGameEnded ended = null;
             lock (Store.Lock)
             {
                 var game = Mine(gameId);
@@ -168,11 +204,24 @@ namespace PXW.GameServer
                 {
                     throw new HubException(e.Message);
                 }
+                if (game.MetaGameInfos.GameEnded)
+                {
+                    var surrender = message == null && game.MetaGameInfos.WinnerId != User;
+                    ended = new NotifyGameEnded { GameId = gameId, MessageID = Guid.NewGuid(), WinnerId = game.MetaGameInfos.WinnerId, Surrender = surrender, RegularWin = message != null, Ranks = Store.End(game) };
+                }
             }
             Guid other = Other(gameId);
-            message.GameId = gameId;
-            message.MessageID = Guid.NewGuid();
-            await Push(other, message);
+            if (message != null)
+            {
+                message.GameId = gameId;
+                message.MessageID = Guid.NewGuid();
+                await Push(other, message);
+            }
+            if (ended != null)
+            {
+                await Push(other, ended);
+                await Push(User, ended);
+            }
             return new GameCommandReplySignal();
         }
 

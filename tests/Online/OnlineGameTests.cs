@@ -4,12 +4,14 @@ using System.Linq;
 using garvoVo.BaseLogic.garvoVoMessaging.Signals;
 using garvoVo.BaseLogic.garvoVoMessaging.Signals.Chat;
 using garvoVo.BaseLogic.garvoVoMessaging.Signals.Games;
+using garvoVo.BaseLogic.garvoVoMessaging;
 using garvoVo.Logic.PXW.Messages.Messages;
 using garvoVo.Logic.PXW.Messages.Signals;
 using UnityEngine;
 using Xunit;
 using static PXW.Tests.Client.ClientScene;
 using static PXW.Tests.Online.OnlineScene;
+using ServerStore = server::PXW.GameServer.Store;
 
 namespace PXW.Tests.Online
 {
@@ -51,7 +53,7 @@ namespace PXW.Tests.Online
             Run("press OpenInvitation");
             UntilOnline(() => Text("AdvanceTarget") != null);
             Assert.Equal(online.GameId, Game.Id);
-            Assert.Equal(server::PXW.GameServer.Store.Games[online.GameId].PiecesLeft, Game.PiecesLeft);
+            Assert.Equal(ServerStore.Games[online.GameId].PiecesLeft, Game.PiecesLeft);
         }
 
         [Fact]
@@ -73,7 +75,7 @@ namespace PXW.Tests.Online
         public void NextGameGoesToTheOtherGameWhereItIsTheUsersTurn()
         {
             using var online = new OnlineScene().WithGame();
-            var second = server::PXW.GameServer.Store.NewGame(online.OtherId, garvoVoIdentityManager.Instance.garvoVoId, 24);
+            var second = ServerStore.NewGame(online.OtherId, garvoVoIdentityManager.Instance.garvoVoId, 24);
             online.Call<GameCommandReplySignal>("AdvanceAndEarn", new AdvanceAndEarnSignal(online.OtherId) { GameId = second });
             online.Open();
             var first = Game.Id;
@@ -100,6 +102,59 @@ namespace PXW.Tests.Online
             UntilOnline(() => Text("ChatText").EndsWith("thanks "));
             Assert.Equal(online.OtherId + ": hello " + P1.Name + ": good luck " + online.OtherId + ": thanks ", Text("ChatText"));
             Assert.True(GameChatManager.Instance.AvailableCharMessageImage.gameObject.activeSelf);
+        }
+    
+        [Fact]
+        public void AGamePlayedToItsEndShowsTheResultKeepsTheStatisticsAndIsArchivedOnLeaving()
+        {
+            using var online = new OnlineScene().WithGame();
+            var game = ServerStore.Games[online.GameId];
+            (game.Players[game.PlayerOneID].TimeIndex, game.Players[online.OtherId].TimeIndex) = (52, 53);
+            ServerStore.NewGame(game.PlayerOneID, online.OtherId, 24);
+            online.Open();
+            Run("drag AdvanceToken AdvanceTarget");
+            UntilOnline(() => Text("Ratings") != null && Text("NextGameName") != null);
+
+            Assert.Equal(("Winner: " + P1.Name, "-156", "-157"), (Text("WinnerName"), Text("PlayerOneScore"), Text("PlayerTwoScore")));
+            Assert.Equal(P1.Name + ": 1000 -> 1016 (+16) " + online.OtherId + ": 1000 -> 984 (-16)", Text("Ratings"));
+            Assert.Equal((1, 1, -162), (ServerStore.Users[P1.Id].WonMatches, ServerStore.Users[online.OtherId].LostMatches, ServerStore.Users[P1.Id].HoleScore));
+            Assert.Contains(typeof(NotifyGameEnded).FullName, online.Pushed.Select(p => p.Item1));
+            Run("press NextGame");
+            UntilOnline(() => ServerStore.Archived.Contains((P1.Id, online.GameId)));
+            Assert.Contains((P1.Id, online.GameId), ServerStore.Archived);
+        }
+
+        [Fact]
+        public void WhenTheOtherPlayerRunsOutOfTimeVictoryIsClaimed()
+        {
+            using var online = new OnlineScene().WithGame();
+            online.GameId = ServerStore.NewGame(online.OtherId, garvoVoIdentityManager.Instance.garvoVoId, 0);
+            Run("press RunningButton");
+            UntilOnline(() => Text("TimeLeft") == "Out of Time");
+            Run("press OpenGame 2");
+            UntilOnline(() => Text("VictoryButton") != null);
+            Assert.Equal("Out of Time", Text("Timer"));
+            Run("press VictoryButton");
+            UntilOnline(() => Text("Result") != null && online.Pushed.Count > 0);
+            Assert.Equal(("Out of Time", "Winner: " + P2.Name), (Text("Result"), Text("WinnerName")));
+            Assert.Equal(P2.Id, ServerStore.Games[online.GameId].MetaGameInfos.WinnerId);
+        }
+
+        [Fact]
+        public void SurrenderEndsTheGameFromTheListAndWhenTheOtherPlayerGivesUp()
+        {
+            using var online = new OnlineScene().WithGame();
+            var second = ServerStore.NewGame(online.OtherId, garvoVoIdentityManager.Instance.garvoVoId, 24);
+            Run("press RunningButton");
+            UntilOnline(() => Text("SurrenderGame") != null);
+            Run("press SurrenderGame 2", "press YesButton");
+            UntilOnline(() => ServerStore.Games[second].MetaGameInfos.GameEnded);
+            Assert.Equal(online.OtherId, ServerStore.Games[second].MetaGameInfos.WinnerId);
+
+            online.Open();
+            online.Call<GameCommandReplySignal>("Surrender", new GuidSignal(online.GameId));
+            UntilOnline(() => Text("Result") != null);
+            Assert.Equal(("Surrender", "Winner: " + P1.Name), (Text("Result"), Text("WinnerName")));
         }
     }
 }

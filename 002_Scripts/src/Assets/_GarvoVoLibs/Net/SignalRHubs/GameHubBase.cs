@@ -17,6 +17,10 @@
 //   ArchiveGame(GuidSignal: game id) -> BoolSignal: the ended game leaves the user's list.
 //   EndGameBecauseOfDueTime(GuidSignal: game id) -> GameCommandReplySignal: ends a game whose
 //       player to move ran out of time; the other player wins.
+//   Surrender(GuidSignal: game id) -> GameCommandReplySignal: the user gives the game up; the
+//       other player wins.
+//   Both, and a move that ends a game, push NotifyGameEnded (the winner, how, the rating changes)
+//       to both players.
 //   EnableIAP(SetGameSettingSignal: Key "iap_selectedskin", Value sku) -> BoolSignal: stores
 //       the user's setting if the product may be used; Done false with an ErrorCode if not.
 //   GetGameSetting(StringSignal: key) -> StringSignal: the user's stored value for the key.
@@ -102,6 +106,11 @@ namespace Assets._GarvoVoLibs.Net.SignalRHubs
         public Promise<ChatThreadSignal> RequestChatThreadForGame(GuidSignal signal)
         {
             return garvoVoSignalRHubRunner.Execute<ChatThreadSignal, GuidSignal>(this, "RequestChatThreadForGame", signal, Guid.NewGuid(), false, false);
+        }
+
+        public Promise<GameCommandReplySignal> Surrender(GuidSignal signal)
+        {
+            return garvoVoSignalRHubRunner.Execute<GameCommandReplySignal, GuidSignal>(this, "Surrender", signal, Guid.NewGuid(), false, false);
         }
 
         public Promise<BoolSignal> SendChatMessageForGame(ChatSignal signal)
