@@ -184,10 +184,17 @@ public class MessageManager : ClientMessageManagerBase<PXWGame, PXWPlayer, PXWSt
     }
 
     /// <summary>
-    /// Drops what is queued and leaves the game screen for the main menu or the running games.
+    /// Drops what is queued and leaves the game screen for the main menu or the running games; an
+    /// ended online game is archived on leaving, as GoToNextGameManager does.
     /// </summary>
     public void RequestBackToMenu(bool toRunningGames = false)
     {
+        var current = GameHolderBase<PXWGame, PXWPlayer, PXWStatistics>._.GetCurrentGameData();
+        if (current != null && !current.IsLocal && current.Data.MetaGameInfos.GameEnded)
+        {
+            GameHub.ArchiveGame(new GuidSignal(current.Data.Id));
+            GameHolderBase<PXWGame, PXWPlayer, PXWStatistics>._.Games.Remove(current.Data.Id);
+        }
         EmptyQueues();
         Assets.Scripts.GameScreen.MainGameScreenManager.Instance.EndGame(toRunningGames);
     }

@@ -81,7 +81,7 @@ namespace PXW.Tests.Online
             var first = Game.Id;
             UntilOnline(() => Text("NextGameName") != null);
             Assert.Equal(online.OtherId.ToString(), Text("NextGameName"));
-            Run("press NextGame");
+            Run("press EndRunningButton");
             UntilOnline(() => Game.Id != first && Text("AdvanceTarget") != null);
             Assert.Equal(new[] { online.GameId, second }.Single(id => id != first), Game.Id);
         }
@@ -110,18 +110,18 @@ namespace PXW.Tests.Online
             using var online = new OnlineScene().WithGame();
             var game = ServerStore.Games[online.GameId];
             (game.Players[game.PlayerOneID].TimeIndex, game.Players[online.OtherId].TimeIndex) = (52, 53);
-            ServerStore.NewGame(game.PlayerOneID, online.OtherId, 24);
             online.Open();
             Run("drag AdvanceToken AdvanceTarget");
-            UntilOnline(() => Text("Ratings") != null && Text("NextGameName") != null);
+            UntilOnline(() => Text("Ratings") != null);
 
             Assert.Equal(("Winner: " + P1.Name, "-156", "-157"), (Text("WinnerName"), Text("PlayerOneScore"), Text("PlayerTwoScore")));
             Assert.Equal(P1.Name + ": 1000 -> 1016 (+16) " + online.OtherId + ": 1000 -> 984 (-16)", Text("Ratings"));
             Assert.Equal((1, 1, -162), (ServerStore.Users[P1.Id].WonMatches, ServerStore.Users[online.OtherId].LostMatches, ServerStore.Users[P1.Id].HoleScore));
             Assert.Contains(typeof(NotifyGameEnded).FullName, online.Pushed.Select(p => p.Item1));
-            Run("press NextGame");
-            UntilOnline(() => ServerStore.Archived.Contains((P1.Id, online.GameId)));
-            Assert.Contains((P1.Id, online.GameId), ServerStore.Archived);
+            var me = P1.Id;
+            Run("press EndRunningButton");
+            UntilOnline(() => ServerStore.Archived.Contains((me, online.GameId)));
+            Assert.Contains((me, online.GameId), ServerStore.Archived);
         }
 
         [Fact]
