@@ -65,7 +65,7 @@ namespace PXW.GameServer
             {
                 return false;
             }
-            Console.WriteLine("game " + Store.NewGame(one, two, hours));
+            Store.NewGame(one, two, hours);
             return true;
         }
     }

@@ -81,7 +81,7 @@ namespace PXW.Tests.Online
             var first = Game.Id;
             UntilOnline(() => Text("NextGameName") != null);
             Assert.Equal(online.OtherId.ToString(), Text("NextGameName"));
-            Run("press EndRunningButton");
+            Run("press NextGame");
             UntilOnline(() => Game.Id != first && Text("AdvanceTarget") != null);
             Assert.Equal(new[] { online.GameId, second }.Single(id => id != first), Game.Id);
         }
