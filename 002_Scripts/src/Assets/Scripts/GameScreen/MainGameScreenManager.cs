@@ -1860,6 +1860,7 @@ namespace Assets.Scripts.GameScreen
                     TutorialScreenManager.Instance.Hide();
                     // Step 20 ends the tutorial without incrementing, so TutorialStep stays at 20.
                     InTutorial = false;
+                    PlayerPrefs.SetInt("Tutorial", 1);
                     break;
 
             }

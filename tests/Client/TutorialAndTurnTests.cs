@@ -1,0 +1,42 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+using static PXW.Tests.Client.ClientScene;
+
+namespace PXW.Tests.Client
+{
+    /// <summary>
+    /// The tutorial, the rest of a human's turn and two humans at one device, typed as a user types them.
+    /// </summary>
+    public class TutorialAndTurnTests
+    {
+        private static void Step(string progress) => Until(() => Text("TutorialProgress") == progress);
+
+        [Fact]
+        public void TheTutorialGoesOnWithEachMoveItAsksForToItsEndAndIsRemembered()
+        {
+            Start();
+            Run("wait 3", "press ContinueButton", "wait 2", "press PlayButton", "press TutorialButton", "wait 8");
+            for (var step = 0; step < 6; step++) Run("press NextButton");
+            Assert.Equal("7/20", Text("TutorialProgress"));
+            Assert.Null(Text("NextButton"));
+
+            Run("drag 5 Board1/4x4", "press TurnRight", "press Place");
+            Step("10/20");
+            Run("press NextButton", "drag TokenP1 Timeline");
+            Step("12/20");
+            UntilLocalTurn();
+            Run("press NextButton", "press NextButton", "drag AdvanceToken AdvanceTarget");
+            Step("16/20");
+            Run("drag 4 Board1/0x0", "press Place");
+            Step("17/20");
+            Run("press NextButton", "press NextButton", "press NextButton", "press NextButton");
+            Assert.Null(Text("TutorialProgress"));
+            Assert.Equal(new[] { 5, 4 }, P1.Board.PieceTuples.Select(t => t.PieceId));
+            Assert.Equal(1, PlayerPrefs.GetInt("Tutorial", 0));
+
+            Run("press TopBackButton", "press YesButton", "wait 5", "press PlayButton");
+            Assert.Equal(0.5f, TutorialMenuManager.Instance.TutorialImage.color.r);
+        }
+    }
+}
