@@ -146,7 +146,8 @@ public static partial class PXWScene
         Set(screen, "PlaceEffect", Prefab(Obj("PlaceEffect", null, typeof(PlaygroundParticlesC))));
 
         // The circle: 34 spots on a ring (the 33 patches and the time marker); its front third is
-        // in view.
+        // in view. Dragging a spot (or a patch sideways) turns it: at its front a spot follows the
+        // pointer (a turn is 2 * pi * 20 units of 54 pixels), and it runs on a little when let go.
         var circle = Obj("Circle", null, typeof(Circleplacer));
         circle.transform.position = new Vector3(0f, 0f, 20f);
         var placer = circle.GetComponent<Circleplacer>();
@@ -155,12 +156,14 @@ public static partial class PXWScene
         placer.radiusX = placer.radiusY = 20f;
         placer.AdditionalRotations = new GameObject[0];
         placer.CounterClockRotations = new GameObject[0];
+        placer.RotationMultiplicator = 1f / 6786f;
+        placer.Dampening = 0.8f;
         var effect = Obj("SpotEffect", null);
         Obj("Effect", effect.transform, typeof(PlaygroundParticlesC));
         Prefab(effect);
         for (int i = 0; i < placer.numPoints; i++)
         {
-            var spot = Add<CircleSpot>("PieceSpot" + i, circle.transform);
+            var spot = Obj("PieceSpot" + i, circle.transform, typeof(CircleSpot), typeof(CircleRotatorDragHandler)).GetComponent<CircleSpot>();
             Set(spot, "pieceSpotEffectPrefab", effect);
             spot.ButtonMarker = Obj("ButtonMarker", spot.transform);
             spot.PriceTagParent = Obj("PriceTagParent", spot.transform).transform;

@@ -38,5 +38,26 @@ namespace PXW.Tests.Client
             Run("press TopBackButton", "press YesButton", "wait 5", "press PlayButton");
             Assert.Equal(0.5f, TutorialMenuManager.Instance.TutorialImage.color.r);
         }
+
+        [Fact]
+        public void TheMapSwitchesBoardsTheTimeTokenAdvancesTheCircleTurnsAndMistakenDropsTakeNothing()
+        {
+            var game = StartGameAgainst("Guest");
+            Run("press HUD2Map");
+            Assert.Equal("Board2", Object.FindObjectOfType<PlayerBoardManager>(false).name);
+            Run("press HUD1Map", "drag TokenP1 Timeline");
+            Assert.Equal((1, 6, game.PlayerTwoID), (P1.TimeIndex, P1.Buttons, game.CurrentPlayer));
+
+            P1.Buttons = 10; // every patch in reach affordable: the first one fails only where it is dropped
+            Until(() => Text("InReach") != null);
+            Run("drag AdvanceToken AdvanceTarget");
+            Until(() => Text("InReach") != null);
+            Run("drag " + game.PiecesLeft[0] + " Board1/8x8");
+            var tags = Screen().Where(l => l.StartsWith("PriceTag ")).ToList();
+            Run("drag " + game.PiecesLeft[3] + " Board1/4x4");
+            Assert.NotEqual(tags, Screen().Where(l => l.StartsWith("PriceTag ")));
+            Assert.Equal((0, -1, "advance to here"), (P1.Board.PieceTuples.Count, game.PieceToPlace, Text("AdvanceTarget")));
+            Assert.Equal(game.PlayerOneID, game.CurrentPlayer);
+        }
     }
 }
