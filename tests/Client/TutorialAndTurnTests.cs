@@ -59,5 +59,31 @@ namespace PXW.Tests.Client
             Assert.Equal((0, -1, "advance to here"), (P1.Board.PieceTuples.Count, game.PieceToPlace, Text("AdvanceTarget")));
             Assert.Equal(game.PlayerOneID, game.CurrentPlayer);
         }
+
+        [Fact]
+        public void TwoHumansAtOneDeviceMoveOnTheirOwnBoardsInTurnToTheEndScreen()
+        {
+            var game = StartGameAgainst("Guest");
+            for (var turns = 0; !game.MetaGameInfos.GameEnded && turns < 300; turns++)
+            {
+                var player = game.Players[game.CurrentPlayer];
+                var board = player == P1 ? 1 : 2;
+                var patch = game.PiecesLeft.Take(3).FirstOrDefault(id => game.AllPieces[id].ButtonCost <= player.Buttons);
+                if (game.PieceToPlace >= 1000)
+                    Run("drag " + game.PieceToPlace + " " + FreeCell(player, board), "press Place");
+                else if (patch > 0 && player.Board.PieceTuples.All(t => t.PieceId >= 1000))
+                    Run("drag " + patch + " Board" + board + "/4x4", "press Place");
+                else
+                    Run("drag AdvanceToken AdvanceTarget");
+                Until(() => game.MetaGameInfos.GameEnded || Text(game.PieceToPlace >= 1000 ? "TurnLeft" : "InReach") != null);
+            }
+            Until(() => Text("WinnerName") != null);
+
+            Assert.All(new[] { P1, P2 }, p => Assert.Single(p.Board.PieceTuples, t => t.PieceId < 1000));
+            Assert.Equal(5, P1.Board.PieceTuples.Concat(P2.Board.PieceTuples).Count(t => t.PieceId >= 1000));
+            Assert.Equal((81 - P1.Board.PieceTuples.Sum(t => game.AllPieces[t.PieceId].ShapeCoordinates.Count)).ToString(), Text("HUD1Empty"));
+            Assert.Equal((81 - P2.Board.PieceTuples.Sum(t => game.AllPieces[t.PieceId].ShapeCoordinates.Count)).ToString(), Text("HUD2Empty"));
+            Assert.Equal("Winner: " + game.Players[game.MetaGameInfos.WinnerId].Name, Text("WinnerName"));
+        }
     }
 }
