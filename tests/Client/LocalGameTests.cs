@@ -83,8 +83,10 @@ namespace PXW.Tests.Client
         public void APatchDraggedFromTheCircleIsTurnedWithTheButtonsBoughtAndPlaced()
         {
             var game = StartGameAgainst("Guest");
-            var patch = game.PiecesLeft.Take(3).First(id => game.AllPieces[id].ButtonCost <= 5);
+            var patch = game.PiecesLeft[0];
             var cost = game.AllPieces[patch].ButtonCost;
+            P1.Buttons = 10; // every patch in reach affordable
+            PuzzleCircleManager.Instance.EnablePurchaseDragging();
 
             Run("drag " + patch + " Board1/4x4", "press TurnRight", "press Flip");
             Assert.Equal("Place", Text("Place"));
@@ -92,7 +94,7 @@ namespace PXW.Tests.Client
             UntilLocalTurn();
 
             Assert.DoesNotContain(patch, game.PiecesLeft);
-            Assert.Equal(5 - cost + (P1.TimeIndex >= 5 ? P1.ButtonIncome : 0), P1.Buttons);
+            Assert.Equal(10 - cost + (P1.TimeIndex >= 5 ? P1.ButtonIncome : 0), P1.Buttons);
             var placed = Assert.Single(P1.Board.PieceTuples);
             Assert.Equal((patch, 1, true), (placed.PieceId, placed.Orientation, placed.Flipped));
             Assert.Equal((81 - game.AllPieces[patch].ShapeCoordinates.Count).ToString(), Text("HUD1Empty"));
