@@ -91,7 +91,11 @@ public static partial class PXWScene
         Set(screen, "Blocker", Btn("Blocker", go.transform, "", Calls(screen, "BlockerClicked")).gameObject);
 
         var replay = Add<ReplayManager>("Replay", go.transform);
+        Btn("ReplayButton", replay.transform, "Replay", replay.ControlsClicked);
         replay.Controls = Obj("ReplayControls", replay.transform);
+        Btn("ReplayPlay", replay.Controls.transform, "Play", replay.PlayClicked);
+        Btn("ReplayPause", replay.Controls.transform, "Pause", replay.Pause);
+        Btn("ReplayStep", replay.Controls.transform, "Step", replay.StepClicked);
 
         var nextGame = Obj("NextGame", go.transform, typeof(zfUGUITweener), typeof(GoToNextGameManager), typeof(Button));
         Set(nextGame.GetComponent<GoToNextGameManager>(), "profilePic", Add<RawImage>("NextGamePicture", nextGame.transform));

@@ -1,5 +1,5 @@
 // Stand-in for the game's server: everything it keeps, in memory (users with their statistics,
-// games, chats, notifications, archived games).
+// games, chats, notifications, archived games, each game's start and moves for its replay).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -7,7 +7,9 @@ using garvoVo.BaseLogic.BaseModel;
 using garvoVo.BaseLogic.garvoVoMessaging;
 using garvoVo.BaseLogic.garvoVoMessaging.Signals.Chat;
 using garvoVo.BaseLogic.Mechanics.ELO_Rating;
+using garvoVo.Logic.Base.garvoVoMessaging;
 using garvoVo.Logic.PXW.Controller;
+using garvoVo.Logic.PXW.MatchMaking;
 using garvoVo.Logic.PXW.Model;
 
 namespace PXW.GameServer
@@ -21,6 +23,9 @@ namespace PXW.GameServer
         public static readonly Dictionary<Guid, List<ChatMessage>> Chats = new Dictionary<Guid, List<ChatMessage>>();
         public static readonly Dictionary<Guid, List<ChatMessage>> Notifications = new Dictionary<Guid, List<ChatMessage>>();
         public static readonly HashSet<(Guid, Guid)> Archived = new HashSet<(Guid, Guid)>();
+        // A game's replay: how it started, and its accepted moves in order.
+        public static readonly Dictionary<Guid, GameReplayData> Replays = new Dictionary<Guid, GameReplayData>();
+        public static readonly Dictionary<Guid, List<garvoVoMessageBase>> Moves = new Dictionary<Guid, List<garvoVoMessageBase>>();
 
         /// <summary>
         /// Creates and starts an online game between two users (hours: the turn time limit) and
@@ -35,6 +40,13 @@ namespace PXW.GameServer
             {
                 Games[game.Id] = game;
                 Chats[game.Id] = new List<ChatMessage>();
+                Replays[game.Id] = new GameReplayData
+                {
+                    GameId = game.Id, Version = game.NetworkGameInfos.Version, PlayerOrder = new List<Guid> { one, two },
+                    PlayerDict = game.Players.ToDictionary(p => p.Key, p => new ReplayPlayerInfo { Name = p.Value.Name, ProfilePic = p.Value.ImageUrl }),
+                    AdditionalGameData = new PXWAdditionalGameData { Pieces = game.PiecesLeft.ToList(), SelectedSkins = new Dictionary<Guid, string>() }
+                };
+                Moves[game.Id] = new List<garvoVoMessageBase>();
                 foreach (var user in new[] { one, two })
                 {
                     Thread(user).Add(new ChatMessage { Notification = new NotifyCustomTwoPlayerGameCreated { GamePrefix = "pxw", GameId = game.Id, MessageID = Guid.NewGuid() } });

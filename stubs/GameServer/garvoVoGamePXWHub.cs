@@ -1,6 +1,6 @@
 // Stand-in for the game's server: the hub the client calls (see GameHubBase.cs in the client for
 // the calls and their signals). Every move runs through the game's rules; an accepted one is
-// pushed to the other player as its Request*Message.
+// pushed to the other player as its Request*Message and kept for the game's replay.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -83,6 +83,15 @@ namespace PXW.GameServer
                 Store.Archived.Add((User, Mine(signal.Guid).Id));
             }
             return new BoolSignal { Done = true };
+        }
+
+        public GameReplayReplySignal GameReplay(GuidSignal signal)
+        {
+            lock (Store.Lock)
+            {
+                var id = Mine(signal.Guid).Id;
+                return new GameReplayReplySignal { Replay = Store.Replays[id], Moves = Store.Moves[id].ToList() };
+            }
         }
 
         public ChatThreadSignal RequestChatThreadForGame(GuidSignal signal)
@@ -215,6 +224,7 @@ namespace PXW.GameServer
             {
                 message.GameId = gameId;
                 message.MessageID = Guid.NewGuid();
+                lock (Store.Lock) Store.Moves[gameId].Add(message);
                 await Push(other, message);
             }
             if (ended != null)

@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using garvoVo.BaseLogic.BaseModel;
+using garvoVo.Logic.Base.garvoVoMessaging;
 
 namespace garvoVo.BaseLogic.garvoVoMessaging.Signals.Games
 {
@@ -33,5 +35,15 @@ namespace garvoVo.BaseLogic.garvoVoMessaging.Signals.Games
     [Serializable]
     public class GameCommandReplySignal
     {
+    }
+
+    /// <summary>
+    /// A game's replay: what sets the game up again and its moves, in the order they were made.
+    /// </summary>
+    [Serializable]
+    public class GameReplayReplySignal
+    {
+        public GameReplayData Replay { get; set; }
+        public List<garvoVoMessageBase> Moves { get; set; }
     }
 }

@@ -8,7 +8,8 @@ using UnityEngine;
 
 /// <summary>
 /// The list of the user's online games: MyGamesAPICall fetches them and Fill lays out one entry per
-/// game (the invitations first) under Content; UpdateGame shows a game's new state in its entry.
+/// game (the invitations first) under Content, an ended game's with its replay button; UpdateGame
+/// shows a game's new state in its entry.
 /// </summary>
 public abstract class OnlinePlayManagerBase<TGame, TPlayer, TStatistics> : zfMonoBehaviourSingleton<OnlinePlayManagerBase<TGame, TPlayer, TStatistics>>
     where TGame : IBaseGameBase
@@ -39,6 +40,7 @@ public abstract class OnlinePlayManagerBase<TGame, TPlayer, TStatistics> : zfMon
         if (entries.TryGetValue(gameid, out entry))
         {
             entry.Init(game, entry.Focus.activeSelf);
+            entry.ReplayButton.gameObject.SetActive(game.MetaGameInfos.GameEnded);
         }
     }
 
@@ -78,6 +80,7 @@ public abstract class OnlinePlayManagerBase<TGame, TPlayer, TStatistics> : zfMon
             var runningGame = entry.GetComponent<RunningGameBase<TGame, TPlayer, TStatistics>>();
             entries[g.Id] = runningGame;
             runningGame.Init(g, g.Id == focusid);
+            runningGame.ReplayButton.gameObject.SetActive(g.MetaGameInfos.GameEnded);
             yield return null;
         }
     }

@@ -1,12 +1,14 @@
 using System;
 using garvoVo.BaseLogic.BaseModel;
+using garvoVo.BaseLogic.garvoVoMessaging.Signals;
 using I2.Loc;
 using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
 /// One entry of the running online games: the subclass fills it from its game (Init); the entry
-/// opens the game, offers to surrender it and keeps the time left for the current turn.
+/// opens the game, offers to surrender it (an ended one: its replay) and keeps the time left for
+/// the current turn.
 /// </summary>
 public abstract class RunningGameBase<TGame, TPlayer, TStatistics> : MonoBehaviour
     where TGame : IBaseGameBase
@@ -16,6 +18,7 @@ public abstract class RunningGameBase<TGame, TPlayer, TStatistics> : MonoBehavio
     public Button RejectButton;
     public Button SurrenderButton;
     public Button VictoryButton;
+    public Button ReplayButton;
     public GameObject Focus;
     public Text Gametype;
     public Text OppenentName;
@@ -37,6 +40,7 @@ public abstract class RunningGameBase<TGame, TPlayer, TStatistics> : MonoBehavio
     {
         OpenButton.onClick.AddListener(OpenClicked);
         SurrenderButton.onClick.AddListener(SurrenderClicked);
+        ReplayButton.onClick.AddListener(ReplayClicked);
     }
 
     void Update()
@@ -72,6 +76,22 @@ public abstract class RunningGameBase<TGame, TPlayer, TStatistics> : MonoBehavio
     public void OpenClicked()
     {
         MessageManager.Instance.RequestChangeGame(game.Id);
+    }
+
+    /// <summary>
+    /// Shows the game again from its start: its recorded moves are handed to the listeners as
+    /// they arrived during the game, and the replay's controls advance them.
+    /// </summary>
+    public void ReplayClicked()
+    {
+        MessageManager.GameHub.GameReplay(new GuidSignal(game.Id)).Done(reply =>
+        {
+            MessageManager.Instance.DisplayReplayGame(reply.Replay);
+            foreach (var move in reply.Moves)
+            {
+                LPManager.Instance.Dispatch(move, false);
+            }
+        });
     }
 
     public void SurrenderClicked()

@@ -11,19 +11,22 @@ namespace _GarvoVoSharedScripts.MessageManagerNamespace
     /// <summary>
     /// The client's message manager: displays, requests and interactions each wait in a queue
     /// that runs one command at a time and starts the next when the command's promise settles.
-    /// Interactions (moves of remote players) wait until no display is pending.
+    /// Interactions (moves of remote players) wait until no display is pending; in a replay, each
+    /// also waits for InteractionAdvanceReplay.
     /// </summary>
     public abstract class ClientMessageManagerBase<TGame, TPlayer, TStatistics, TMessageManager> : zfMonoBehaviourSingleton<TMessageManager>
         where TMessageManager : ClientMessageManagerBase<TGame, TPlayer, TStatistics, TMessageManager>
+        where TGame : IBaseGameBase
     {
         private readonly CommandQueue displays = new CommandQueue();
         private readonly CommandQueue requests = new CommandQueue();
         private readonly CommandQueue interactions = new CommandQueue();
+        private bool replayStep;
 
         protected override void Awake()
         {
             base.Awake();
-            interactions.CanRun = () => displays.Idle;
+            interactions.CanRun = () => displays.Idle && (!InReplay() || TakeReplayStep());
             displays.Drained = interactions.Run;
             SetSpecificGameReferences();
             RegisterListeners();
@@ -60,6 +63,7 @@ namespace _GarvoVoSharedScripts.MessageManagerNamespace
             displays.Clear();
             requests.Clear();
             interactions.Clear();
+            replayStep = false;
         }
 
         public virtual void DisplayEndGameBecauseOfDueTime(int winnerid, Guid gameid, bool priority)
@@ -75,9 +79,26 @@ namespace _GarvoVoSharedScripts.MessageManagerNamespace
             UnityEngine.SceneManagement.SceneManager.LoadScene(0);
         }
 
+        /// <summary>
+        /// Lets the replay's next move run, now or once the displays in progress are done.
+        /// </summary>
         public void InteractionAdvanceReplay()
         {
+            replayStep = true;
             interactions.Run();
+        }
+
+        private bool InReplay()
+        {
+            var current = GameHolderBase<TGame, TPlayer, TStatistics>.Instance.GetCurrentGameData();
+            return current != null && current.Data.MetaGameInfos.GameType == GameType.Replay;
+        }
+
+        private bool TakeReplayStep()
+        {
+            var step = replayStep;
+            replayStep = false;
+            return step;
         }
 
         public void AddLocalGameForDebugging(IBaseGameBase game)

@@ -15,6 +15,8 @@
 //       ones not yet archived, the user id and the server time (UTC).
 //   Game(GameSignal) -> GameReplySignal<TGame>: one game by id.
 //   ArchiveGame(GuidSignal: game id) -> BoolSignal: the ended game leaves the user's list.
+//   GameReplay(GuidSignal: game id) -> GameReplayReplySignal: the game's GameReplayData and its
+//       accepted moves in order, each as the Request*Message pushed for it.  (RunningGameBase)
 //   EndGameBecauseOfDueTime(GuidSignal: game id) -> GameCommandReplySignal: ends a game whose
 //       player to move ran out of time; the other player wins.
 //   Surrender(GuidSignal: game id) -> GameCommandReplySignal: the user gives the game up; the
@@ -86,6 +88,11 @@ namespace Assets._GarvoVoLibs.Net.SignalRHubs
         public Promise<TGameReply> Game(GameSignal signal)
         {
             return garvoVoSignalRHubRunner.Execute<TGameReply, GameSignal>(this, "Game", signal, Guid.NewGuid(), false, false);
+        }
+
+        public Promise<GameReplayReplySignal> GameReplay(GuidSignal signal)
+        {
+            return garvoVoSignalRHubRunner.Execute<GameReplayReplySignal, GuidSignal>(this, "GameReplay", signal, Guid.NewGuid(), false, false);
         }
 
         public Promise<StringSignal> GetGameSetting(StringSignal signal)
