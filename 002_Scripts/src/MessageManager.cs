@@ -185,8 +185,7 @@ public class MessageManager : ClientMessageManagerBase<PXWGame, PXWPlayer, PXWSt
 
     /// <summary>
     /// Drops what is queued and leaves the game screen for the main menu or the running games; an
-    /// ended online game is archived on leaving, as GoToNextGameManager does, and a replay is
-    /// dropped, so that the game opens again as the server holds it.
+    /// ended online game is archived on leaving, as GoToNextGameManager does.
     /// </summary>
     public void RequestBackToMenu(bool toRunningGames = false)
     {
@@ -196,7 +195,6 @@ public class MessageManager : ClientMessageManagerBase<PXWGame, PXWPlayer, PXWSt
             GameHub.ArchiveGame(new GuidSignal(current.Data.Id));
             GameHolderBase<PXWGame, PXWPlayer, PXWStatistics>._.Games.Remove(current.Data.Id);
         }
-        if (current != null && current.Data.MetaGameInfos.GameType == GameType.Replay) GameHolderBase<PXWGame, PXWPlayer, PXWStatistics>._.Games.Remove(current.Data.Id);
         EmptyQueues();
         Assets.Scripts.GameScreen.MainGameScreenManager.Instance.EndGame(toRunningGames);
     }

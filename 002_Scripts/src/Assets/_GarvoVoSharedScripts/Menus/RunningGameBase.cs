@@ -79,16 +79,19 @@ public abstract class RunningGameBase<TGame, TPlayer, TStatistics> : MonoBehavio
     }
 
     /// <summary>
-    /// Shows the game again from its start: its recorded moves are handed to the listeners as
-    /// they arrived during the game, and the replay's controls advance them.
+    /// Shows the game again from its start, as a game of its own beside the online one: its
+    /// recorded moves are handed to the listeners as they arrived during the game, and the
+    /// replay's controls advance them.
     /// </summary>
     public void ReplayClicked()
     {
         MessageManager.GameHub.GameReplay(new GuidSignal(game.Id)).Done(reply =>
         {
+            reply.Replay.GameId = Guid.NewGuid();
             MessageManager.Instance.DisplayReplayGame(reply.Replay);
             foreach (var move in reply.Moves)
             {
+                move.GameId = reply.Replay.GameId;
                 LPManager.Instance.Dispatch(move, false);
             }
         });
