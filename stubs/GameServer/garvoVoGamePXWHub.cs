@@ -117,7 +117,7 @@ namespace PXW.GameServer
         {
             lock (Store.Lock)
             {
-                return new StatisticsReplySignal { GameStatistics = Store.Statistics(signal.Guid) };
+                return new StatisticsReplySignal { GameStatistics = Known(signal.Guid) };
             }
         }
 
@@ -126,9 +126,17 @@ namespace PXW.GameServer
         {
             lock (Store.Lock)
             {
-                var rating = Store.Statistics(signal.Guid).CurrentELOScore;
+                var rating = Known(signal.Guid).CurrentELOScore;
                 return new RankingReplySignal { RankingInfo = new RankingInfo { MyRankName = "Rank" + Store.Users.Values.Count(user => user.CurrentELOScore > rating) } };
             }
+        }
+
+        // The statistics of a user who has signed in (or played); an unknown id is refused.
+        private static PXWStatistics Known(Guid user)
+        {
+            PXWStatistics statistics;
+            if (!Store.Users.TryGetValue(user, out statistics)) throw new HubException("no user " + user);
+            return statistics;
         }
 
         // The player to move ran out of time: the caller, the other player, wins.
