@@ -106,7 +106,20 @@ public static partial class PXWScene
         {
             Set(profile, field, Label("Profile" + field, profile.Statistics.transform));
         }
-        Set(profile, "RankImages", new Image[0]);
+        // Rank0 to Rank9, the one of the player's rank shown.
+        var ranks = new Image[10];
+        for (int i = 0; i < ranks.Length; i++)
+        {
+            ranks[i] = Img("Rank" + i, profile.Statistics.transform, "rank " + i);
+            ranks[i].gameObject.SetActive(false);
+        }
+        Set(profile, "RankImages", ranks);
+        profile.FriendButton = Btn("FriendButton", profile.transform, "Add friend", profile.FriendClicked).gameObject;
+        profile.AcceptRejectFriend = Obj("AcceptRejectFriend", profile.transform);
+        Btn("AcceptFriendButton", profile.AcceptRejectFriend.transform, "Accept", profile.FriendClicked);
+        Btn("RejectFriendButton", profile.AcceptRejectFriend.transform, "Reject", profile.RejectFriendClicked);
+        profile.FriendButton.SetActive(false);
+        profile.AcceptRejectFriend.SetActive(false);
 
         // The coin flying between the HUDs and the piggy bank.
         var mover = Add<ButtonMover>("ButtonMover", go.transform);

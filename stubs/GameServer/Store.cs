@@ -1,5 +1,5 @@
 // Stand-in for the game's server: everything it keeps, in memory (users with their statistics,
-// games, chats, notifications, archived games).
+// games, chats, notifications, archived games, friendships).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -21,6 +21,8 @@ namespace PXW.GameServer
         public static readonly Dictionary<Guid, List<ChatMessage>> Chats = new Dictionary<Guid, List<ChatMessage>>();
         public static readonly Dictionary<Guid, List<ChatMessage>> Notifications = new Dictionary<Guid, List<ChatMessage>>();
         public static readonly HashSet<(Guid, Guid)> Archived = new HashSet<(Guid, Guid)>();
+        // (user, other): the user asked the other for friendship or accepted; both ways: friends.
+        public static readonly HashSet<(Guid, Guid)> Friends = new HashSet<(Guid, Guid)>();
 
         /// <summary>
         /// Creates and starts an online game between two users (hours: the turn time limit) and

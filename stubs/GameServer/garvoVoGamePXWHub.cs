@@ -8,6 +8,7 @@ using System.Threading.Tasks;
 using garvoVo.BaseLogic.garvoVoMessaging;
 using garvoVo.BaseLogic.garvoVoMessaging.Signals;
 using garvoVo.BaseLogic.Mechanics.Achievements;
+using garvoVo.BaseLogic.Profile;
 using garvoVo.BaseLogic.garvoVoMessaging.Signals.Chat;
 using garvoVo.BaseLogic.garvoVoMessaging.Signals.Games;
 using garvoVo.BaseLogic.garvoVoMessaging.Signals.Statistics;
@@ -137,6 +138,38 @@ namespace PXW.GameServer
             PXWStatistics statistics;
             if (!Store.Users.TryGetValue(user, out statistics)) throw new HubException("no user " + user);
             return statistics;
+        }
+
+        // The user's friends and those who asked the user or were asked: AcceptedSelf when the
+        // user asked or accepted.
+        public Dictionary<Guid, FriendInfo> Friends(GuidSignal signal)
+        {
+            lock (Store.Lock)
+            {
+                return Store.Friends.Where(pair => pair.Item1 == signal.Guid || pair.Item2 == signal.Guid)
+                    .Select(pair => pair.Item1 == signal.Guid ? pair.Item2 : pair.Item1).Distinct()
+                    .ToDictionary(other => other, other => new FriendInfo { AcceptedSelf = Store.Friends.Contains((signal.Guid, other)) });
+            }
+        }
+
+        // The user asks another for friendship, or accepts the other's request.
+        public BoolSignal AddFriend(GuidSignal signal)
+        {
+            lock (Store.Lock)
+            {
+                Store.Friends.Add((User, signal.Guid));
+            }
+            return new BoolSignal { Done = true };
+        }
+
+        // The user turns down the other's request.
+        public BoolSignal RejectFriend(GuidSignal signal)
+        {
+            lock (Store.Lock)
+            {
+                Store.Friends.Remove((signal.Guid, User));
+            }
+            return new BoolSignal { Done = true };
         }
 
         // The player to move ran out of time: the caller, the other player, wins.

@@ -4,13 +4,15 @@ using UnityEngine.UI;
 
 /// <summary>
 /// The small profile of a player in a game: name and picture, and for a human player of an online
-/// game the statistics and rank, which the subclass fetches.
+/// game the statistics and rank, which the subclass fetches, and the friend buttons.
 /// </summary>
 public abstract class SmallProfileManager : zfMonoBehaviourSingleton<SmallProfileManager>
 {
     public Text NameText;
     public RawImage Picture;
     public GameObject Statistics;
+    public GameObject FriendButton;
+    public GameObject AcceptRejectFriend;
 
     [SerializeField]
     protected Text ELOText;
@@ -43,12 +45,30 @@ public abstract class SmallProfileManager : zfMonoBehaviourSingleton<SmallProfil
             image.gameObject.SetActive(false);
         }
         Statistics.SetActive(!isAI && !offline);
+        FriendButton.SetActive(showFriendButton);
+        AcceptRejectFriend.SetActive(showAcceptRejectFriend);
         if (isAI || offline)
         {
             return;
         }
         GetStatistics();
         GetRank();
+    }
+
+    /// <summary>
+    /// The friend button and the accept button: asks the player for friendship, or accepts.
+    /// </summary>
+    public void FriendClicked()
+    {
+        FriendButton.SetActive(false);
+        AcceptRejectFriend.SetActive(false);
+        ProfileRepo.Instance.AddFriend(ID);
+    }
+
+    public void RejectFriendClicked()
+    {
+        AcceptRejectFriend.SetActive(false);
+        ProfileRepo.Instance.RejectFriend(ID);
     }
 
     public void CloseClicked()

@@ -21,4 +21,20 @@ public class ProfileRepo : zfMonoBehaviourSingleton<ProfileRepo>
             .Fail(() => friends.Resolve(new Dictionary<Guid, FriendInfo>()));
         return friends.Promise();
     }
+
+    /// <summary>
+    /// Asks the user for friendship, or accepts the user's request.
+    /// </summary>
+    public Promise<BoolSignal> AddFriend(Guid userId)
+    {
+        return garvoVoSignalRHubRunner.Execute<BoolSignal, GuidSignal>(SRManager.Instance.GameHub, "AddFriend", new GuidSignal(userId), Guid.NewGuid(), false, false);
+    }
+
+    /// <summary>
+    /// Turns down the user's request for friendship.
+    /// </summary>
+    public Promise<BoolSignal> RejectFriend(Guid userId)
+    {
+        return garvoVoSignalRHubRunner.Execute<BoolSignal, GuidSignal>(SRManager.Instance.GameHub, "RejectFriend", new GuidSignal(userId), Guid.NewGuid(), false, false);
+    }
 }

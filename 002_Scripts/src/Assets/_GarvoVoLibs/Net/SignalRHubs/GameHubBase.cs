@@ -34,7 +34,10 @@
 //                                                                 (Net.Social)
 //   MyAchievementsForGame(EmptySignal) -> AchievementsReplySignal: the user's achievements by
 //       game prefix and name.                                     (Net.Achievements)
-//   Friends(GuidSignal: user id) -> Dictionary<Guid, FriendInfo>: the user's friends.
+//   Friends(GuidSignal: user id) -> Dictionary<Guid, FriendInfo>: the user's friends, and the
+//       users the user asked or was asked by (AcceptedSelf: the user asked or accepted).
+//   AddFriend(GuidSignal: user id) -> BoolSignal: asks that user for friendship, or accepts.
+//   RejectFriend(GuidSignal: user id) -> BoolSignal: turns down that user's request.
 //                                                                 (ProfileRepo)
 //   The game's own hub (garvoVoGamePXWHub) adds the moves, each answered with a
 //   GameCommandReplySignal: BuyPiece(BuyPieceSignal), PlacePiece(PlacePieceSignal),
