@@ -1,5 +1,6 @@
 // Stand-in for the game's server: everything it keeps, in memory (users with their statistics,
-// games, chats, notifications, archived games, each game's start and moves for its replay).
+// games, chats, notifications, archived games, friendships, each game's start and moves for
+// its replay).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -26,6 +27,8 @@ namespace PXW.GameServer
         // A game's replay: how it started, and its accepted moves in order.
         public static readonly Dictionary<Guid, GameReplayData> Replays = new Dictionary<Guid, GameReplayData>();
         public static readonly Dictionary<Guid, List<garvoVoMessageBase>> Moves = new Dictionary<Guid, List<garvoVoMessageBase>>();
+        // (user, other): the user asked the other for friendship or accepted; both ways: friends.
+        public static readonly HashSet<(Guid, Guid)> Friends = new HashSet<(Guid, Guid)>();
 
         /// <summary>
         /// Creates and starts an online game between two users (hours: the turn time limit) and

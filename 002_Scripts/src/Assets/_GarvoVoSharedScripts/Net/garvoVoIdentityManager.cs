@@ -17,6 +17,9 @@ public class garvoVoIdentityManager : zfMonoBehaviourSingleton<garvoVoIdentityMa
 
     public string GamePrefix { get; private set; }
 
+    // The sign-in under way, which a second caller shares rather than registering again.
+    private Promise signingIn;
+
     public Guid garvoVoId
     {
         get
@@ -37,13 +40,20 @@ public class garvoVoIdentityManager : zfMonoBehaviourSingleton<garvoVoIdentityMa
     /// </summary>
     public Promise RegisterOrLogin()
     {
+        if (signingIn != null)
+        {
+            return signingIn;
+        }
         var signedIn = new Deferred();
+        signingIn = signedIn.Promise();
         garvoVoSignalRHubRunner.Execute<GuidSignal, GuidSignal>(SRManager.Instance.GameHub, "RegisterOrLogin", new GuidSignal(garvoVoId), Guid.NewGuid(), false, false)
             .Done(reply =>
             {
                 PlayerPrefs.SetString("garvoVoId", reply.Guid.ToString());
+                signingIn = null;
                 signedIn.Resolve();
-            });
+            })
+            .Fail(error => signingIn = null);
         return signedIn.Promise();
     }
 }
