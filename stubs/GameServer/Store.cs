@@ -1,5 +1,5 @@
 // Stand-in for the game's server: everything it keeps, in memory (users with their statistics,
-// games, chats, notifications, archived games).
+// games, chats, notifications, archived games, game settings).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -7,7 +7,9 @@ using garvoVo.BaseLogic.BaseModel;
 using garvoVo.BaseLogic.garvoVoMessaging;
 using garvoVo.BaseLogic.garvoVoMessaging.Signals.Chat;
 using garvoVo.BaseLogic.Mechanics.ELO_Rating;
+using garvoVo.Logic.PXW;
 using garvoVo.Logic.PXW.Controller;
+using garvoVo.Logic.PXW.MatchMaking;
 using garvoVo.Logic.PXW.Model;
 
 namespace PXW.GameServer
@@ -21,10 +23,12 @@ namespace PXW.GameServer
         public static readonly Dictionary<Guid, List<ChatMessage>> Chats = new Dictionary<Guid, List<ChatMessage>>();
         public static readonly Dictionary<Guid, List<ChatMessage>> Notifications = new Dictionary<Guid, List<ChatMessage>>();
         public static readonly HashSet<(Guid, Guid)> Archived = new HashSet<(Guid, Guid)>();
+        // Each user's game settings by (user, key): the selected skin.
+        public static readonly Dictionary<(Guid, string), string> Settings = new Dictionary<(Guid, string), string>();
 
         /// <summary>
-        /// Creates and starts an online game between two users (hours: the turn time limit) and
-        /// tells both through their notification threads.
+        /// Creates and starts an online game between two users (hours: the turn time limit), with
+        /// each one's selected skin, and tells both through their notification threads.
         /// </summary>
         public static Guid NewGame(Guid one, Guid two, double hours)
         {
@@ -35,6 +39,10 @@ namespace PXW.GameServer
             {
                 Games[game.Id] = game;
                 Chats[game.Id] = new List<ChatMessage>();
+                game.NetworkGameInfos.AdditionalGameData = new PXWAdditionalGameData
+                {
+                    SelectedSkins = new Dictionary<Guid, string> { { one, Setting(one, garvoVoPXWConstants.SelectedSkin) }, { two, Setting(two, garvoVoPXWConstants.SelectedSkin) } }
+                };
                 foreach (var user in new[] { one, two })
                 {
                     Thread(user).Add(new ChatMessage { Notification = new NotifyCustomTwoPlayerGameCreated { GamePrefix = "pxw", GameId = game.Id, MessageID = Guid.NewGuid() } });
@@ -77,6 +85,13 @@ namespace PXW.GameServer
                 ranks.Add(new ELOMatchResult { PlayerId = player.Id, OldRating = old.CurrentELOScore, NewRating = rating });
             }
             return ranks;
+        }
+
+        // A user's stored setting; unset, the selected skin is the free default one.
+        public static string Setting(Guid user, string key)
+        {
+            string value;
+            return Settings.TryGetValue((user, key), out value) ? value : garvoVoPXWConstants.DefaultSkin;
         }
 
         public static List<ChatMessage> Thread(Guid user)

@@ -1,6 +1,7 @@
 // Stand-in for the game's server: the hub the client calls (see GameHubBase.cs in the client for
 // the calls and their signals). Every move runs through the game's rules; an accepted one is
-// pushed to the other player as its Request*Message.
+// pushed to the other player as its Request*Message. A product is used only if it is the free
+// default skin or the platform store (stubs/Store) holds its receipt.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -10,8 +11,10 @@ using garvoVo.BaseLogic.garvoVoMessaging.Signals;
 using garvoVo.BaseLogic.Mechanics.Achievements;
 using garvoVo.BaseLogic.garvoVoMessaging.Signals.Chat;
 using garvoVo.BaseLogic.garvoVoMessaging.Signals.Games;
+using garvoVo.BaseLogic.garvoVoMessaging.Signals.IAP;
 using garvoVo.BaseLogic.garvoVoMessaging.Signals.Statistics;
 using garvoVo.Logic.Base.garvoVoMessaging;
+using garvoVo.Logic.PXW;
 using garvoVo.Logic.PXW.Controller;
 using garvoVo.Logic.PXW.Messages.Messages;
 using garvoVo.Logic.PXW.Messages.Signals;
@@ -150,6 +153,28 @@ namespace PXW.GameServer
         public AchievementsReplySignal MyAchievementsForGame(EmptySignal signal)
         {
             return new AchievementsReplySignal { AchievementInfo = new AchievementInfo { TriggeredAchievements = new Dictionary<string, Dictionary<string, AchievementTuple>>() } };
+        }
+
+        // The client names only the sku: whether it is bought is asked of the store.
+        public BoolSignal EnableIAP(SetGameSettingSignal signal)
+        {
+            if (signal.Value != garvoVoPXWConstants.DefaultSkin && !global::Store.PlatformStore.HasReceipt(signal.Value))
+            {
+                return new BoolSignal { ErrorCode = "Not bought: " + signal.Value };
+            }
+            lock (Store.Lock)
+            {
+                Store.Settings[(User, signal.Key)] = signal.Value;
+            }
+            return new BoolSignal { Done = true };
+        }
+
+        public StringSignal GetGameSetting(StringSignal signal)
+        {
+            lock (Store.Lock)
+            {
+                return new StringSignal(Store.Setting(User, signal.String));
+            }
         }
 
         public Task<GameCommandReplySignal> BuyPiece(BuyPieceSignal signal)

@@ -1,6 +1,6 @@
 // Stand-in for the platform's in-app purchase store (namespace Store), which the maker's IAPStore
-// asks. It lists the products it is given, by sku, and answers every one of them unpaid (no
-// receipt). Only MarkBoughtForTest, which tests call, can mark a sku bought.
+// and the game server ask. It lists the products it is given, by sku, and answers every one of
+// them unpaid (no receipt). Only MarkBoughtForTest, which tests call, can mark a sku bought.
 using System.Collections.Generic;
 using System.Linq;
 

@@ -1,4 +1,6 @@
+using System.Linq;
 using garvoVo.Logic.PXW.Controller;
+using garvoVo.Logic.PXW.MatchMaking;
 using garvoVo.Logic.PXW.Model;
 using Assets.Scripts.GameScreen;
 
@@ -10,6 +12,13 @@ namespace Assets.Scripts.Commands.Displays
 
         protected override void AdditonalSetup()
         {
+			// An online game shows this account's skin and the other player's, as a game started
+			// with additional data does.
+			if (!GameHolder.Instance.GetCurrentGameData().IsLocal)
+			{
+				var skins = ((PXWAdditionalGameData)game.NetworkGameInfos.AdditionalGameData).SelectedSkins;
+				((PXWDLCManager)PXWDLCManager.Instance).SetSkins(skins[AccountInformationHolder.Instance.Id], skins.First(pair => pair.Key != AccountInformationHolder.Instance.Id).Value, true);
+			}
         }
 
         protected override void DisplayReloadedGame()

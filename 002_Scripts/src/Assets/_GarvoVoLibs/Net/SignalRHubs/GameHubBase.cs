@@ -23,7 +23,8 @@
 //       to both players.
 //   EnableIAP(SetGameSettingSignal: Key "iap_selectedskin", Value sku) -> BoolSignal: stores
 //       the user's setting if the product may be used; Done false with an ErrorCode if not.
-//   GetGameSetting(StringSignal: key) -> StringSignal: the user's stored value for the key.
+//   GetGameSetting(StringSignal: key) -> StringSignal: the user's stored value for the key (the
+//       default skin's sku until one is stored).
 //   Ranking(GuidSignal: user id) -> RankingReplySignal: RankingInfo.MyRankName is "Rank<n>".
 //   Statistics(GuidSignal: user id) -> StatisticsReplySignal: the user's IGameStatistics.
 //   RequestChatThreadForGame(GuidSignal: game id) -> ChatThreadSignal: the game's chat.
