@@ -1,5 +1,5 @@
 // Stand-in for the game's server: everything it keeps, in memory (users with their statistics,
-// games, chats, notifications, archived games, game settings).
+// games, chats, notifications, archived games, game settings, achievements).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -25,6 +25,8 @@ namespace PXW.GameServer
         public static readonly HashSet<(Guid, Guid)> Archived = new HashSet<(Guid, Guid)>();
         // Each user's game settings by (user, key): the selected skin.
         public static readonly Dictionary<(Guid, string), string> Settings = new Dictionary<(Guid, string), string>();
+        // The achievements the rules unlocked: (game, user, name).
+        public static readonly HashSet<(Guid, Guid, string)> Unlocks = new HashSet<(Guid, Guid, string)>();
 
         /// <summary>
         /// Creates and starts an online game between two users (hours: the turn time limit), with

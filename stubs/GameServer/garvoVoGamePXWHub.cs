@@ -149,10 +149,15 @@ namespace PXW.GameServer
             return Move(signal.Guid, User, game => GameLogicController.Surrender(game, User, new DummyMessageManager()), null);
         }
 
-        // The server keeps no achievements: every user has none.
+        // The achievements the rules unlocked for the user in games that have ended.
         public AchievementsReplySignal MyAchievementsForGame(EmptySignal signal)
         {
-            return new AchievementsReplySignal { AchievementInfo = new AchievementInfo { TriggeredAchievements = new Dictionary<string, Dictionary<string, AchievementTuple>>() } };
+            lock (Store.Lock)
+            {
+                var mine = Store.Unlocks.Where(unlock => unlock.Item2 == User && Store.Games[unlock.Item1].MetaGameInfos.GameEnded).Select(unlock => unlock.Item3).Distinct();
+                var pxw = mine.ToDictionary(name => name, name => new AchievementTuple { Unlocked = true });
+                return new AchievementsReplySignal { AchievementInfo = new AchievementInfo { TriggeredAchievements = new Dictionary<string, Dictionary<string, AchievementTuple>> { { garvoVoPXWConstants.Prefix, pxw } } } };
+            }
         }
 
         // The client names only the sku: whether it is bought is asked of the store.
@@ -185,13 +190,13 @@ namespace PXW.GameServer
 
         public Task<GameCommandReplySignal> PlacePiece(PlacePieceSignal signal)
         {
-            return Move(signal.GameId, signal.PlayerId, game => GameLogicController.PlacePiece(game, signal.PlayerId, signal.PieceId, signal.Orientation, signal.Flipped, signal.Coordinate, new DummyMessageManager(), new DummyAchievementManager()),
+            return Move(signal.GameId, signal.PlayerId, game => GameLogicController.PlacePiece(game, signal.PlayerId, signal.PieceId, signal.Orientation, signal.Flipped, signal.Coordinate, new DummyMessageManager(), new AchievementManager(signal.GameId)),
                 new RequestPlacePieceMessage(signal.PlayerId, signal.PieceId, signal.Orientation, signal.Flipped, signal.Coordinate));
         }
 
         public Task<GameCommandReplySignal> AdvanceAndEarn(AdvanceAndEarnSignal signal)
         {
-            return Move(signal.GameId, signal.PlayerId, game => GameLogicController.AdvanceAndEarn(game, signal.PlayerId, new DummyMessageManager(), new DummyAchievementManager()),
+            return Move(signal.GameId, signal.PlayerId, game => GameLogicController.AdvanceAndEarn(game, signal.PlayerId, new DummyMessageManager(), new AchievementManager(signal.GameId)),
                 new RequestAdvanceAndEarnMessage(signal.PlayerId));
         }
 

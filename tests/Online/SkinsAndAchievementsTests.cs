@@ -45,6 +45,26 @@ namespace PXW.Tests.Online
             PlatformStore.SetProducts(new string[0]);
         }
 
+        [Fact]
+        public void AnAchievementOfAnOnlineGameShowsAtItsEndAndTheServerKeepsItForThePageAfterARestart()
+        {
+            using var online = new OnlineScene().WithGame();
+            var game = ServerStore.Games[online.GameId];
+            (game.Players[game.PlayerOneID].ButtonIncome, game.Players[online.OtherId].TimeIndex) = (10, 6);
+            online.Open();
+            Run("drag AdvanceToken AdvanceTarget", "wait 3", "press GameMenuButton", "press SurrenderButton", "press YesButton");
+            UntilOnline(() => Text("Result") != null);
+            Assert.Equal("Achievement unlocked: Very Pretty", Text("Notification"));
+
+            HostLoop.Reset();
+            PXWScene.Build();
+            Run("wait 3", "press ContinueButton", "wait 2");
+            UntilOnline(() => SRManager.Instance.IsOnline);
+            Run("press AchievementsButton");
+            UntilOnline(() => Text("VeryPretty") != null);
+            Assert.Equal(("VeryPretty", null), (Text("VeryPretty"), Text("Taunt")));
+        }
+
         private static string Skin(string material) =>
             ((Material)typeof(PXWDLCManager).GetField(material, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(PXWDLCManager.Instance)).mainTexture.name;
     }

@@ -34,7 +34,8 @@
 //       user's notifications (ChatMessage.Notification set, e.g. NotifyCustomTwoPlayerGameCreated).
 //                                                                 (Net.Social)
 //   MyAchievementsForGame(EmptySignal) -> AchievementsReplySignal: the user's achievements by
-//       game prefix and name.                                     (Net.Achievements)
+//       game prefix and name (those the rules unlocked for the user in ended games).
+//                                                                 (Net.Achievements)
 //   Friends(GuidSignal: user id) -> Dictionary<Guid, FriendInfo>: the user's friends.
 //                                                                 (ProfileRepo)
 //   The game's own hub (garvoVoGamePXWHub) adds the moves, each answered with a
