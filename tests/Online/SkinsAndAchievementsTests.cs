@@ -52,13 +52,17 @@ namespace PXW.Tests.Online
             var game = ServerStore.Games[online.GameId];
             (game.Players[game.PlayerOneID].ButtonIncome, game.Players[online.OtherId].TimeIndex) = (10, 6);
             online.Open();
-            Run("drag AdvanceToken AdvanceTarget", "wait 3", "press GameMenuButton", "press SurrenderButton", "press YesButton");
+            Run("drag AdvanceToken AdvanceTarget");
+            UntilOnline(() => Text("HUD1Buttons") == "22");
+            Run("press GameMenuButton", "press SurrenderButton", "press YesButton");
             UntilOnline(() => Text("Result") != null);
             Assert.Equal("Achievement unlocked: Very Pretty", Text("Notification"));
 
             HostLoop.Reset();
             PXWScene.Build();
             Run("wait 3", "press ContinueButton", "wait 2");
+            // Steam's stand-in keeps achievements for the whole test run: none are sent to it.
+            garvoVoIdentityManager.Instance.DisableSteam = true;
             UntilOnline(() => SRManager.Instance.IsOnline);
             Run("press AchievementsButton");
             UntilOnline(() => Text("VeryPretty") != null);
