@@ -1,6 +1,6 @@
 // Stand-in for the game's server: everything it keeps, in memory (users with their statistics,
-// games, chats, notifications, archived games, friendships, each game's start and moves for
-// its replay).
+// games, chats, notifications, archived games, friendships, game settings, achievements, each
+// game's start and moves for its replay).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -9,6 +9,7 @@ using garvoVo.BaseLogic.garvoVoMessaging;
 using garvoVo.BaseLogic.garvoVoMessaging.Signals.Chat;
 using garvoVo.BaseLogic.Mechanics.ELO_Rating;
 using garvoVo.Logic.Base.garvoVoMessaging;
+using garvoVo.Logic.PXW;
 using garvoVo.Logic.PXW.Controller;
 using garvoVo.Logic.PXW.MatchMaking;
 using garvoVo.Logic.PXW.Model;
@@ -29,10 +30,14 @@ namespace PXW.GameServer
         public static readonly Dictionary<Guid, List<garvoVoMessageBase>> Moves = new Dictionary<Guid, List<garvoVoMessageBase>>();
         // (user, other): the user asked the other for friendship or accepted; both ways: friends.
         public static readonly HashSet<(Guid, Guid)> Friends = new HashSet<(Guid, Guid)>();
+        // Each user's game settings by (user, key): the selected skin.
+        public static readonly Dictionary<(Guid, string), string> Settings = new Dictionary<(Guid, string), string>();
+        // The achievements the rules unlocked: (game, user, name).
+        public static readonly HashSet<(Guid, Guid, string)> Unlocks = new HashSet<(Guid, Guid, string)>();
 
         /// <summary>
-        /// Creates and starts an online game between two users (hours: the turn time limit) and
-        /// tells both through their notification threads.
+        /// Creates and starts an online game between two users (hours: the turn time limit), with
+        /// each one's selected skin, and tells both through their notification threads.
         /// </summary>
         public static Guid NewGame(Guid one, Guid two, double hours)
         {
@@ -43,11 +48,15 @@ namespace PXW.GameServer
             {
                 Games[game.Id] = game;
                 Chats[game.Id] = new List<ChatMessage>();
+                game.NetworkGameInfos.AdditionalGameData = new PXWAdditionalGameData
+                {
+                    SelectedSkins = new Dictionary<Guid, string> { { one, Setting(one, garvoVoPXWConstants.SelectedSkin) }, { two, Setting(two, garvoVoPXWConstants.SelectedSkin) } }
+                };
                 Replays[game.Id] = new GameReplayData
                 {
                     GameId = game.Id, Version = game.NetworkGameInfos.Version, PlayerOrder = new List<Guid> { one, two },
                     PlayerDict = game.Players.ToDictionary(p => p.Key, p => new ReplayPlayerInfo { Name = p.Value.Name, ProfilePic = p.Value.ImageUrl }),
-                    AdditionalGameData = new PXWAdditionalGameData { Pieces = game.PiecesLeft.ToList(), SelectedSkins = new Dictionary<Guid, string>() }
+                    AdditionalGameData = new PXWAdditionalGameData { Pieces = game.PiecesLeft.ToList(), SelectedSkins = ((PXWAdditionalGameData)game.NetworkGameInfos.AdditionalGameData).SelectedSkins }
                 };
                 Moves[game.Id] = new List<garvoVoMessageBase>();
                 foreach (var user in new[] { one, two })
@@ -92,6 +101,13 @@ namespace PXW.GameServer
                 ranks.Add(new ELOMatchResult { PlayerId = player.Id, OldRating = old.CurrentELOScore, NewRating = rating });
             }
             return ranks;
+        }
+
+        // A user's stored setting; unset, the selected skin is the free default one.
+        public static string Setting(Guid user, string key)
+        {
+            string value;
+            return Settings.TryGetValue((user, key), out value) ? value : garvoVoPXWConstants.DefaultSkin;
         }
 
         public static List<ChatMessage> Thread(Guid user)

@@ -1,6 +1,7 @@
 // Stand-in for the game's server: the hub the client calls (see GameHubBase.cs in the client for
 // the calls and their signals). Every move runs through the game's rules; an accepted one is
-// pushed to the other player as its Request*Message and kept for the game's replay.
+// pushed to the other player as its Request*Message and kept for the game's replay. A product is
+// used only if it is the free default skin or the platform store (stubs/Store) holds its receipt.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -11,8 +12,10 @@ using garvoVo.BaseLogic.Mechanics.Achievements;
 using garvoVo.BaseLogic.Profile;
 using garvoVo.BaseLogic.garvoVoMessaging.Signals.Chat;
 using garvoVo.BaseLogic.garvoVoMessaging.Signals.Games;
+using garvoVo.BaseLogic.garvoVoMessaging.Signals.IAP;
 using garvoVo.BaseLogic.garvoVoMessaging.Signals.Statistics;
 using garvoVo.Logic.Base.garvoVoMessaging;
+using garvoVo.Logic.PXW;
 using garvoVo.Logic.PXW.Controller;
 using garvoVo.Logic.PXW.Messages.Messages;
 using garvoVo.Logic.PXW.Messages.Signals;
@@ -196,10 +199,37 @@ namespace PXW.GameServer
             return Move(signal.Guid, User, game => GameLogicController.Surrender(game, User, new DummyMessageManager()), null);
         }
 
-        // The server keeps no achievements: every user has none.
+        // The achievements the rules unlocked for the user in games that have ended.
         public AchievementsReplySignal MyAchievementsForGame(EmptySignal signal)
         {
-            return new AchievementsReplySignal { AchievementInfo = new AchievementInfo { TriggeredAchievements = new Dictionary<string, Dictionary<string, AchievementTuple>>() } };
+            lock (Store.Lock)
+            {
+                var mine = Store.Unlocks.Where(unlock => unlock.Item2 == User && Store.Games[unlock.Item1].MetaGameInfos.GameEnded).Select(unlock => unlock.Item3).Distinct();
+                var pxw = mine.ToDictionary(name => name, name => new AchievementTuple { Unlocked = true });
+                return new AchievementsReplySignal { AchievementInfo = new AchievementInfo { TriggeredAchievements = new Dictionary<string, Dictionary<string, AchievementTuple>> { { garvoVoPXWConstants.Prefix, pxw } } } };
+            }
+        }
+
+        // The client names only the sku: whether it is bought is asked of the store.
+        public BoolSignal EnableIAP(SetGameSettingSignal signal)
+        {
+            if (signal.Value != garvoVoPXWConstants.DefaultSkin && !global::Store.PlatformStore.HasReceipt(signal.Value))
+            {
+                return new BoolSignal { ErrorCode = "Not bought: " + signal.Value };
+            }
+            lock (Store.Lock)
+            {
+                Store.Settings[(User, signal.Key)] = signal.Value;
+            }
+            return new BoolSignal { Done = true };
+        }
+
+        public StringSignal GetGameSetting(StringSignal signal)
+        {
+            lock (Store.Lock)
+            {
+                return new StringSignal(Store.Setting(User, signal.String));
+            }
         }
 
         public Task<GameCommandReplySignal> BuyPiece(BuyPieceSignal signal)
@@ -210,13 +240,13 @@ namespace PXW.GameServer
 
         public Task<GameCommandReplySignal> PlacePiece(PlacePieceSignal signal)
         {
-            return Move(signal.GameId, signal.PlayerId, game => GameLogicController.PlacePiece(game, signal.PlayerId, signal.PieceId, signal.Orientation, signal.Flipped, signal.Coordinate, new DummyMessageManager(), new DummyAchievementManager()),
+            return Move(signal.GameId, signal.PlayerId, game => GameLogicController.PlacePiece(game, signal.PlayerId, signal.PieceId, signal.Orientation, signal.Flipped, signal.Coordinate, new DummyMessageManager(), new AchievementManager(signal.GameId)),
                 new RequestPlacePieceMessage(signal.PlayerId, signal.PieceId, signal.Orientation, signal.Flipped, signal.Coordinate));
         }
 
         public Task<GameCommandReplySignal> AdvanceAndEarn(AdvanceAndEarnSignal signal)
         {
-            return Move(signal.GameId, signal.PlayerId, game => GameLogicController.AdvanceAndEarn(game, signal.PlayerId, new DummyMessageManager(), new DummyAchievementManager()),
+            return Move(signal.GameId, signal.PlayerId, game => GameLogicController.AdvanceAndEarn(game, signal.PlayerId, new DummyMessageManager(), new AchievementManager(signal.GameId)),
                 new RequestAdvanceAndEarnMessage(signal.PlayerId));
         }
 

@@ -25,7 +25,8 @@
 //       to both players.
 //   EnableIAP(SetGameSettingSignal: Key "iap_selectedskin", Value sku) -> BoolSignal: stores
 //       the user's setting if the product may be used; Done false with an ErrorCode if not.
-//   GetGameSetting(StringSignal: key) -> StringSignal: the user's stored value for the key.
+//   GetGameSetting(StringSignal: key) -> StringSignal: the user's stored value for the key (the
+//       default skin's sku until one is stored).
 //   Ranking(GuidSignal: user id) -> RankingReplySignal: RankingInfo.MyRankName is "Rank<n>".
 //   Statistics(GuidSignal: user id) -> StatisticsReplySignal: the user's IGameStatistics.
 //   RequestChatThreadForGame(GuidSignal: game id) -> ChatThreadSignal: the game's chat.
@@ -35,7 +36,8 @@
 //       user's notifications (ChatMessage.Notification set, e.g. NotifyCustomTwoPlayerGameCreated).
 //                                                                 (Net.Social)
 //   MyAchievementsForGame(EmptySignal) -> AchievementsReplySignal: the user's achievements by
-//       game prefix and name.                                     (Net.Achievements)
+//       game prefix and name (those the rules unlocked for the user in ended games).
+//                                                                 (Net.Achievements)
 //   Friends(GuidSignal: user id) -> Dictionary<Guid, FriendInfo>: the user's friends, and the
 //       users the user asked or was asked by (AcceptedSelf: the user asked or accepted).
 //   AddFriend(GuidSignal: user id) -> BoolSignal: asks that user for friendship, or accepts.
