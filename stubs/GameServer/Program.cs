@@ -53,14 +53,14 @@ namespace PXW.GameServer
         }
 
         /// <summary>
-        /// Carries out a typed line: newgame USER1 USER2 [HOURS]. False if the line is not one.
+        /// Carries out a typed line: newgame USER1 USER2 [HOURS] (two users). False if the line is not one.
         /// </summary>
         public static bool Command(string line)
         {
             var words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
             Guid one, two;
             double hours = 24;
-            if (words.Length < 3 || words.Length > 4 || words[0] != "newgame" || !Guid.TryParse(words[1], out one) || !Guid.TryParse(words[2], out two)
+            if (words.Length < 3 || words.Length > 4 || words[0] != "newgame" || !Guid.TryParse(words[1], out one) || !Guid.TryParse(words[2], out two) || one == two
                 || (words.Length == 4 && !double.TryParse(words[3], NumberStyles.Float, CultureInfo.InvariantCulture, out hours)))
             {
                 return false;

@@ -17,7 +17,8 @@ namespace Assets.Scripts.Commands.Displays
 			if (!GameHolder.Instance.GetCurrentGameData().IsLocal)
 			{
 				var skins = ((PXWAdditionalGameData)game.NetworkGameInfos.AdditionalGameData).SelectedSkins;
-				((PXWDLCManager)PXWDLCManager.Instance).SetSkins(skins[AccountInformationHolder.Instance.Id], skins.First(pair => pair.Key != AccountInformationHolder.Instance.Id).Value, true);
+				var me = garvoVoIdentityManager.Instance.garvoVoId;
+				((PXWDLCManager)PXWDLCManager.Instance).SetSkins(skins[me], skins.First(pair => pair.Key != me).Value, true);
 			}
         }
 
