@@ -36,14 +36,17 @@ namespace PXW.Tests.Online
         /// <summary>Signs the other player in and makes a game between the client (player one) and it.</summary>
         public OnlineScene WithGame(double hours = 24)
         {
-            Other = new HubConnectionBuilder().WithUrl(Url + "garvoVoGamePXWHub?game=pxw")
-                .AddNewtonsoftJsonProtocol(options => options.PayloadSerializerSettings = JsonHelper.Settings).Build();
+            Other = Connect();
             Other.On<string, string>("Message", (type, json) => Pushed.Enqueue((type, json)));
             Other.StartAsync().Wait();
             OtherId = Call<GuidSignal>("RegisterOrLogin", new GuidSignal(Guid.Empty)).Guid;
             GameId = GameServer.Store.NewGame(garvoVoIdentityManager.Instance.garvoVoId, OtherId, hours);
             return this;
         }
+
+        /// <summary>A plain SignalR connection to the server's hub, not yet started.</summary>
+        public HubConnection Connect() => new HubConnectionBuilder().WithUrl(Url + "garvoVoGamePXWHub?game=pxw")
+            .AddNewtonsoftJsonProtocol(options => options.PayloadSerializerSettings = JsonHelper.Settings).Build();
 
         public T Call<T>(string method, object signal) => Other.InvokeAsync<T>(method, signal).Result;
 

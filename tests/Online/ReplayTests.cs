@@ -20,8 +20,7 @@ namespace PXW.Tests.Online
         {
             using var online = new OnlineScene().WithGame();
             // The client's user plays through a second connection: both advance, bonus patches go on row 0.
-            var me = new HubConnectionBuilder().WithUrl(online.Url + "garvoVoGamePXWHub?game=pxw")
-                .AddNewtonsoftJsonProtocol(options => options.PayloadSerializerSettings = JsonHelper.Settings).Build();
+            var me = online.Connect();
             await me.StartAsync();
             await me.InvokeAsync<GuidSignal>("RegisterOrLogin", new GuidSignal(garvoVoIdentityManager.Instance.garvoVoId));
             var game = ServerStore.Games[online.GameId];
