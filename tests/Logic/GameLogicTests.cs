@@ -252,6 +252,23 @@ namespace PXW.Tests.Logic
             Assert.Equal(game.Players.Values.Sum(p => p.Board.PieceTuples.Count), recorder.Names.Count(n => n == "DisplayPlacedPiece"));
         }
 
+        [Theory]
+        [InlineData(typeof(PXWEasyAI))]
+        [InlineData(typeof(PXWTestAI))]
+        [InlineData(typeof(PXWHardAI))]
+        public void AComputerPlayersTurnLeavesEveryPatchInItsBaseOrientation(Type level)
+        {
+            var game = NewGame(GameType.AI, 0, 2, 3, 33);
+            for (var x = 0; x < 9; x++)
+                for (var y = 0; y < 9; y++)
+                    game.Players[Ann].Board.Fields[x, y].PieceID = x == 4 ? 0 : 99;
+            var (manager, _) = RecordingMessageManager.Create(game);
+
+            ((IpxwAI) Activator.CreateInstance(level)).DoPlayerTurn(game, game.Players[Ann], manager);
+
+            Assert.All(game.AllPieces.Values, p => Assert.Equal((0, false), (p.Orientation, p.Flipped)));
+        }
+
         [Fact]
         public void StatisticsCombineAddsCountersAndMessagesCarryTheirTypeName()
         {

@@ -30,8 +30,8 @@ namespace garvoVo.Logic.PXW.AI
                 // no scoring.
                 foreach (var plan in planaWhatToTake)
                 {
-                    // CheckIfCanPlace turns and may flip the piece, so the piece can leave this
-                    // check in a changed orientation.
+                    // CheckIfCanPlace turns and may flip the piece, and leaves it in its base
+                    // orientation.
                     if (CheckIfCanPlace(game, player, game.AllPieces[plan], messageManager))
                     {
                         planaID = plan;

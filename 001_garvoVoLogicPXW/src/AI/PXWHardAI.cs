@@ -198,7 +198,7 @@ namespace garvoVo.Logic.PXW.AI
 
         /// <summary>
         /// Best achievable placement score for a patch without sending anything; leaves the piece
-        /// turned and flipped.
+        /// in its base orientation.
         /// </summary>
         public int GetFitScore(PXWGame game, PXWPlayer player, int pieceID, IPXWMessageManager messageManager)
         {
@@ -260,6 +260,7 @@ namespace garvoVo.Logic.PXW.AI
                 }
                 PieceController.TurnCounterClockwise(tempPiece);
             }
+            PieceController.ResetOrientation(tempPiece);
             return fitbest;
         }
 

@@ -53,7 +53,7 @@ namespace garvoVo.Logic.PXW.AI
 
         /// <summary>
         /// True when the piece fits anywhere in any of the eight orientations; returns at the first
-        /// hit, leaving the piece turned to that orientation.
+        /// hit, leaving the piece in its base orientation.
         /// </summary>
         protected bool CheckIfCanPlace(garvoVo.Logic.PXW.Model.PXWGame game, garvoVo.Logic.PXW.Model.PXWPlayer player, garvoVo.Logic.PXW.Model.Piece piece, garvoVo.Logic.PXW.Model.IPXWMessageManager messageManager)
         {
@@ -73,6 +73,7 @@ namespace garvoVo.Logic.PXW.AI
                         // The true flag is taken as a trial placement that only checks legality.
                         if (BoardController.PlacePiece(game, player.Id, piece, coor, true, messageManager))
                         {
+                            PieceController.ResetOrientation(piece);
                             return true;
                         }
                     }
@@ -97,6 +98,7 @@ namespace garvoVo.Logic.PXW.AI
                         };
                         if (BoardController.PlacePiece(game, player.Id, piece, coor, true, messageManager))
                         {
+                            PieceController.ResetOrientation(piece);
                             return true;
                         }
                     }
@@ -105,6 +107,7 @@ namespace garvoVo.Logic.PXW.AI
                 // placement searches.
                 PieceController.TurnCounterClockwise(piece);
             }
+            PieceController.ResetOrientation(piece);
             return false;
         }
         public virtual void DoPlacePiece(garvoVo.Logic.PXW.Model.PXWGame game, garvoVo.Logic.PXW.Model.PXWPlayer player, garvoVo.Logic.PXW.Model.IPXWMessageManager messageManager)
