@@ -1,7 +1,9 @@
 // Stand-in for the platform's in-app purchase store (namespace Store), which the maker's IAPStore
-// and the game server ask. It lists the products it is given, by sku, and answers every one of
-// them unpaid (no receipt). Only MarkBoughtForTest, which tests call, can mark a sku bought.
+// and the game server ask. It lists the products it is given, by sku (else those in store.txt in the
+// data folder, one a line), and answers every one of them unpaid (no receipt). Only
+// MarkBoughtForTest, which tests call, can mark a sku bought.
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 
 namespace Store
@@ -9,7 +11,7 @@ namespace Store
     public static class PlatformStore
     {
         private static readonly object gate = new object();
-        private static List<string> skus = new List<string>();
+        private static List<string> skus;
         private static readonly HashSet<string> bought = new HashSet<string>();
 
         /// <summary>Sets the skus the store lists (the app's products as the store knows them).</summary>
@@ -21,12 +23,22 @@ namespace Store
             }
         }
 
+        /// <summary>The given skus, else those in store.txt when the store is first asked (none without it).</summary>
+        private static List<string> Skus
+        {
+            get
+            {
+                string file = Path.Combine(UnityEngine.Application.persistentDataPath, "store.txt");
+                return skus ?? (skus = File.Exists(file) ? File.ReadAllLines(file).Select(line => line.Trim()).Where(line => line != "").Distinct().ToList() : new List<string>());
+            }
+        }
+
         /// <summary>The listed products, in the order they were given.</summary>
         public static List<PlatformProduct> ListProducts()
         {
             lock (gate)
             {
-                return skus.Select(sku => new PlatformProduct(sku, bought.Contains(sku))).ToList();
+                return Skus.Select(sku => new PlatformProduct(sku, bought.Contains(sku))).ToList();
             }
         }
 
@@ -35,7 +47,7 @@ namespace Store
         {
             lock (gate)
             {
-                return skus.Contains(sku) && bought.Contains(sku);
+                return Skus.Contains(sku) && bought.Contains(sku);
             }
         }
 
