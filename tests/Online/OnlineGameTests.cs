@@ -34,6 +34,17 @@ namespace PXW.Tests.Online
         }
 
         [Fact]
+        public void ATappedNotificationThatStartsTheProgramOpensItsGame()
+        {
+            using var online = new OnlineScene().WithGame();
+            HostLoop.Reset();
+            PXWScene.Build();
+            Run("notification " + online.GameId);
+            UntilOnline(() => Text("AdvanceTarget") != null);
+            Assert.Equal((online.GameId, null), (Game?.Id, Text("Loading")));
+        }
+
+        [Fact]
         public void TheListShowsTheGameAndItsInvitation()
         {
             using var online = new OnlineScene().WithGame();

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Concurrent;
+using System.Collections.Generic;
 using System.Reflection;
 using System.Threading;
 using System.Threading.Tasks;
@@ -14,8 +15,9 @@ using UnityEngine;
 /// <summary>
 /// Keeps the SignalR connection to the game server's hub: connects in the background and again
 /// whenever the connection is lost, sends the hub calls, and hands replies and pushed messages
-/// to the scripts on the main thread (Update). While it is not connected IsOnline is false and
-/// every call fails at once, so local games need no server.
+/// to the scripts on the main thread (Update). A call made while the first attempt to connect is
+/// under way waits for it; otherwise, while it is not connected, IsOnline is false and every call
+/// fails at once, so local games need no server.
 /// </summary>
 public class SRManager : zfMonoBehaviourSingleton<SRManager>
 {
@@ -32,6 +34,8 @@ public class SRManager : zfMonoBehaviourSingleton<SRManager>
     private HubConnection connection;
     private Assembly gameAssembly;
     private bool online;
+    // Calls made while the first attempt to connect is under way (null before and after it).
+    private List<Action> waiting;
 
     public bool IsOnline
     {
@@ -51,6 +55,7 @@ public class SRManager : zfMonoBehaviourSingleton<SRManager>
     {
         this.gameAssembly = gameAssembly;
         GameHub = gameHub;
+        waiting = new List<Action>();
 
         string url = PlayerPrefs.GetString("ServerUrl", ServerUrl).TrimEnd('/') + "/" + gameHub.HubName + "?game=" + prefix;
         connection = new HubConnectionBuilder()
@@ -75,6 +80,11 @@ public class SRManager : zfMonoBehaviourSingleton<SRManager>
     /// </summary>
     public void Invoke(string method, Type replyType, object signal, bool withoutReply, Action<object> done, Action<Exception> failed)
     {
+        if (!online && waiting != null)
+        {
+            waiting.Add(() => Invoke(method, replyType, signal, withoutReply, done, failed));
+            return;
+        }
         if (!online)
         {
             failed(new InvalidOperationException("not connected to the game server"));
@@ -146,6 +156,7 @@ public class SRManager : zfMonoBehaviourSingleton<SRManager>
                     // The server cannot be reached (or we are stopping): stay offline and try
                     // again.
                 }
+                mainThread.Enqueue(EndFirstAttempt);
             }
             try
             {
@@ -163,6 +174,16 @@ public class SRManager : zfMonoBehaviourSingleton<SRManager>
         online = true;
         // Sent before any later call on this connection, so the server knows whose calls follow.
         garvoVoIdentityManager.Instance.RegisterOrLogin();
+    }
+
+    /// <summary>
+    /// Sends the calls that waited for the first attempt (after Connected's sign-in), or fails them.
+    /// </summary>
+    private void EndFirstAttempt()
+    {
+        List<Action> calls = waiting;
+        waiting = null;
+        calls?.ForEach(call => call());
     }
 
     private void Receive(string messageType, string json)
