@@ -28,8 +28,12 @@ namespace Store
         {
             get
             {
-                string file = Path.Combine(UnityEngine.Application.persistentDataPath, "store.txt");
-                return skus ?? (skus = File.Exists(file) ? File.ReadAllLines(file).Select(line => line.Trim()).Where(line => line != "").Distinct().ToList() : new List<string>());
+                if (skus == null)
+                {
+                    string file = Path.Combine(UnityEngine.Application.persistentDataPath, "store.txt");
+                    skus = File.Exists(file) ? File.ReadAllLines(file).Select(line => line.Trim()).Where(line => line != "").Distinct().ToList() : new List<string>();
+                }
+                return skus;
             }
         }
 
