@@ -96,7 +96,7 @@ namespace PXW.GameServer
                 Users[player.Id] = (PXWStatistics)old.Combine(old, new PXWStatistics
                 {
                     PlayedMatches = 1, WonMatches = won ? 1 : 0, LostMatches = won ? 0 : 1, HighestELOScore = rating,
-                    HoleScore = player.Stats.HoleScore, PatchScore = player.Stats.PatchScore, BonusScore = player.Stats.BonusScore
+                    Holes = player.Stats.Holes, HoleScore = player.Stats.HoleScore, PatchScore = player.Stats.PatchScore, BonusScore = player.Stats.BonusScore
                 });
                 ranks.Add(new ELOMatchResult { PlayerId = player.Id, OldRating = old.CurrentELOScore, NewRating = rating });
             }

@@ -269,13 +269,43 @@ namespace PXW.Tests.Logic
             Assert.All(game.AllPieces.Values, p => Assert.Equal((0, false), (p.Orientation, p.Flipped)));
         }
 
+        [Theory]
+        [InlineData(typeof(PXWEasyAI))]
+        [InlineData(typeof(PXWTestAI))]
+        [InlineData(typeof(PXWHardAI))]
+        public void AComputerPlayerBuysFromTheLastTwoPatchesOfTheCircle(Type level)
+        {
+            var game = NewGame();
+            game.PiecesLeft = new List<int> { 2, 3 };
+            var (manager, recorder) = RecordingMessageManager.Create(game);
+
+            ((IpxwAI) Activator.CreateInstance(level)).DoPlayerTurn(game, game.Players[Ann], manager);
+
+            Assert.Contains((int) recorder.Last("RequestBuyPiece")[1], new[] { 2, 3 });
+        }
+
+        [Fact]
+        public void TheHardPlayerPlacesABonusPatchWhereEverySpotLeavesAHole()
+        {
+            var game = NewGame();
+            for (var x = 0; x < 9; x++)
+                for (var y = 0; y < 9; y++)
+                    game.Players[Ann].Board.Fields[x, y].PieceID = y == 4 && (x == 4 || x == 5) ? 0 : 99;
+            game.PieceToPlace = 1000;
+            var (manager, _) = RecordingMessageManager.Create(game);
+
+            new PXWHardAI().DoPlacePiece(game, game.Players[Ann], manager);
+
+            Assert.Equal(80, Filled(game, Ann).Count);
+        }
+
         [Fact]
         public void StatisticsCombineAddsCountersAndMessagesCarryTheirTypeName()
         {
             var combined = (PXWStatistics) new PXWStatistics().Combine(
-                new PXWStatistics { PlayedMatches = 2, WonMatches = 1, HighestELOScore = 1300, PatchScore = 10 },
-                new PXWStatistics { PlayedMatches = 3, LostMatches = 2, HighestELOScore = 1200, PatchScore = 4 });
-            Assert.Equal((5, 1, 2, 1300, 14, 1200), (combined.PlayedMatches, combined.WonMatches, combined.LostMatches, combined.HighestELOScore, combined.PatchScore, combined.CurrentELOScore));
+                new PXWStatistics { PlayedMatches = 2, WonMatches = 1, HighestELOScore = 1300, PatchScore = 10, Holes = 3 },
+                new PXWStatistics { PlayedMatches = 3, LostMatches = 2, HighestELOScore = 1200, PatchScore = 4, Holes = 2 });
+            Assert.Equal((5, 1, 2, 1300, 14, 1200, 5), (combined.PlayedMatches, combined.WonMatches, combined.LostMatches, combined.HighestELOScore, combined.PatchScore, combined.CurrentELOScore, combined.Holes));
 
             Assert.Equal(typeof(RequestBuyPieceMessage).FullName, new RequestBuyPieceMessage().MessageType);
             Assert.Equal(typeof(RequestPlacePieceMessage).FullName, new RequestPlacePieceMessage(Ann, 1, 0, false, new Coordinate()).MessageType);

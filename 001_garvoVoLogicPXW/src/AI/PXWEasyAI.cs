@@ -13,10 +13,9 @@ namespace garvoVo.Logic.PXW.AI
     {
         public override void DoPlayerTurn(garvoVo.Logic.PXW.Model.PXWGame game, garvoVo.Logic.PXW.Model.PXWPlayer player, garvoVo.Logic.PXW.Model.IPXWMessageManager messageManager)
         {
-            // Only the first three entries of PiecesLeft are considered, so PiecesLeft must hold
-            // at least three ids.
+            // Only the first three entries of PiecesLeft are considered, fewer when fewer are left.
             List<int> planaWhatToTake = new List<int>();
-            for (int i = 0; i < 3; i++)
+            for (int i = 0; i < 3 && i < game.PiecesLeft.Count; i++)
             {
                 if (game.AllPieces[game.PiecesLeft[i]].ButtonCost <= player.Buttons)
                 {

@@ -19,7 +19,7 @@ namespace garvoVo.Logic.PXW.AI
         public override void DoPlayerTurn(garvoVo.Logic.PXW.Model.PXWGame game, garvoVo.Logic.PXW.Model.PXWPlayer player, garvoVo.Logic.PXW.Model.IPXWMessageManager messageManager)
         {
             var planaWhatToTake = new List<int>();
-            for (int i = 0; i < 3; i++)
+            for (int i = 0; i < 3 && i < game.PiecesLeft.Count; i++)
             {
                 if (game.AllPieces[game.PiecesLeft[i]].ButtonCost <= player.Buttons)
                 {
@@ -91,7 +91,7 @@ namespace garvoVo.Logic.PXW.AI
             int orientation = 0;
             bool flipped = false;
             Coordinate startCoordinatebest = new Coordinate();
-            int fitbest = 0;
+            int fitbest = int.MinValue;
 
             for (int c = 0; c < 4; c++)//orientation
             {
@@ -108,8 +108,7 @@ namespace garvoVo.Logic.PXW.AI
                         if (BoardController.PlacePiece(game, player.Id, tempPiece, coor, true, messageManager))
                         {
                             int fit = CheckFit(player, tempPiece, coor);
-                            // Placements that enclose a new empty cell lose 4 points; the flipped
-                            // pass below skips this penalty.
+                            // Placements that enclose a new empty cell lose 4 points, in both passes.
                             if (CheckHoles(player, tempPiece, coor))
                                 fit -= 4;
                             if (fit > fitbest) {
@@ -142,6 +141,8 @@ namespace garvoVo.Logic.PXW.AI
                         {
                             int fit = CheckFit(player, tempPiece, coor);
 
+                            if (CheckHoles(player, tempPiece, coor))
+                                fit -= 4;
                             if (fit > fitbest)
                             {
                                 fitbest = fit;
@@ -155,7 +156,7 @@ namespace garvoVo.Logic.PXW.AI
                 PieceController.TurnCounterClockwise(tempPiece);
             }
 
-            // If no spot scored above 0, the default coordinate with orientation 0 is still sent.
+            // With the hole penalty every spot may score 0 or less; the best legal one is still sent.
             messageManager.RequestPlacePiece(
                 player.Id,
                 tempPiece.ID,
@@ -221,6 +222,7 @@ namespace garvoVo.Logic.PXW.AI
                         if (BoardController.PlacePiece(game, player.Id, tempPiece, coor, true, messageManager))
                         {
                             int fit = CheckFit(player, tempPiece, coor);
+
                             if (CheckHoles(player, tempPiece, coor))
                                 fit -= 4;
                             if (fit > fitbest)
@@ -251,6 +253,8 @@ namespace garvoVo.Logic.PXW.AI
                         {
                             int fit = CheckFit(player, tempPiece, coor);
 
+                            if (CheckHoles(player, tempPiece, coor))
+                                fit -= 4;
                             if (fit > fitbest)
                             {
                                 fitbest = fit;

@@ -14,8 +14,8 @@ namespace garvoVo.Logic.PXW.AI
         public virtual void DoPlayerTurn(garvoVo.Logic.PXW.Model.PXWGame game, garvoVo.Logic.PXW.Model.PXWPlayer player, garvoVo.Logic.PXW.Model.IPXWMessageManager messageManager)
         {
             List<int> planaWhatToTake = new List<int>();
-            // Only the first three PiecesLeft entries are offered for purchase here.
-            for (int i = 0; i < 3; i++)
+            // Only the first three PiecesLeft entries (fewer near the end) are offered for purchase here.
+            for (int i = 0; i < 3 && i < game.PiecesLeft.Count; i++)
             {
                 if (game.AllPieces[game.PiecesLeft[i]].ButtonCost <= player.Buttons)
                 {

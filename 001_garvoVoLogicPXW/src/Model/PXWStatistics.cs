@@ -43,6 +43,7 @@ namespace garvoVo.Logic.PXW.Model
 	            BonusScore = pxwFirst.BonusScore + pxwSecond.BonusScore,
 	            CurrentELOScore = pxwSecond.HighestELOScore,
 	            HighestELOScore = pxwFirst.HighestELOScore > pxwSecond.HighestELOScore ? pxwFirst.HighestELOScore : pxwSecond.HighestELOScore,
+	            Holes = pxwFirst.Holes + pxwSecond.Holes,
 	            HoleScore = pxwFirst.HoleScore + pxwSecond.HoleScore,
 	            PatchScore = pxwFirst.PatchScore + pxwSecond.PatchScore,
                 LostMatches = pxwFirst.LostMatches + pxwSecond.LostMatches,
