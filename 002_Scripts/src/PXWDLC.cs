@@ -60,8 +60,9 @@ public class PXWDLC : DLCBase
             }
         }).Fail(result =>
         {
-        // If the product list fails to load, only a log entry is written and the blocker stays up.
+        // If the product list fails to load, a log entry is written and the blocker is hidden.
         Db.Log("ActivateAtcion AvailableProducts fail");
+        LoadingBlockerManager._.HideBlock();
         });
     }
 

@@ -251,9 +251,12 @@ public class PXWDLCManager : DLCManagerBase<garvoVo.Logic.PXW.Model.PXWGame, gar
         {
            otherSkin = skuPrefix;
         }
+        // background is taken before the fallbacks above, so an empty one falls back here.
+        if (string.IsNullOrEmpty(background))
+        {
+            background = skuPrefix;
+        }
 
-        // background is taken before the empty-skin fallback, so an empty ownSkin without
-        // keepbaground requests ".1" on its own.
         zfMonoBehaviourSingleton<IAPDownloadManager>.Instance.GetIAP(background + ".1").Done(d =>
         {
             ChangeBackgroundMats(d);

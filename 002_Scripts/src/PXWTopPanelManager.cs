@@ -96,9 +96,9 @@ public class PXWTopPanelManager : TopPanelManager
                     return;
                 }
             }
-            // Tutorial matches keep whatever the timer shows; any other match gets a cleared timer
-            // and no victory button.
-            if (GameHolderBase<PXWGame, PXWPlayer, PXWStatistics>.Instance.Games[GameHolderBase<PXWGame, PXWPlayer, PXWStatistics>.Instance.CurrentGameGuid].Data.MetaGameInfos.GameType != GameType.Tutorial)
+            // Tutorial matches keep whatever the timer shows; any other match, or one not held
+            // (yet), gets a cleared timer and no victory button.
+            if (!GameHolderBase<PXWGame, PXWPlayer, PXWStatistics>.Instance.Games.ContainsKey(GameHolderBase<PXWGame, PXWPlayer, PXWStatistics>.Instance.CurrentGameGuid) || GameHolderBase<PXWGame, PXWPlayer, PXWStatistics>.Instance.Games[GameHolderBase<PXWGame, PXWPlayer, PXWStatistics>.Instance.CurrentGameGuid].Data.MetaGameInfos.GameType != GameType.Tutorial)
             {
                 timer.text = string.Empty;
                 SetVictoryState(false);

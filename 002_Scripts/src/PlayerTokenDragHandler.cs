@@ -42,8 +42,8 @@ public class PlayerTokenDragHandler : MonoBehaviour, IDragHandler, IBeginDragHan
         if (DragState == DragState.TriggerDist)
         {
             Vector3 dist = (Input.mousePosition - startMousePosition);
-            // The horizontal axis is checked first. If x passes the threshold but only vertical
-            // dragging is allowed, y is not checked in that event.
+            // The horizontal axis is checked first; y is still checked when x passed the threshold
+            // but only vertical dragging is allowed.
             if (Math.Abs(dist.x) >= zfMonoBehaviourSingleton<ParameterHolder>.Instance.DragTriggerDist)
             {
                 if (DragTriggerDir == DragTriggerDir.Both || DragTriggerDir == DragTriggerDir.Horizontal)
@@ -52,7 +52,7 @@ public class PlayerTokenDragHandler : MonoBehaviour, IDragHandler, IBeginDragHan
                     DragState = DragState.Dragging;
                 }
             }
-            else if (Math.Abs(dist.y) >= zfMonoBehaviourSingleton<ParameterHolder>.Instance.DragTriggerDist)
+            if (DragState == DragState.TriggerDist && Math.Abs(dist.y) >= zfMonoBehaviourSingleton<ParameterHolder>.Instance.DragTriggerDist)
             {
                 if (DragTriggerDir == DragTriggerDir.Both || DragTriggerDir == DragTriggerDir.Vertical)
                 {

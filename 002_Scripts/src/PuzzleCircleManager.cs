@@ -92,8 +92,8 @@ public class PuzzleCircleManager : zfMonoBehaviourSingleton<PuzzleCircleManager>
 
 
             GameObject pricetag =  GameObject.Instantiate(priceTagPrefab);
-            // Shifts the tag anchor by the piece's PriceTagXPlace minus half a unit. MoveToBack
-            // sets the same anchor without the half-unit offset.
+            // Shifts the tag anchor by the piece's PriceTagXPlace minus half a unit, as MoveToBack
+            // does.
             circlespot.PriceTagParent.localPosition = new Vector3(((float)ph.PriceTagXPlace) - 0.5f,0,0);
 
             PriceTags[puzzlepieces[i]] = pricetag;
@@ -238,7 +238,7 @@ public class PuzzleCircleManager : zfMonoBehaviourSingleton<PuzzleCircleManager>
                         piece.transform.SetParent(lastspot.transform);
                         piece.transform.SetAsFirstSibling();
                         pricetag.GetComponent<PriceTag>().ChangeFollowTarget(lastspot.PriceTagParent);
-                        lastspot.PriceTagParent.localPosition = new Vector3(piece.GetComponent<PieceHandler>().PriceTagXPlace, 0, 0);
+                        lastspot.PriceTagParent.localPosition = new Vector3(((float)piece.GetComponent<PieceHandler>().PriceTagXPlace) - 0.5f, 0, 0);
                         pricetag.SetActive(true);
 
                         Go.to(TimeMarkerObject.transform, ParameterHolder.Instance.GUIMovementDuration/3f
@@ -356,9 +356,8 @@ public class PuzzleCircleManager : zfMonoBehaviourSingleton<PuzzleCircleManager>
         //Get next three pieces
         int piecescount = 0;
 
-        // Only the next three pieces in PiecesLeft are offered. This needs at least three pieces
-        // left.
-        for (var i = 0; i < 3; i++)
+        // Only the next three pieces in PiecesLeft are offered, fewer when fewer are left.
+        for (var i = 0; i < 3 && i < currentgame.PiecesLeft.Count; i++)
         {
             int pieceid = currentgame.PiecesLeft[i];
             PieceHandler pieceHandler = PuzzlePieces[pieceid].GetComponent<PieceHandler>();

@@ -57,6 +57,8 @@ public class PuzzlePieceDragHandler : MonoBehaviour, IDragHandler, IBeginDragHan
             interactingPlayer = 1;
         }
 
+        // A transition remembered by an earlier drag is not replayed for this one.
+        currentPlaceTransition = null;
         if (zfMonoBehaviourSingleton<MainGameScreenManager>.Instance.InteractionState == InteractionState.Idle)
         {
             // Pieces with no trigger direction still become draggedObject but skip the board
@@ -109,7 +111,8 @@ public class PuzzlePieceDragHandler : MonoBehaviour, IDragHandler, IBeginDragHan
                 }
             }
 
-            if (Math.Abs(diff.y) >= zfMonoBehaviourSingleton<ParameterHolder>.Instance.DragTriggerDist)
+            // A drag already started by the horizontal check is not started again.
+            if (this.DragState == DragState.TriggerDist && Math.Abs(diff.y) >= zfMonoBehaviourSingleton<ParameterHolder>.Instance.DragTriggerDist)
             {
                 if (this.DragTriggerDir == DragTriggerDir.Both || this.DragTriggerDir == DragTriggerDir.Vertical)
                 {

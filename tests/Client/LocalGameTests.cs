@@ -101,6 +101,18 @@ namespace PXW.Tests.Client
         }
 
         [Fact]
+        public void WithTwoPatchesLeftTheNextTurnOffersBoth()
+        {
+            var game = StartGameAgainst("Guest");
+            game.PiecesLeft.RemoveRange(2, game.PiecesLeft.Count - 2);
+            P2.Buttons = 10; // both affordable
+
+            Run("drag AdvanceToken AdvanceTarget", "wait 8");
+            Assert.Equal(game.PlayerTwoID, game.CurrentPlayer);
+            Assert.Equal(2, Screen().Count(l => l == "InReach: in reach"));
+        }
+
+        [Fact]
         public void IncomeABonusPatchAndTheSevenSquareBonusAreShownWhenEarned()
         {
             var game = StartGameAgainst("Easy");

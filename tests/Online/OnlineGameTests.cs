@@ -98,6 +98,31 @@ namespace PXW.Tests.Online
         }
     
         [Fact]
+        public void NextGameFromAGameTheOtherPlayerGaveUpArchivesItWithoutAnError()
+        {
+            using var online = new OnlineScene().WithGame();
+            var second = ServerStore.NewGame(online.OtherId, garvoVoIdentityManager.Instance.garvoVoId, 24);
+            online.Call<GameCommandReplySignal>("AdvanceAndEarn", new AdvanceAndEarnSignal(online.OtherId) { GameId = second });
+            online.Open();
+            var (first, me) = (Game.Id, garvoVoIdentityManager.Instance.garvoVoId);
+            online.Call<GameCommandReplySignal>("Surrender", new GuidSignal(first));
+            UntilOnline(() => Text("Result") != null && Text("NextGameName") != null);
+
+            var log = new System.IO.StringWriter();
+            var error = Console.Error;
+            Console.SetError(log);
+            try
+            {
+                Run("press NextGame");
+                UntilOnline(() => Game?.Id == second && Text("AdvanceTarget") != null && ServerStore.Archived.Contains((me, first)));
+            }
+            finally { Console.SetError(error); }
+            Assert.Equal(second, Game.Id);
+            Assert.Contains((me, first), ServerStore.Archived);
+            Assert.DoesNotContain("Exception", log.ToString());
+        }
+
+        [Fact]
         public void TheChatShowsItsHistorySendsALineAndShowsTheOthersLineAsItArrives()
         {
             using var online = new OnlineScene().WithGame();

@@ -963,6 +963,9 @@ namespace Assets.Scripts.GameScreen
                 }
                 else
                 {
+                    // A pose that still has to turn is shown in full, and the one-shot flag ends
+                    // here too.
+                    AllInOneAction = false;
                     DoOrientation(piecehandler, orientation, flipped, orientation % 2 == 1, delegate
                         {
                             UpdatePlayerHUD(playerId, true, true);
@@ -1111,7 +1114,7 @@ namespace Assets.Scripts.GameScreen
             }
             SoundManager.Instance.Play("ZoomOut");
             zfMonoBehaviourSingleton<PuzzleCircleManager>.Instance.HideBlocker();
-            if (zfMonoBehaviourSingleton<CenterTimelineManager>.Instance.GetComponent<zfTransformTweener>().CurrentTransition != "ZoomOut")
+            if (zfMonoBehaviourSingleton<CenterTimelineManager>.Instance.GetComponent<zfTransformTweener>().CurrentTransition != "Enter")
             {
                 SoundManager.Instance.Play("ZoomOut");
             }
@@ -1151,7 +1154,7 @@ namespace Assets.Scripts.GameScreen
 
             SoundManager.Instance.Play("ZoomOut");
             zfMonoBehaviourSingleton<PuzzleCircleManager>.Instance.HideBlocker();
-            if (zfMonoBehaviourSingleton<CenterTimelineManager>.Instance.GetComponent<zfTransformTweener>().CurrentTransition != "ZoomOut")
+            if (zfMonoBehaviourSingleton<CenterTimelineManager>.Instance.GetComponent<zfTransformTweener>().CurrentTransition != "Enter")
             {
                 SoundManager.Instance.Play("ZoomOut");
             }
