@@ -105,6 +105,7 @@ namespace PXW.Tests.Online
             online.Call<GameCommandReplySignal>("AdvanceAndEarn", new AdvanceAndEarnSignal(online.OtherId) { GameId = second });
             online.Open();
             var (first, me) = (Game.Id, garvoVoIdentityManager.Instance.garvoVoId);
+            var next = new[] { online.GameId, second }.Single(id => id != first);
             online.Call<GameCommandReplySignal>("Surrender", new GuidSignal(first));
             UntilOnline(() => Text("Result") != null && Text("NextGameName") != null);
 
@@ -114,10 +115,10 @@ namespace PXW.Tests.Online
             try
             {
                 Run("press NextGame");
-                UntilOnline(() => Game?.Id == second && Text("AdvanceTarget") != null && ServerStore.Archived.Contains((me, first)));
+                UntilOnline(() => Game?.Id == next && Text("AdvanceTarget") != null && ServerStore.Archived.Contains((me, first)));
             }
             finally { Console.SetError(error); }
-            Assert.Equal(second, Game.Id);
+            Assert.Equal(next, Game.Id);
             Assert.Contains((me, first), ServerStore.Archived);
             Assert.DoesNotContain("Exception", log.ToString());
         }
