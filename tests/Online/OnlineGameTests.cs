@@ -82,30 +82,33 @@ namespace PXW.Tests.Online
             Assert.Equal(P2.Buttons.ToString(), Text("HUD2Buttons"));
         }
     
+        /// <summary>A second game on the user's turn, then the first game of the list opened: (opened, the other).</summary>
+        private static (Guid First, Guid Next) TwoGamesOnTheUsersTurnOneOpen(OnlineScene online)
+        {
+            var second = ServerStore.NewGame(online.OtherId, garvoVoIdentityManager.Instance.garvoVoId, 24);
+            online.Call<GameCommandReplySignal>("AdvanceAndEarn", new AdvanceAndEarnSignal(online.OtherId) { GameId = second });
+            online.Open();
+            return (Game.Id, new[] { online.GameId, second }.Single(id => id != Game.Id));
+        }
+
         [Fact]
         public void NextGameGoesToTheOtherGameWhereItIsTheUsersTurn()
         {
             using var online = new OnlineScene().WithGame();
-            var second = ServerStore.NewGame(online.OtherId, garvoVoIdentityManager.Instance.garvoVoId, 24);
-            online.Call<GameCommandReplySignal>("AdvanceAndEarn", new AdvanceAndEarnSignal(online.OtherId) { GameId = second });
-            online.Open();
-            var first = Game.Id;
+            var (first, next) = TwoGamesOnTheUsersTurnOneOpen(online);
             UntilOnline(() => Text("NextGameName") != null);
             Assert.Equal(online.OtherId.ToString(), Text("NextGameName"));
             Run("press NextGame");
             UntilOnline(() => Game.Id != first && Text("AdvanceTarget") != null);
-            Assert.Equal(new[] { online.GameId, second }.Single(id => id != first), Game.Id);
+            Assert.Equal(next, Game.Id);
         }
     
         [Fact]
         public void NextGameFromAGameTheOtherPlayerGaveUpArchivesItWithoutAnError()
         {
             using var online = new OnlineScene().WithGame();
-            var second = ServerStore.NewGame(online.OtherId, garvoVoIdentityManager.Instance.garvoVoId, 24);
-            online.Call<GameCommandReplySignal>("AdvanceAndEarn", new AdvanceAndEarnSignal(online.OtherId) { GameId = second });
-            online.Open();
-            var (first, me) = (Game.Id, garvoVoIdentityManager.Instance.garvoVoId);
-            var next = new[] { online.GameId, second }.Single(id => id != first);
+            var (first, next) = TwoGamesOnTheUsersTurnOneOpen(online);
+            var me = garvoVoIdentityManager.Instance.garvoVoId;
             online.Call<GameCommandReplySignal>("Surrender", new GuidSignal(first));
             UntilOnline(() => Text("Result") != null && Text("NextGameName") != null);
 
