@@ -37,7 +37,7 @@ namespace PXW.Tests.Online
             var rating = ServerStore.Users[online.OtherId].CurrentELOScore;
             var rank = ServerStore.Users.Values.Count(user => user.CurrentELOScore > rating);
             Run("press HUD2Picture");
-            UntilOnline(() => Text("ProfileELOText") != null);
+            UntilOnline(() => Text("ProfileELOText") != null && Text("Rank" + rank) != null);
             Assert.Equal(("Add friend", "rank " + rank, "0"), (Text("FriendButton"), Text("Rank" + rank), Text("ProfileGamesPlayedText")));
 
             online.Call<BoolSignal>("AddFriend", new GuidSignal(P1.Id));
