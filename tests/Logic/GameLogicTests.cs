@@ -259,9 +259,7 @@ namespace PXW.Tests.Logic
         public void AComputerPlayersTurnLeavesEveryPatchInItsBaseOrientation(Type level)
         {
             var game = NewGame(GameType.AI, 0, 2, 3, 33);
-            for (var x = 0; x < 9; x++)
-                for (var y = 0; y < 9; y++)
-                    game.Players[Ann].Board.Fields[x, y].PieceID = x == 4 ? 0 : 99;
+            RulesTests.Fill(game, Ann, (x, y) => x != 4);
             var (manager, _) = RecordingMessageManager.Create(game);
 
             ((IpxwAI) Activator.CreateInstance(level)).DoPlayerTurn(game, game.Players[Ann], manager);
@@ -288,9 +286,7 @@ namespace PXW.Tests.Logic
         public void TheHardPlayerPlacesABonusPatchWhereEverySpotLeavesAHole()
         {
             var game = NewGame();
-            for (var x = 0; x < 9; x++)
-                for (var y = 0; y < 9; y++)
-                    game.Players[Ann].Board.Fields[x, y].PieceID = y == 4 && (x == 4 || x == 5) ? 0 : 99;
+            RulesTests.Fill(game, Ann, (x, y) => !(y == 4 && (x == 4 || x == 5)));
             game.PieceToPlace = 1000;
             var (manager, _) = RecordingMessageManager.Create(game);
 

@@ -22,7 +22,7 @@ namespace PXW.Tests.Logic
             return (game, manager, recorder);
         }
 
-        private static void Fill(PXWGame game, Guid player, Func<int, int, bool> where)
+        internal static void Fill(PXWGame game, Guid player, Func<int, int, bool> where)
         {
             for (var x = 0; x < 9; x++)
                 for (var y = 0; y < 9; y++)
