@@ -59,7 +59,7 @@ public class PXWRunningGame : RunningGameBase<PXWGame, PXWPlayer, PXWStatistics>
             opponent.Name = "NoName";
         }
 
-        string str = opponent.ImageUrl;
+        string imagekey = opponent.ImageUrl;
 
         // A name containing "(" is treated as an AI; its trimmed name's position in AINames picks
         // the image key, giving "AI_-1" when the name is not in the list.
@@ -67,9 +67,9 @@ public class PXWRunningGame : RunningGameBase<PXWGame, PXWPlayer, PXWStatistics>
         {
             string name = ParameterHolder.TrimAIName(opponent.Name);
             int index = Array.IndexOf(ParameterHolder.Instance.AINames, name);
-            str = "AI_" + index;
+            imagekey = "AI_" + index;
         }
-        ProfileManagerBase.GetProfileImage(str).Done(tex => { OpponentRawImage.texture = tex; });
+        ProfileManagerBase.GetProfileImage(imagekey).Done(tex => { OpponentRawImage.texture = tex; });
 
         // Skill matches show neither the timer nor the pending-action text.
         if (game.MetaGameInfos.GameType != GameType.Skill)
@@ -80,8 +80,8 @@ public class PXWRunningGame : RunningGameBase<PXWGame, PXWPlayer, PXWStatistics>
                 ActionPending.gameObject.SetActive(true);
                 // When the current player is not the opponent, it is the local player's move, so
                 // "Waiting for Action" is shown in green.
-                bool opponentturn = g.CurrentPlayer != opponent.Id;
-                if (opponentturn)
+                bool localturn = g.CurrentPlayer != opponent.Id;
+                if (localturn)
                 {
                     ActionPending.text = ScriptLocalization.Get("Waiting for Action");
                     ActionPending.color = Color.green;
