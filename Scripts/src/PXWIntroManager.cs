@@ -34,8 +34,8 @@ public class PXWIntroManager : IntroManagerBase<PXWGame, PXWPlayer, PXWStatistic
 
 			// Fades logoalpha to 0 over TransitionTime, then hides the logo and plays the side-bar
 			// exit. After that comes AfterStartAction if set, or otherwise the menu's FullyLoaded.
-			Go.to(this, TransitionTime, new GoTweenConfig().floatProp("logoalpha", 0f).onUpdate(abstractGoTween =>
-			{ ProductLogo.alpha = logoalpha; }).onComplete(delegate (AbstractGoTween abstractGoTween)
+			Go.to(this, TransitionTime, new GoTweenConfig().floatProp("logoalpha", 0f).onUpdate(tween =>
+			{ ProductLogo.alpha = logoalpha; }).onComplete(delegate (AbstractGoTween tween)
 				{
 					ProductLogo.gameObject.SetActive(false);
 					zfMonoBehaviourSingleton<zfTransitionQueueManager>.Instance.Play("ExitSideBars", delegate
