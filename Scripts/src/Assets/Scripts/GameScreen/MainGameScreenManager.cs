@@ -1221,7 +1221,7 @@ namespace Assets.Scripts.GameScreen
                     }
                     else
                     {
-                        if (pieceIndex < 1000)
+                        if (pieceIndex < PieceController.BONUSPIECEBASEID)
                         {
                             zfMonoBehaviourSingleton<CurrentPriceTagManager>._.Enter(currentgame.Data.AllPieces[pieceIndex].ButtonCost, currentgame.Data.AllPieces[pieceIndex].TimeCost);
                         }
@@ -1236,7 +1236,7 @@ namespace Assets.Scripts.GameScreen
                                 zfMonoBehaviourSingleton<NextPiecesManager>.Instance.Show();
 
                                 // The second argument is true only for pieces below 1000.
-                                PlayerBoardManagers[playernumber].EnterManipulationButtons(canplace, pieceIndex < 1000);
+                                PlayerBoardManagers[playernumber].EnterManipulationButtons(canplace, pieceIndex < PieceController.BONUSPIECEBASEID);
                                 zfMonoBehaviourSingleton<PuzzleCircleManager>.Instance.EnablePlaceDragging(pieceIndex);
                                 zfMonoBehaviourSingleton<PuzzleCircleManager>.Instance.PuzzlePieces[pieceIndex].GetComponent<BoxCollider>().enabled = true;
                             }
@@ -1267,7 +1267,7 @@ namespace Assets.Scripts.GameScreen
                 PlayerBoardManagers[playernumber].GetComponent<zfTransformTweener>().StartTransition("Enter");
                 PlayerBoardManagers[(playernumber + 1) % 2].GetComponent<zfTransformTweener>().StartTransition("Exit", delegate
                 {
-                    if (pieceIndex >= 1000)
+                    if (pieceIndex >= PieceController.BONUSPIECEBASEID)
                     {
                         moveTimepiece = false;
                     }
@@ -1279,13 +1279,13 @@ namespace Assets.Scripts.GameScreen
                     // animation. Afterwards movepiece is forced true for them, so canplace ends up
                     // false. For other pieces, canplace is true only when the piece already sat
                     // under a Board-layer parent.
-                    if (zfMonoBehaviourSingleton<PuzzleCircleManager>.Instance.PuzzlePieces[pieceIndex].GetComponent<PieceHandler>().PieceIndex >= 1000)
+                    if (zfMonoBehaviourSingleton<PuzzleCircleManager>.Instance.PuzzlePieces[pieceIndex].GetComponent<PieceHandler>().PieceIndex >= PieceController.BONUSPIECEBASEID)
                     {
                         movepiece = false;
                     }
                     PlayerBoardManagers[playernumber].PieceAnimation(pieceIndex, moveTimepiece, movepiece, zfMonoBehaviourSingleton<PuzzleCircleManager>.Instance.DraggedParent).Done(() =>
                     {
-                        if (zfMonoBehaviourSingleton<PuzzleCircleManager>.Instance.PuzzlePieces[pieceIndex].GetComponent<PieceHandler>().PieceIndex >= 1000)
+                        if (zfMonoBehaviourSingleton<PuzzleCircleManager>.Instance.PuzzlePieces[pieceIndex].GetComponent<PieceHandler>().PieceIndex >= PieceController.BONUSPIECEBASEID)
                         {
                             movepiece = true;
                         }
@@ -1978,7 +1978,7 @@ namespace Assets.Scripts.GameScreen
         {
             var def = new Deferred();
             var currentgame = zfMonoBehaviourSingleton<GameHolderBase<PXWGame, PXWPlayer, PXWStatistics>>.Instance.GetCurrentGameData();
-            if (currentgame == null || pieceId >= 1000)
+            if (currentgame == null || pieceId >= PieceController.BONUSPIECEBASEID)
             {
                 def.Resolve();
                 return def.Promise();
