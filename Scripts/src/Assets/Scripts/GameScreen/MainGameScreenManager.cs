@@ -450,15 +450,15 @@ namespace Assets.Scripts.GameScreen
                             // flag, so only one manipulation runs at a time.
                             ManipulationButton.Manipulating = true;
 
-                            var currentupdate = zfMonoBehaviourSingleton<GameHolderBase<PXWGame, PXWPlayer, PXWStatistics>>.Instance.GetCurrentGameData();
-                            var pieceGO = zfMonoBehaviourSingleton<PuzzleCircleManager>.Instance.PuzzlePieces[currentupdate.Data.AllPieces[PieceToPlace].ID];
+                            var currentgame = zfMonoBehaviourSingleton<GameHolderBase<PXWGame, PXWPlayer, PXWStatistics>>.Instance.GetCurrentGameData();
+                            var pieceGO = zfMonoBehaviourSingleton<PuzzleCircleManager>.Instance.PuzzlePieces[currentgame.Data.AllPieces[PieceToPlace].ID];
                             // The model turns first and synchronously. The view then animates, and
                             // the UI check afterwards reads the already turned model.
-                            PieceController.TurnClockwise(currentupdate.Data.AllPieces[PieceToPlace]);
+                            PieceController.TurnClockwise(currentgame.Data.AllPieces[PieceToPlace]);
 
                             pieceGO.GetComponent<PieceHandler>().TurnClockwise().Done(() =>
                                 {
-                                    ManipulationButton.CheckAndUpdateUI(pieceGO, playernumber, currentupdate.Data.AllPieces[PieceToPlace]);
+                                    ManipulationButton.CheckAndUpdateUI(pieceGO, playernumber, currentgame.Data.AllPieces[PieceToPlace]);
                                     ManipulationButton.Manipulating = false;
                                 });
                         }
@@ -470,13 +470,13 @@ namespace Assets.Scripts.GameScreen
                             acumgesturerotation = 0;
                             ManipulationButton.Manipulating = true;
 
-                            var currentupdate = zfMonoBehaviourSingleton<GameHolderBase<PXWGame, PXWPlayer, PXWStatistics>>.Instance.GetCurrentGameData();
-                            var pieceGO = zfMonoBehaviourSingleton<PuzzleCircleManager>.Instance.PuzzlePieces[currentupdate.Data.AllPieces[PieceToPlace].ID];
-                            PieceController.TurnCounterClockwise(currentupdate.Data.AllPieces[PieceToPlace]);
+                            var currentgame = zfMonoBehaviourSingleton<GameHolderBase<PXWGame, PXWPlayer, PXWStatistics>>.Instance.GetCurrentGameData();
+                            var pieceGO = zfMonoBehaviourSingleton<PuzzleCircleManager>.Instance.PuzzlePieces[currentgame.Data.AllPieces[PieceToPlace].ID];
+                            PieceController.TurnCounterClockwise(currentgame.Data.AllPieces[PieceToPlace]);
 
                             pieceGO.GetComponent<PieceHandler>().TurnCounterClockwise().Done(() =>
                                 {
-                                    ManipulationButton.CheckAndUpdateUI(pieceGO, playernumber, currentupdate.Data.AllPieces[PieceToPlace]);
+                                    ManipulationButton.CheckAndUpdateUI(pieceGO, playernumber, currentgame.Data.AllPieces[PieceToPlace]);
                                     ManipulationButton.Manipulating = false;
                                 });
                         }
@@ -531,7 +531,7 @@ namespace Assets.Scripts.GameScreen
             zfMonoBehaviourSingleton<PuzzleCircleManager>.Instance.RecenterAllPieces();
             // The interface stays blocked from here until the marker rotation completes.
             blockInterface = true;
-            Action a = delegate
+            Action showturn = delegate
             {
                 // The advance controls are offered only to a local player, never while reloading,
                 // and never when the AI always plays.
@@ -613,7 +613,7 @@ namespace Assets.Scripts.GameScreen
                     });
                 });
             };
-            a();
+            showturn();
             return def.Promise();
         }
 
@@ -772,13 +772,13 @@ namespace Assets.Scripts.GameScreen
                     }
                     else
                     {
-                        var playernumber1 = 0;
+                        var hudnumber = 0;
                         if (currentgame.Data.PlayerOneID != playerId)
                         {
-                            playernumber1 = 1;
+                            hudnumber = 1;
                         }
-                        playerHuds[playernumber1].ChangeButtonCount(-amount);
-                        zfMonoBehaviourSingleton<ButtonMover>.Instance.MoveButtonFromPlayerToBag(playernumber1, amount, delegate
+                        playerHuds[hudnumber].ChangeButtonCount(-amount);
+                        zfMonoBehaviourSingleton<ButtonMover>.Instance.MoveButtonFromPlayerToBag(hudnumber, amount, delegate
                         {
                             zfMonoBehaviourSingleton<CurrentPriceTagManager>.Instance.StopAnimations();
                             def.Resolve();
@@ -797,67 +797,67 @@ namespace Assets.Scripts.GameScreen
         /// </summary>
         public void UpdatePlayerHUD(Guid playerId, bool onlymap, bool nocoins = false)
         {
-            var currentupdate = zfMonoBehaviourSingleton<GameHolderBase<PXWGame, PXWPlayer, PXWStatistics>>.Instance.GetCurrentGameData();
-            if (currentupdate == null)
+            var currentgame = zfMonoBehaviourSingleton<GameHolderBase<PXWGame, PXWPlayer, PXWStatistics>>.Instance.GetCurrentGameData();
+            if (currentgame == null)
             {
                 return;
             }
-            if (currentupdate.LocalPlayers.Contains(currentupdate.Data.PlayerOneID) && !currentupdate.LocalPlayers.Contains(currentupdate.Data.PlayerTwoID))
+            if (currentgame.LocalPlayers.Contains(currentgame.Data.PlayerOneID) && !currentgame.LocalPlayers.Contains(currentgame.Data.PlayerTwoID))
             {
-                if (playerId == currentupdate.Data.PlayerOneID)
+                if (playerId == currentgame.Data.PlayerOneID)
                 {
-                    playerHuds[0].Minimap.UpdateMap(currentupdate.Data.Players[playerId].Board);
+                    playerHuds[0].Minimap.UpdateMap(currentgame.Data.Players[playerId].Board);
                     if (!onlymap)
                     {
-                        playerHuds[0].SetupValues(currentupdate.Data.Players[playerId], nocoins);
+                        playerHuds[0].SetupValues(currentgame.Data.Players[playerId], nocoins);
                     }
                 }
                 else
                 {
-                    playerHuds[1].Minimap.UpdateMap(currentupdate.Data.Players[playerId].Board);
+                    playerHuds[1].Minimap.UpdateMap(currentgame.Data.Players[playerId].Board);
                     if (!onlymap)
                     {
-                        playerHuds[1].SetupValues(currentupdate.Data.Players[playerId], nocoins);
+                        playerHuds[1].SetupValues(currentgame.Data.Players[playerId], nocoins);
                     }
                 }
             }
-            else if (currentupdate.LocalPlayers.Contains(currentupdate.Data.PlayerTwoID) && !currentupdate.LocalPlayers.Contains(currentupdate.Data.PlayerOneID))
+            else if (currentgame.LocalPlayers.Contains(currentgame.Data.PlayerTwoID) && !currentgame.LocalPlayers.Contains(currentgame.Data.PlayerOneID))
             {
-                if (playerId == currentupdate.Data.PlayerOneID)
+                if (playerId == currentgame.Data.PlayerOneID)
                 {
-                    playerHuds[1].Minimap.UpdateMap(currentupdate.Data.Players[playerId].Board);
+                    playerHuds[1].Minimap.UpdateMap(currentgame.Data.Players[playerId].Board);
 
                     if (!onlymap)
                     {
-                        playerHuds[1].SetupValues(currentupdate.Data.Players[playerId], nocoins);
+                        playerHuds[1].SetupValues(currentgame.Data.Players[playerId], nocoins);
                     }
                 }
                 else
                 {
-                    playerHuds[0].Minimap.UpdateMap(currentupdate.Data.Players[playerId].Board);
+                    playerHuds[0].Minimap.UpdateMap(currentgame.Data.Players[playerId].Board);
                     if (!onlymap)
                     {
-                        playerHuds[0].SetupValues(currentupdate.Data.Players[playerId], nocoins);
+                        playerHuds[0].SetupValues(currentgame.Data.Players[playerId], nocoins);
                     }
                 }
             }
             else
             {
-                if (playerId == currentupdate.Data.PlayerOneID)
+                if (playerId == currentgame.Data.PlayerOneID)
                 {
-                    playerHuds[0].Minimap.UpdateMap(currentupdate.Data.Players[playerId].Board);
+                    playerHuds[0].Minimap.UpdateMap(currentgame.Data.Players[playerId].Board);
 
                     if (!onlymap)
                     {
-                        playerHuds[0].SetupValues(currentupdate.Data.Players[playerId], nocoins);
+                        playerHuds[0].SetupValues(currentgame.Data.Players[playerId], nocoins);
                     }
                 }
                 else
                 {
-                    playerHuds[1].Minimap.UpdateMap(currentupdate.Data.Players[playerId].Board);
+                    playerHuds[1].Minimap.UpdateMap(currentgame.Data.Players[playerId].Board);
                     if (!onlymap)
                     {
-                        playerHuds[1].SetupValues(currentupdate.Data.Players[playerId], nocoins);
+                        playerHuds[1].SetupValues(currentgame.Data.Players[playerId], nocoins);
                     }
                 }
             }
@@ -1007,7 +1007,7 @@ namespace Assets.Scripts.GameScreen
                 // the piece passes through (2, 1, 1).
                 var target = piece.transform.position + (PlayerBoardManagers[playernumber].Coordinates[startCoordinate.X, startCoordinate.Y].transform.position - piece.transform.position) / 2;
                 target = new Vector3(target.x, target.y + 1, target.z);
-                Go.to(piece.transform, zfMonoBehaviourSingleton<ParameterHolder>.Instance.GUIMovementDuration / 2f, new GoTweenConfig().position(target).setEaseType(GoEaseType.SineOut).onComplete((t2) => Go.to(piece.transform, zfMonoBehaviourSingleton<ParameterHolder>.Instance.GUIMovementDuration / 2f, new GoTweenConfig().position(PlayerBoardManagers[playernumber].Coordinates[startCoordinate.X, startCoordinate.Y].transform.position).setEaseType(GoEaseType.SineOut).onComplete((t3) => aftermovement()))));
+                Go.to(piece.transform, zfMonoBehaviourSingleton<ParameterHolder>.Instance.GUIMovementDuration / 2f, new GoTweenConfig().position(target).setEaseType(GoEaseType.SineOut).onComplete((firstleg) => Go.to(piece.transform, zfMonoBehaviourSingleton<ParameterHolder>.Instance.GUIMovementDuration / 2f, new GoTweenConfig().position(PlayerBoardManagers[playernumber].Coordinates[startCoordinate.X, startCoordinate.Y].transform.position).setEaseType(GoEaseType.SineOut).onComplete((secondleg) => aftermovement()))));
             }
 
             return def.Promise();
@@ -2075,43 +2075,43 @@ namespace Assets.Scripts.GameScreen
             if (Input.GetKeyUp(KeyCode.D) || Input.GetKeyUp(KeyCode.RightArrow))
             {
                 ManipulationButton.Manipulating = true;
-                var currentupdate = zfMonoBehaviourSingleton<GameHolderBase<PXWGame, PXWPlayer, PXWStatistics>>.Instance.GetCurrentGameData();
-                var pieceGO = zfMonoBehaviourSingleton<PuzzleCircleManager>.Instance.PuzzlePieces[currentupdate.Data.AllPieces[PieceToPlace].ID];
-                PieceController.TurnClockwise(currentupdate.Data.AllPieces[PieceToPlace]);
+                var currentgame = zfMonoBehaviourSingleton<GameHolderBase<PXWGame, PXWPlayer, PXWStatistics>>.Instance.GetCurrentGameData();
+                var pieceGO = zfMonoBehaviourSingleton<PuzzleCircleManager>.Instance.PuzzlePieces[currentgame.Data.AllPieces[PieceToPlace].ID];
+                PieceController.TurnClockwise(currentgame.Data.AllPieces[PieceToPlace]);
 
                 pieceGO.GetComponent<PieceHandler>().TurnClockwise().Done(() =>
                     {
-                        ManipulationButton.CheckAndUpdateUI(pieceGO, keyboardplayer, currentupdate.Data.AllPieces[PieceToPlace]);
+                        ManipulationButton.CheckAndUpdateUI(pieceGO, keyboardplayer, currentgame.Data.AllPieces[PieceToPlace]);
                         ManipulationButton.Manipulating = false;
                     });
             }
             else if (Input.GetKeyUp(KeyCode.A) || Input.GetKeyUp(KeyCode.LeftArrow))
             {
                 ManipulationButton.Manipulating = true;
-                var currentupdate = zfMonoBehaviourSingleton<GameHolderBase<PXWGame, PXWPlayer, PXWStatistics>>.Instance.GetCurrentGameData();
-                var pieceGO = zfMonoBehaviourSingleton<PuzzleCircleManager>.Instance.PuzzlePieces[currentupdate.Data.AllPieces[PieceToPlace].ID];
-                PieceController.TurnCounterClockwise(currentupdate.Data.AllPieces[PieceToPlace]);
+                var currentgame = zfMonoBehaviourSingleton<GameHolderBase<PXWGame, PXWPlayer, PXWStatistics>>.Instance.GetCurrentGameData();
+                var pieceGO = zfMonoBehaviourSingleton<PuzzleCircleManager>.Instance.PuzzlePieces[currentgame.Data.AllPieces[PieceToPlace].ID];
+                PieceController.TurnCounterClockwise(currentgame.Data.AllPieces[PieceToPlace]);
 
                 pieceGO.GetComponent<PieceHandler>().TurnCounterClockwise().Done(() =>
                     {
-                        ManipulationButton.CheckAndUpdateUI(pieceGO, keyboardplayer, currentupdate.Data.AllPieces[PieceToPlace]);
+                        ManipulationButton.CheckAndUpdateUI(pieceGO, keyboardplayer, currentgame.Data.AllPieces[PieceToPlace]);
                         ManipulationButton.Manipulating = false;
                     });
             }
             else if (Input.GetKeyUp(KeyCode.W) || Input.GetKeyUp(KeyCode.S) || Input.GetKeyUp(KeyCode.UpArrow) || Input.GetKeyUp(KeyCode.DownArrow))
             {
                 ManipulationButton.Manipulating = true;
-                var currentupdate = zfMonoBehaviourSingleton<GameHolderBase<PXWGame, PXWPlayer, PXWStatistics>>.Instance.GetCurrentGameData();
-                var pieceGO = zfMonoBehaviourSingleton<PuzzleCircleManager>.Instance.PuzzlePieces[currentupdate.Data.AllPieces[PieceToPlace].ID];
+                var currentgame = zfMonoBehaviourSingleton<GameHolderBase<PXWGame, PXWPlayer, PXWStatistics>>.Instance.GetCurrentGameData();
+                var pieceGO = zfMonoBehaviourSingleton<PuzzleCircleManager>.Instance.PuzzlePieces[currentgame.Data.AllPieces[PieceToPlace].ID];
                 // Read before the model flip, so the flip axis comes from the pose being flipped.
                 // Odd orientations pass true, which is the same rule the callers of DoOrientation
                 // use.
-                var orientation = currentupdate.Data.AllPieces[PieceToPlace].Orientation;
-                PieceController.Flip(currentupdate.Data.AllPieces[PieceToPlace]);
+                var orientation = currentgame.Data.AllPieces[PieceToPlace].Orientation;
+                PieceController.Flip(currentgame.Data.AllPieces[PieceToPlace]);
 
                 pieceGO.GetComponent<PieceHandler>().Flip(orientation % 2 == 1).Done(() =>
                     {
-                        ManipulationButton.CheckAndUpdateUI(pieceGO, keyboardplayer, currentupdate.Data.AllPieces[PieceToPlace]);
+                        ManipulationButton.CheckAndUpdateUI(pieceGO, keyboardplayer, currentgame.Data.AllPieces[PieceToPlace]);
                         ManipulationButton.Manipulating = false;
                     });
             }
