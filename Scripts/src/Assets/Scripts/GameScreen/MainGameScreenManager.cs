@@ -1173,7 +1173,7 @@ namespace Assets.Scripts.GameScreen
                             pieceGo.transform.SetParent(null);
                             def.Resolve();
                         }))));
-            }); ;
+            });
             return def.Promise();
         }
 
