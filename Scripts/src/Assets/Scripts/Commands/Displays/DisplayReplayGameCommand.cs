@@ -40,21 +40,21 @@ namespace Assets.Scripts.Commands.Displays
 			// is local and there are no AI players.
 			game.LocalPlayers.Add(data.PlayerOrder[0]);
 
-			PXWAdditionalGameData gamedata = (PXWAdditionalGameData)data.AdditionalGameData;
+			PXWAdditionalGameData additionalData = (PXWAdditionalGameData)data.AdditionalGameData;
 
-			var ActiveGame = game.Data;
-			ActiveGame.PiecesLeft = gamedata.Pieces;
-			ActiveGame.Players[ActiveGame.PlayerOneID].ImageUrl = playerOne.ProfilePic;
+			var activeGame = game.Data;
+			activeGame.PiecesLeft = additionalData.Pieces;
+			activeGame.Players[activeGame.PlayerOneID].ImageUrl = playerOne.ProfilePic;
 
-			ActiveGame.Players[ActiveGame.PlayerTwoID].ImageUrl = playerTwo.ProfilePic;
+			activeGame.Players[activeGame.PlayerTwoID].ImageUrl = playerTwo.ProfilePic;
 
 			string playerOneSkin;
 			// A missing skin leaves the string null, and the check below replaces it with the
 			// default skin.
-			gamedata.SelectedSkins.TryGetValue(ActiveGame.PlayerOneID, out playerOneSkin);
+			additionalData.SelectedSkins.TryGetValue(activeGame.PlayerOneID, out playerOneSkin);
 
 			string playerTwoSkin;
-			gamedata.SelectedSkins.TryGetValue(ActiveGame.PlayerTwoID, out playerTwoSkin);
+			additionalData.SelectedSkins.TryGetValue(activeGame.PlayerTwoID, out playerTwoSkin);
 
 			if (string.IsNullOrEmpty(playerOneSkin)) playerOneSkin = "com.ixmetia.pxw.default";
 			if (string.IsNullOrEmpty(playerTwoSkin)) playerTwoSkin = "com.ixmetia.pxw.default";

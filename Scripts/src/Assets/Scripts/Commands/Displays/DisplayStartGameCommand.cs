@@ -49,15 +49,15 @@ namespace Assets.Scripts.Commands.Displays
 			
 			if (additionalGameData != null)
 			{
-				PXWAdditionalGameData gamedata = (PXWAdditionalGameData)additionalGameData;
+				PXWAdditionalGameData additionalData = (PXWAdditionalGameData)additionalGameData;
 				GameHolderBase<PXWGame, PXWPlayer, PXWStatistics>.Instance.Games[gameId].Data.NetworkGameInfos.AdditionalGameData = additionalGameData;
-				GameHolderBase<PXWGame, PXWPlayer, PXWStatistics>.Instance.Games[gameId].Data.PiecesLeft = gamedata.Pieces;
+				GameHolderBase<PXWGame, PXWPlayer, PXWStatistics>.Instance.Games[gameId].Data.PiecesLeft = additionalData.Pieces;
 
 				PXWDLCManager dlc = (PXWDLCManager)(PXWDLCManager.Instance);
 				// Throws if the local account has no entry. First() throws unless there is another
 				// player's entry.
-				var localSkin = gamedata.SelectedSkins[AccountInformationHolder.Instance.Id];
-				var otherSkin = gamedata.SelectedSkins
+				var localSkin = additionalData.SelectedSkins[AccountInformationHolder.Instance.Id];
+				var otherSkin = additionalData.SelectedSkins
 				.First( pair => pair.Key != AccountInformationHolder.Instance.Id).Value;
 					
 				dlc.SetSkins(localSkin, otherSkin, true);
@@ -67,11 +67,11 @@ namespace Assets.Scripts.Commands.Displays
 				// Without extra data, both players use the skin saved in PlayerPrefs, and the
 				// default skin is used when none is saved.
 				GameHolderBase<PXWGame, PXWPlayer, PXWStatistics>.Instance.Games[gameId].Data.NetworkGameInfos.AdditionalGameData = new PXWAdditionalGameData();
-				PXWAdditionalGameData gamedata =
+				PXWAdditionalGameData additionalData =
 					(PXWAdditionalGameData)GameHolderBase<PXWGame, PXWPlayer, PXWStatistics>.Instance.Games[gameId].Data.NetworkGameInfos.AdditionalGameData;
 
-				gamedata.ActiveSkin = PlayerPrefs.GetString("iap_selectedskin", "com.ixmetia.pxw.default");
-				gamedata.SelectedSkins = new Dictionary<Guid, string>
+				additionalData.ActiveSkin = PlayerPrefs.GetString("iap_selectedskin", "com.ixmetia.pxw.default");
+				additionalData.SelectedSkins = new Dictionary<Guid, string>
 				{
 					{ PlayerIdNamePics.First().Id, PlayerPrefs.GetString("iap_selectedskin", "com.ixmetia.pxw.default")},
 					{ PlayerIdNamePics.Last().Id, PlayerPrefs.GetString("iap_selectedskin", "com.ixmetia.pxw.default")}

@@ -27,8 +27,8 @@ namespace Assets.Scripts.Commands.Displays
 			try
 			{
 				Guid gameId = Guid.NewGuid();
-				Guid OneGuid = Guid.NewGuid();
-				Guid TwoGuid = Guid.NewGuid();
+				Guid playerOneId = Guid.NewGuid();
+				Guid playerTwoId = Guid.NewGuid();
 				string playerName = PlayerPrefs.GetString("ProfileName");
 
 				// A profile name that is missing or empty falls back to the localized "Local
@@ -42,15 +42,15 @@ namespace Assets.Scripts.Commands.Displays
 				new GameData<PXWGame, PXWPlayer, PXWStatistics>
 				{
 					Data = GameLogicController.CreateNewGame(garvoVo.BaseLogic.BaseModel.GameType.AI, playerName, "Hoo",
-					OneGuid, TwoGuid, gameId, 30000 * 3),
+					playerOneId, playerTwoId, gameId, 30000 * 3),
 					IsLocal = true,
 					AiPlayers = new List<Guid>(),
 					LocalPlayers = new List<Guid>()
 				};
 				// AI slot 1, which plays player two, is set to AI index 0.
 				AIHolderBase<IAIObject<IpxwAI>, IpxwAI>.Instance.SelectedAIIndex[1] = 0;
-				GameHolderBase<PXWGame, PXWPlayer, PXWStatistics>.Instance.Games[gameId].LocalPlayers.Add(OneGuid);
-				GameHolderBase<PXWGame, PXWPlayer, PXWStatistics>.Instance.Games[gameId].AiPlayers.Add(TwoGuid);
+				GameHolderBase<PXWGame, PXWPlayer, PXWStatistics>.Instance.Games[gameId].LocalPlayers.Add(playerOneId);
+				GameHolderBase<PXWGame, PXWPlayer, PXWStatistics>.Instance.Games[gameId].AiPlayers.Add(playerTwoId);
 
 				if (GameHolderBase<PXWGame, PXWPlayer, PXWStatistics>.Instance.Games[gameId].Data.NetworkGameInfos == null)
 				{

@@ -18,7 +18,7 @@ namespace Assets.Scripts.Commands.Requests {
 		/// The lists and parameters are stored as given and passed on unchanged when the command
 		/// runs.
 		/// </summary>
-		public RequestStartGameCommand( bool local, GameType gameType, List<Guid> aiplayers, TwoPlayerGameParameters tpgp, List<Guid> localplayerguids, Guid gameid, int turntimeminutes, IAdditionalGameData pxwadddata ) {
+		public RequestStartGameCommand( bool local, GameType gameType, List<Guid> aiplayers, TwoPlayerGameParameters tpgp, List<Guid> localplayerguids, Guid gameid, int turntimeminutes, IAdditionalGameData additionalGameData ) {
 			this.local = local;
 			this.aiplayers = aiplayers;
 			this.tpgp = tpgp;
@@ -26,7 +26,7 @@ namespace Assets.Scripts.Commands.Requests {
 			this.gameId = gameid;
 			this.gameType = gameType;
 			this.turntimeminutes = turntimeminutes;
-			this.additionalGameData = pxwadddata;
+			this.additionalGameData = additionalGameData;
 		}
 
 		public Promise<Exception> Execute() {
