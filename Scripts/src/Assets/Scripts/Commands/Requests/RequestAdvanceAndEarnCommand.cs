@@ -36,7 +36,7 @@ namespace Assets.Scripts.Commands.Requests
 				if (!GameHolderBase<PXWGame, PXWPlayer, PXWStatistics>.Instance.GetCurrentGameData().IsLocal)
 				{
 					// Only online games ask the server; local games resolve at once.
-					MessageManager.GameHub.AdvanceAndEarn(signal).Done(delegate(GameCommandReplySignal err)
+					MessageManager.GameHub.AdvanceAndEarn(signal).Done(delegate(GameCommandReplySignal reply)
 					{
 						deferred.Resolve();
 					}).Fail(delegate(GameCommandReplySignal err)

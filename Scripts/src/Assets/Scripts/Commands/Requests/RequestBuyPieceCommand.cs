@@ -31,7 +31,7 @@ namespace Assets.Scripts.Commands.Requests {
 
 				if( !GameHolderBase<PXWGame, PXWPlayer, PXWStatistics>.Instance.GetCurrentGameData().IsLocal ) {
 					MessageManager.GameHub.BuyPiece( signal )
-						.Done( err => { def.Resolve(); } )
+						.Done( reply => { def.Resolve(); } )
 						.Fail( err => { def.Reject(); } );
 				}
 				else {

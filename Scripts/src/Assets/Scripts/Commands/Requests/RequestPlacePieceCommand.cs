@@ -33,7 +33,7 @@ namespace Assets.Scripts.Commands.Requests {
 
 				if( !GameHolderBase<PXWGame, PXWPlayer, PXWStatistics>.Instance.GetCurrentGameData().IsLocal ) {
 					MessageManager.GameHub.PlacePiece( signal )
-						.Done( err => { def.Resolve(); } )
+						.Done( reply => { def.Resolve(); } )
 						.Fail( err => { def.Reject(); } );
 				}
 				else {
