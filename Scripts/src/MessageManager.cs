@@ -145,22 +145,22 @@ public class MessageManager : ClientMessageManagerBase<PXWGame, PXWPlayer, PXWSt
         TryDisplay(new DisplayPlayerSkipTurnCommand(currentPlayer));
     }
 	
-	public void RequestStartGame(bool local, GameType gameType, List<Guid> aiplayers, Guid gameid, int turntimeminutes, List<Guid> localplayerids, TwoPlayerGameParameters p_name_id_pics, IAdditionalGameData pxwadddata)
+	public void RequestStartGame(bool local, GameType gameType, List<Guid> aiplayers, Guid gameid, int turntimeminutes, List<Guid> localplayerids, TwoPlayerGameParameters p_name_id_pics, IAdditionalGameData additionalGameData)
     {
-        TryRequest(new RequestStartGameCommand(local, gameType, aiplayers, p_name_id_pics, localplayerids, gameid, turntimeminutes, pxwadddata));
+        TryRequest(new RequestStartGameCommand(local, gameType, aiplayers, p_name_id_pics, localplayerids, gameid, turntimeminutes, additionalGameData));
     }
 	
 	public void DisplayStartGame(bool local, GameType gameType, List<Guid> aiplayers, Guid gameid, int turntimeminutes, List<Guid> localplayerids, TwoPlayerGameParameters p_name_id_pics, IAdditionalGameData additionalGameData)
     {
 	    // The parameters carry exactly two players as flat fields; they are rebuilt here into the
 	    // two-entry list the command expects, player one first.
-	    List<PlayerIdNamePic> two = new List<PlayerIdNamePic>
+	    List<PlayerIdNamePic> players = new List<PlayerIdNamePic>
 	    {
 		    new PlayerIdNamePic(){ImageUrl = p_name_id_pics.Pic1, Id = p_name_id_pics.Id1, Name = p_name_id_pics.Name1},
 		    new PlayerIdNamePic(){ImageUrl = p_name_id_pics.Pic2, Id = p_name_id_pics.Id2, Name = p_name_id_pics.Name2}
 	    };
 	    // aiplayers and localplayerids must be non-null, because ToArray is called on both.
-	    TryDisplay(new DisplayStartGameCommand(local, gameType, aiplayers.ToArray(), two, localplayerids.ToArray(), gameid, turntimeminutes, additionalGameData));
+	    TryDisplay(new DisplayStartGameCommand(local, gameType, aiplayers.ToArray(), players, localplayerids.ToArray(), gameid, turntimeminutes, additionalGameData));
     }
 
     public void RequestReadyToPlay(Guid gameId)
@@ -279,7 +279,7 @@ public class MessageManager : ClientMessageManagerBase<PXWGame, PXWPlayer, PXWSt
     {
         (LPManager._).AddListener(typeof(garvoVo.BaseLogic.garvoVoMessaging.NotifyChatMessage), ReceiveChat);
         (LPManager._).AddListener(typeof(garvoVo.BaseLogic.garvoVoMessaging.NotifyGameEnded), ReceiveGameEnded);
-        (LPManager._).AddListener(typeof(RequestBuyPieceMessage), (obj, feedArgs) =>
+        (LPManager._).AddListener(typeof(RequestBuyPieceMessage), (sender, feedArgs) =>
         {
             var data = (RequestBuyPieceMessage) feedArgs.Message;
 
@@ -299,7 +299,7 @@ public class MessageManager : ClientMessageManagerBase<PXWGame, PXWPlayer, PXWSt
             }
         });
         
-        (LPManager._).AddListener(typeof(RequestAdvanceAndEarnMessage), (obj, feedArgs) =>
+        (LPManager._).AddListener(typeof(RequestAdvanceAndEarnMessage), (sender, feedArgs) =>
         {
             var data = (RequestAdvanceAndEarnMessage)feedArgs.Message;
 
@@ -324,7 +324,7 @@ public class MessageManager : ClientMessageManagerBase<PXWGame, PXWPlayer, PXWSt
             }
         });
 
-        (LPManager._).AddListener(typeof(RequestPlacePieceMessage), (obj, feedArgs) =>
+        (LPManager._).AddListener(typeof(RequestPlacePieceMessage), (sender, feedArgs) =>
         {
             var data = (RequestPlacePieceMessage)feedArgs.Message;
 
@@ -351,7 +351,7 @@ public class MessageManager : ClientMessageManagerBase<PXWGame, PXWPlayer, PXWSt
     /// <summary>
     /// A chat line of the game on screen, as it arrives from the other player.
     /// </summary>
-    private void ReceiveChat(object obj, Assets._GarvoVoLibs.Net.Base.LPFeedEventArgs feedArgs)
+    private void ReceiveChat(object sender, Assets._GarvoVoLibs.Net.Base.LPFeedEventArgs feedArgs)
     {
         var data = (garvoVo.BaseLogic.garvoVoMessaging.NotifyChatMessage) feedArgs.Message;
         if (data.GameId != GameHolderBase<PXWGame, PXWPlayer, PXWStatistics>._.CurrentGameGuid) return;
@@ -364,7 +364,7 @@ public class MessageManager : ClientMessageManagerBase<PXWGame, PXWPlayer, PXWSt
     /// unless it has already ended here, and then shows the rating changes; a game in the
     /// background has its entry updated.
     /// </summary>
-    private void ReceiveGameEnded(object obj, Assets._GarvoVoLibs.Net.Base.LPFeedEventArgs feedArgs)
+    private void ReceiveGameEnded(object sender, Assets._GarvoVoLibs.Net.Base.LPFeedEventArgs feedArgs)
     {
         var data = (garvoVo.BaseLogic.garvoVoMessaging.NotifyGameEnded) feedArgs.Message;
         if (data.GameId != GameHolderBase<PXWGame, PXWPlayer, PXWStatistics>._.CurrentGameGuid)
