@@ -159,19 +159,19 @@ public class AchievementsManager : zfMonoBehaviourSingleton<AchievementsManager>
 			Debug.Log(String.Join(" ", achievementsToUnlock.ToArray()));
 			while (achievementsToUnlock.Count > 0)
 			{
-				bool shownotification_ = shownotification;
+				bool showThisNotification = shownotification;
 				string name = achievementsToUnlock.Dequeue();
 				if (AchievementsDisplayManager.Instance.AchievementSet(name))
 				{
 					// No popup for achievements the display already shows as set.
-					shownotification_ = false;
+					showThisNotification = false;
 				}
 				AchievementsDisplayManager.Instance.SetAchievementIcon(true, name);
 				// Inserts spaces at word breaks for the localization key, e.g. "NeedleThread"
 				// becomes "Needle Thread" and "TOSBB" stays as is.
-				string text = Regex.Replace(name, "(\\B[A-Z]+?(?=[A-Z][^A-Z])|\\B[A-Z]+?(?=[^A-Z]))", " $1");
-				if(shownotification_)
-					NotificationsManager.Instance.NewNotification(string.Format(ScriptLocalization.Get("NotificationAchievement"),ScriptLocalization.Get(text)), null);
+				string localizationKey = Regex.Replace(name, "(\\B[A-Z]+?(?=[A-Z][^A-Z])|\\B[A-Z]+?(?=[^A-Z]))", " $1");
+				if(showThisNotification)
+					NotificationsManager.Instance.NewNotification(string.Format(ScriptLocalization.Get("NotificationAchievement"),ScriptLocalization.Get(localizationKey)), null);
 
 				if(!achievements.TriggeredAchievements["pxw"].ContainsKey(name))
 				{
@@ -219,9 +219,9 @@ public class AchievementsManager : zfMonoBehaviourSingleton<AchievementsManager>
 	/// Re-applies the server's list without popups and pushes it to Steam; "Accounting" is always
 	/// skipped.
 	/// </summary>
-	public void UnlockAllAchievementsOnline(List<string> achievements)
+	public void UnlockAllAchievementsOnline(List<string> achievementNames)
 	{
-		foreach (string achievement in achievements)
+		foreach (string achievement in achievementNames)
 		{
 			if(achievement == "Accounting")
 				continue;
