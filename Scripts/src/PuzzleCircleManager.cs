@@ -31,8 +31,7 @@ public class PuzzleCircleManager : zfMonoBehaviourSingleton<PuzzleCircleManager>
     {
         foreach (Transform spot in this.transform)
         {
-            CircleSpot circlespot = spot.GetComponent<CircleSpot>();
-            PieceSpots.Add(circlespot);
+            PieceSpots.Add(spot.GetComponent<CircleSpot>());
         }
 
         // Child spots are collected before the marker is added, so the marker is never listed as a
@@ -81,20 +80,20 @@ public class PuzzleCircleManager : zfMonoBehaviourSingleton<PuzzleCircleManager>
         for (var i = 0; i < puzzlepieces.Count; i++)
         {
             CircleSpot circlespot = PieceSpots[i];
-            GameObject centerspace = PuzzlePieces[puzzlepieces[i]];
-            PieceHandler ph = centerspace.GetComponent<PieceHandler>();
+            GameObject piece = PuzzlePieces[puzzlepieces[i]];
+            PieceHandler ph = piece.GetComponent<PieceHandler>();
 
 
 
-            centerspace.transform.SetParent(circlespot.transform, false);
-            centerspace.transform.position = new Vector3(circlespot.transform.position.x, circlespot.transform.position.y, circlespot.transform.position.z + ph.CircleZDisplacement);
-            centerspace.transform.SetAsFirstSibling();
+            piece.transform.SetParent(circlespot.transform, false);
+            piece.transform.position = new Vector3(circlespot.transform.position.x, circlespot.transform.position.y, circlespot.transform.position.z + ph.CircleZDisplacement);
+            piece.transform.SetAsFirstSibling();
 
 
             GameObject pricetag =  GameObject.Instantiate(priceTagPrefab);
             // Shifts the tag anchor by the piece's PriceTagXPlace minus half a unit, as MoveToBack
             // does.
-            circlespot.PriceTagParent.localPosition = new Vector3(((float)ph.PriceTagXPlace) - 0.5f,0,0);
+            circlespot.PriceTagParent.localPosition = new Vector3(ph.PriceTagXPlace - 0.5f,0,0);
 
             PriceTags[puzzlepieces[i]] = pricetag;
             pricetag.name = "PriceTag " + puzzlepieces[i];
@@ -238,7 +237,7 @@ public class PuzzleCircleManager : zfMonoBehaviourSingleton<PuzzleCircleManager>
                         piece.transform.SetParent(lastspot.transform);
                         piece.transform.SetAsFirstSibling();
                         pricetag.GetComponent<PriceTag>().ChangeFollowTarget(lastspot.PriceTagParent);
-                        lastspot.PriceTagParent.localPosition = new Vector3(((float)piece.GetComponent<PieceHandler>().PriceTagXPlace) - 0.5f, 0, 0);
+                        lastspot.PriceTagParent.localPosition = new Vector3(piece.GetComponent<PieceHandler>().PriceTagXPlace - 0.5f, 0, 0);
                         pricetag.SetActive(true);
 
                         Go.to(TimeMarkerObject.transform, ParameterHolder.Instance.GUIMovementDuration/3f
@@ -259,7 +258,7 @@ public class PuzzleCircleManager : zfMonoBehaviourSingleton<PuzzleCircleManager>
         return def.Promise();
     }
 
-    public Promise SetMarkerTo(Transform origintransform)
+    public Promise SetMarkerTo(Transform target)
     {
         Deferred def = new Deferred();
 
@@ -273,11 +272,11 @@ public class PuzzleCircleManager : zfMonoBehaviourSingleton<PuzzleCircleManager>
             .onComplete(t =>
             {
                 Go.to(TimeMarkerObject.transform, ParameterHolder.Instance.GUIMovementDuration/3f
-                    , new GoTweenConfig().position(origintransform.position,false)
+                    , new GoTweenConfig().position(target.position,false)
                     .onComplete(goTween =>
                     {
-                        TimeMarkerObject.transform.position = origintransform.position;
-                        TimeMarkerObject.transform.SetParent(origintransform);
+                        TimeMarkerObject.transform.position = target.position;
+                        TimeMarkerObject.transform.SetParent(target);
                         TimeMarkerObject.transform.SetAsFirstSibling();
                         def.Resolve();
                     }
@@ -308,7 +307,7 @@ public class PuzzleCircleManager : zfMonoBehaviourSingleton<PuzzleCircleManager>
 
         // Converts the marker's spot index into a fraction of a full turn, offset by two spots.
         // With 10 spots and the marker at index 3 this gives 1 - 0.1 * 5 = 0.5.
-        float position = 1f - (1f / ((float)PieceSpots.Count) * ((float)markerpos + 2f));
+        float position = 1f - (1f / PieceSpots.Count * (markerpos + 2f));
         Circleplacer placer = GetComponent<Circleplacer>();
         // Keeps the whole turns already done, so only the fraction inside the current turn
         // changes. With Rotation 2.9 and position 0.5 the target is 2.5.
@@ -364,7 +363,7 @@ public class PuzzleCircleManager : zfMonoBehaviourSingleton<PuzzleCircleManager>
             CircleSpot circleSpot = pieceHandler.transform.parent.GetComponent<CircleSpot>();
 
             //Check if player has ressources for piece
-            if (currentgame.AllPieces[(pieceid)].ButtonCost <= currentgame.Players[currentgame.CurrentPlayer].Buttons && PieceController.CanPlacePiece(currentgame.AllPieces[(pieceid)], currentgame.Players[currentgame.CurrentPlayer], currentgame, MessageManager.Instance))
+            if (currentgame.AllPieces[pieceid].ButtonCost <= currentgame.Players[currentgame.CurrentPlayer].Buttons && PieceController.CanPlacePiece(currentgame.AllPieces[pieceid], currentgame.Players[currentgame.CurrentPlayer], currentgame, MessageManager.Instance))
             {
                 piecescount++;
                 //Enable dragging for it
@@ -373,15 +372,15 @@ public class PuzzleCircleManager : zfMonoBehaviourSingleton<PuzzleCircleManager>
 
                 //Show effect for it
                 circleSpot.PieceSpotEffect.SetActive(true);
-                var newParticleSource = circleSpot.PieceSpotEffect.GetComponentInChildren<ParticlePlayground.PlaygroundParticlesC>();
-                newParticleSource.sourceTransforms.Clear();
+                var particleSource = circleSpot.PieceSpotEffect.GetComponentInChildren<ParticlePlayground.PlaygroundParticlesC>();
+                particleSource.sourceTransforms.Clear();
 
                 foreach (var effectTransform in circleSpot.GetComponentInChildren<PieceHandler>().EffectTransforms)
                 {
-                    newParticleSource.sourceTransforms.Add(new ParticlePlayground.PlaygroundTransformC { transform = effectTransform.transform });
+                    particleSource.sourceTransforms.Add(new ParticlePlayground.PlaygroundTransformC { transform = effectTransform.transform });
                 }
                 // Five particles for each effect transform of the piece.
-                newParticleSource.particleCount = circleSpot.GetComponentInChildren<PieceHandler>().EffectTransforms.Length * 5;
+                particleSource.particleCount = circleSpot.GetComponentInChildren<PieceHandler>().EffectTransforms.Length * 5;
             }
 
             //Show its pricetag
@@ -500,19 +499,19 @@ public class PuzzleCircleManager : zfMonoBehaviourSingleton<PuzzleCircleManager>
         Camera.main.GetComponent<zfTransformTweener>().StartTransition("GameView");
 
         PieceHandler[] puzzlepieces = GetComponentsInChildren<PieceHandler>();
-        foreach (PieceHandler go in puzzlepieces)
+        foreach (PieceHandler piece in puzzlepieces)
         {
-            Go.to(go.transform, ParameterHolder.Instance.GUIMovementDuration, new GoTweenConfig()
-                .localPosition(new Vector3(go.transform.localPosition.x,0f, go.transform.localPosition.z),false));
+            Go.to(piece.transform, ParameterHolder.Instance.GUIMovementDuration, new GoTweenConfig()
+                .localPosition(new Vector3(piece.transform.localPosition.x,0f, piece.transform.localPosition.z),false));
         }
 
         // After the tween time, y is snapped to 0 so every piece lands exactly, then the tags come
         // back.
         Run.After(ParameterHolder.Instance.GUIMovementDuration, () =>
         {
-            foreach (PieceHandler go in puzzlepieces)
+            foreach (PieceHandler piece in puzzlepieces)
             {
-                go.transform.localPosition = new Vector3(go.transform.localPosition.x, 0, go.transform.localPosition.z);
+                piece.transform.localPosition = new Vector3(piece.transform.localPosition.x, 0, piece.transform.localPosition.z);
             }
             ShowPriceTags();
             def.Resolve();
@@ -525,13 +524,13 @@ public class PuzzleCircleManager : zfMonoBehaviourSingleton<PuzzleCircleManager>
     {
         HidePriceTags();
         PieceHandler[] puzzlepieces = GetComponentsInChildren<PieceHandler>();
-        foreach (PieceHandler go in puzzlepieces)
+        foreach (PieceHandler piece in puzzlepieces)
         {
             // Only pieces on visible spots are raised to local y 20. The others are not moved, and
             // all tags stay hidden until AnimatePatches ends.
-            if (go.transform.parent.GetComponent<CircleSpot>().CheckVisibility() == true)
+            if (piece.transform.parent.GetComponent<CircleSpot>().CheckVisibility() == true)
             {
-                go.transform.localPosition = new Vector3(go.transform.localPosition.x, 20f, go.transform.localPosition.z);
+                piece.transform.localPosition = new Vector3(piece.transform.localPosition.x, 20f, piece.transform.localPosition.z);
             }
         }
     }
