@@ -49,10 +49,10 @@ public class PuzzlePieceDragHandler : MonoBehaviour, IDragHandler, IBeginDragHan
             draggedObject.transform.parent.GetComponent<CircleRotatorDragHandler>().OnBeginDrag(eventData);
         }
 
-        var gd = zfMonoBehaviourSingleton<GameHolderBase<PXWGame, PXWPlayer, PXWStatistics>>.Instance.GetCurrentGameData().Data;
+        var gameData = zfMonoBehaviourSingleton<GameHolderBase<PXWGame, PXWPlayer, PXWStatistics>>.Instance.GetCurrentGameData().Data;
         int interactingPlayer = 0;
         // Board managers are indexed 0 for player one and 1 for anyone else.
-        if (gd.CurrentPlayer != gd.PlayerOneID)
+        if (gameData.CurrentPlayer != gameData.PlayerOneID)
         {
             interactingPlayer = 1;
         }
@@ -135,10 +135,10 @@ public class PuzzlePieceDragHandler : MonoBehaviour, IDragHandler, IBeginDragHan
         }
         else if (this.DragState == DragState.Dragging)
         {
-            int localIndex = draggedObject.GetComponent<PieceHandler>().PieceIndex;
+            int pieceIndex = draggedObject.GetComponent<PieceHandler>().PieceIndex;
             float multiplier = 1f;
             // Indices of 1000 and above get 1.5 times the vertical finger offset.
-            if (localIndex >= 1000)
+            if (pieceIndex >= 1000)
             {
                 multiplier = 1.5f;
             }
@@ -197,12 +197,12 @@ public class PuzzlePieceDragHandler : MonoBehaviour, IDragHandler, IBeginDragHan
                 // Only colliders on the Board layer within 3 units count.
                 if (Physics.Raycast(projectedRay, out hit, 3f, layerMask))
                 {
-                    var bpc = hit.transform.GetComponent<BoardPieceCollider>();
+                    var cell = hit.transform.GetComponent<BoardPieceCollider>();
 
                     // The final true argument is passed to this check on every drag frame; a legal
                     // spot parents the piece to the cell, and otherwise it is unparented so the
                     // release logic sees it as off the board.
-                    if (BoardController.PlacePiece(gameData, gameData.CurrentPlayer, currentPiece, new Coordinate {X=bpc.X, Y=bpc.Y }, true, zfMonoBehaviourSingleton<MessageManager>.Instance, zfMonoBehaviourSingleton<AchievementsManager>.Instance))
+                    if (BoardController.PlacePiece(gameData, gameData.CurrentPlayer, currentPiece, new Coordinate {X=cell.X, Y=cell.Y }, true, zfMonoBehaviourSingleton<MessageManager>.Instance, zfMonoBehaviourSingleton<AchievementsManager>.Instance))
                     {
                         draggedObject.transform.position = hit.transform.position;
                         draggedObject.transform.SetParent(hit.transform);
@@ -252,9 +252,9 @@ public class PuzzlePieceDragHandler : MonoBehaviour, IDragHandler, IBeginDragHan
                 RaycastHit hit;
                 if (Physics.Raycast(projectedRay, out hit, 3f, layerMask))
                 {
-                    var bpc = hit.transform.GetComponent<BoardPieceCollider>();
+                    var cell = hit.transform.GetComponent<BoardPieceCollider>();
 
-                    if (BoardController.PlacePiece(gameData, gameData.CurrentPlayer, gameData.AllPieces[draggedObject.GetComponent<PieceHandler>().PieceIndex], new Coordinate { X = bpc.X, Y = bpc.Y }, true, zfMonoBehaviourSingleton<MessageManager>.Instance, zfMonoBehaviourSingleton<AchievementsManager>.Instance))
+                    if (BoardController.PlacePiece(gameData, gameData.CurrentPlayer, gameData.AllPieces[draggedObject.GetComponent<PieceHandler>().PieceIndex], new Coordinate { X = cell.X, Y = cell.Y }, true, zfMonoBehaviourSingleton<MessageManager>.Instance, zfMonoBehaviourSingleton<AchievementsManager>.Instance))
                     {
                         draggedObject.transform.position = hit.transform.position;
                         draggedObject.transform.SetParent(hit.transform);
@@ -336,7 +336,7 @@ public class PuzzlePieceDragHandler : MonoBehaviour, IDragHandler, IBeginDragHan
         }
         else 
         {
-            var gd = zfMonoBehaviourSingleton<GameHolderBase<PXWGame, PXWPlayer, PXWStatistics>>.Instance.GetCurrentGameData().Data;
+            var gameData = zfMonoBehaviourSingleton<GameHolderBase<PXWGame, PXWPlayer, PXWStatistics>>.Instance.GetCurrentGameData().Data;
 
             // Being parented to a Board-layer object means the last drag frame found a legal cell.
             bool placing = draggedObject.transform.parent != null && draggedObject.transform.parent.gameObject.layer == LayerMask.NameToLayer("Board");
@@ -362,7 +362,7 @@ public class PuzzlePieceDragHandler : MonoBehaviour, IDragHandler, IBeginDragHan
             else if (placing && zfMonoBehaviourSingleton<MainGameScreenManager>.Instance.InteractionState == InteractionState.PiecePlacing)
             {
                 int interactingPlayer = 0;
-                if (gd.CurrentPlayer == gd.PlayerTwoID)
+                if (gameData.CurrentPlayer == gameData.PlayerTwoID)
                 {
                     interactingPlayer = 1;
                 }
@@ -386,7 +386,7 @@ public class PuzzlePieceDragHandler : MonoBehaviour, IDragHandler, IBeginDragHan
                 this.GetComponent<BoxCollider>().enabled = false;
 
                 int interactingPlayer = 0;
-                if (gd.CurrentPlayer == gd.PlayerTwoID)
+                if (gameData.CurrentPlayer == gameData.PlayerTwoID)
                 {
                     interactingPlayer = 1;
                 }
@@ -399,7 +399,7 @@ public class PuzzlePieceDragHandler : MonoBehaviour, IDragHandler, IBeginDragHan
                 }));
 
                 // Make Place Button Pop Back
-                if (zfMonoBehaviourSingleton<GameHolderBase<PXWGame, PXWPlayer, PXWStatistics>>._.GetCurrentGameData().LocalPlayers.Contains(gd.CurrentPlayer) && zfMonoBehaviourSingleton<MainGameScreenManager>.Instance.InteractionState == InteractionState.Idle)
+                if (zfMonoBehaviourSingleton<GameHolderBase<PXWGame, PXWPlayer, PXWStatistics>>._.GetCurrentGameData().LocalPlayers.Contains(gameData.CurrentPlayer) && zfMonoBehaviourSingleton<MainGameScreenManager>.Instance.InteractionState == InteractionState.Idle)
                 {
                     zfMonoBehaviourSingleton<AdvanceInteractionManager>.Instance.Show();
                 }

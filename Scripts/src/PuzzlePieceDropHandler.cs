@@ -37,10 +37,10 @@ public class PuzzlePieceDropHandler : MonoBehaviour, IDropHandler
         }
         else if (zfMonoBehaviourSingleton<MainGameScreenManager>.Instance.InteractionState == InteractionState.PiecePlacing)
         {
-            var gd = zfMonoBehaviourSingleton<GameHolderBase<PXWGame, PXWPlayer, PXWStatistics>>.Instance.GetCurrentGameData().Data;
+            var gameData = zfMonoBehaviourSingleton<GameHolderBase<PXWGame, PXWPlayer, PXWStatistics>>.Instance.GetCurrentGameData().Data;
 
             int interactingPlayer = 0;
-            if (gd.CurrentPlayer == gd.PlayerTwoID)
+            if (gameData.CurrentPlayer == gameData.PlayerTwoID)
             {
                 interactingPlayer = 1;
             }
