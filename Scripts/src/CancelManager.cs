@@ -57,15 +57,15 @@ public class CancelManager : zfMonoBehaviourSingleton<CancelManager> {
 				// Takes the midpoint between the piece and the empty circle spot and raises it by
 				// 2, so the piece travels back in an arc. For example, from (0,0,0) to (4,0,0) it
 				// passes through (2,2,0).
-				var dist = piece.transform.position + ( MainGameScreenManager.Instance.EmptyCircleSpot.position - piece.transform.position ) / 2;
-				dist = new Vector3( dist.x, dist.y + 2, dist.z );
+				var midpoint = piece.transform.position + ( MainGameScreenManager.Instance.EmptyCircleSpot.position - piece.transform.position ) / 2;
+				midpoint = new Vector3( midpoint.x, midpoint.y + 2, midpoint.z );
 
 				// reset rotation in outer board position
 				piece.GetComponent<PieceHandler>().ResetOrientation(); // to erase inertia, and rotation etc.
 				PieceController.ResetOrientation( GameHolderBase<PXWGame, PXWPlayer, PXWStatistics>.Instance.GetCurrentGameData().Data.AllPieces[MainGameScreenManager.Instance.PieceToPlace] ); // the piece's inner data.
 
 				Go.to( piece.transform, ParameterHolder.Instance.GUIMovementDuration / 2.0f, new GoTweenConfig()
-					.position( dist )
+					.position( midpoint )
 					.setEaseType( GoEaseType.SineOut )
 					.rotation( Quaternion.identity )
                     .onComplete( ( tween ) => {

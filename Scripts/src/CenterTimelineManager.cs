@@ -102,15 +102,15 @@ public class CenterTimelineManager : zfMonoBehaviourSingleton<CenterTimelineMana
 		SoundManager.Instance.Play( "Move" );
 		index++;
 		var dest = timelineSpots[index];
-		var vector = new Vector3();
+		var offset = new Vector3();
 
 		// A spot that is already occupied places the arriving token 0.5 higher.
-		if( dest.childCount > 0 ) vector.y += 0.5f;
+		if( dest.childCount > 0 ) offset.y += 0.5f;
 
 		token.transform.SetParent( dest );
 
 		Go.to( token.transform, ParameterHolder.Instance.GUIMovementDuration / divisor, new GoTweenConfig()
-			.localPosition( vector )
+			.localPosition( offset )
 			.onComplete( t => { AdvanceOne( index, endindex, token, divisor, onDone ); } ) );
 	}
 

@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 
 public class CircleRotatorDragHandler : MonoBehaviour, IDragHandler, IBeginDragHandler, IEndDragHandler {
-	Vector3 startMousePosition;
+	Vector3 previousMousePosition;
 	Vector3 lastDragDist;
 	public Circleplacer TargetCircle;
 	float multiplicator;
@@ -19,8 +19,8 @@ public class CircleRotatorDragHandler : MonoBehaviour, IDragHandler, IBeginDragH
 	public void OnDrag( PointerEventData eventData ) {
 		// Rotation uses the per-frame pointer delta, and the last delta is saved to seed inertia
 		// when the drag ends.
-		lastDragDist = Input.mousePosition - startMousePosition;
-		startMousePosition = Input.mousePosition;
+		lastDragDist = Input.mousePosition - previousMousePosition;
+		previousMousePosition = Input.mousePosition;
 		TargetCircle.Rotation += lastDragDist.x * multiplicator;
 	}
 
@@ -41,7 +41,7 @@ public class CircleRotatorDragHandler : MonoBehaviour, IDragHandler, IBeginDragH
 	}
 
 	public void OnBeginDrag( PointerEventData eventData ) {
-		startMousePosition = Input.mousePosition;
+		previousMousePosition = Input.mousePosition;
 		// Inertia is switched off while dragging, so only the pointer moves the circle.
 		TargetCircle.Inertia = false;
 	}

@@ -29,18 +29,18 @@ public class CircleSpot : MonoBehaviour
                 Destroy(c);
             else
                 TrashMan.despawn(c);
-        GameObject obj = (GameObject)Instantiate(pieceSpotEffectPrefab);
-        obj.transform.SetParent(transform);
-        obj.transform.localPosition = new Vector3();
-        obj.transform.rotation = pieceSpotEffectPrefab.transform.rotation;
+        GameObject effectInstance = (GameObject)Instantiate(pieceSpotEffectPrefab);
+        effectInstance.transform.SetParent(transform);
+        effectInstance.transform.localPosition = new Vector3();
+        effectInstance.transform.rotation = pieceSpotEffectPrefab.transform.rotation;
         // PieceSpotEffect points at the first child of the new instance, not at the instance
         // itself.
-        PieceSpotEffect = obj.transform.GetChild(0).gameObject;
+        PieceSpotEffect = effectInstance.transform.GetChild(0).gameObject;
 
-        var tag = new GameObject("PriceTagParent");
-        tag.transform.SetParent(obj.transform);
-        tag.transform.localPosition = new Vector3(2.5f, 0, 0);
-        PriceTagParent = tag.transform;
+        var tagParent = new GameObject("PriceTagParent");
+        tagParent.transform.SetParent(effectInstance.transform);
+        tagParent.transform.localPosition = new Vector3(2.5f, 0, 0);
+        PriceTagParent = tagParent.transform;
         PieceSpotEffect.SetActive(false);
         ButtonMarker.SetActive(false);
     }

@@ -48,9 +48,9 @@ public class HUDPlayer : MonoBehaviour
         bonusScore.text = bonus.ToString();
         int free = 0;
         // Counts empty cells on the 9x9 board, 81 in all.
-        for (int m = 0; m < 9; m++)
-            for (int n = 0; n < 9; n++)
-                if (player.Board.Fields[m, n].PieceID == 0)
+        for (int x = 0; x < 9; x++)
+            for (int y = 0; y < 9; y++)
+                if (player.Board.Fields[x, y].PieceID == 0)
                     free++;
         fieldScore.text = free.ToString();
         // Classic scoring takes 2 per empty cell off; otherwise 2 per filled cell is added. With

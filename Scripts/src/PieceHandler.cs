@@ -211,12 +211,12 @@ public class PieceHandler : MonoBehaviour {
         //form a new random offset
         Vector2 newOffset = new Vector2(rand.Next(0,4) * (0.25f), rand.Next(0, 8) * (0.125f));
 
-        Transform mesh = transform.GetChild(0);
+        Transform meshChild = transform.GetChild(0);
         // MeshFilter.mesh gives this instance's own mesh, so the shift does not affect other
         // pieces.
-        Mesh m = mesh.GetComponent<MeshFilter>().mesh; //get the mesh of the egg
+        Mesh mesh = meshChild.GetComponent<MeshFilter>().mesh; //get the mesh of the egg
 
-        Vector2[] uvs = m.uv; //get the UV texture coordinates in an array
+        Vector2[] uvs = mesh.uv; //get the UV texture coordinates in an array
 
         //offset the UVs by the difference between the current offset and the new offset
         for (int i = 0; i < uvs.Length; i++) {
@@ -228,7 +228,7 @@ public class PieceHandler : MonoBehaviour {
 
         currentOffset = newOffset; //update the current offset
 
-        m.uv = uvs; //replace the UVs
+        mesh.uv = uvs; //replace the UVs
     }
 
     public void AnimateButtons() {

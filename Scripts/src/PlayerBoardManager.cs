@@ -37,16 +37,16 @@ public class PlayerBoardManager : MonoBehaviour {
             {
                 // One collider per cell, named "ixj"; BoardPieceCollider carries the same X and Y
                 // so hits can be mapped back to the cell.
-                GameObject ob = new GameObject(i + "x" + j,typeof(BoxCollider),typeof(BoardPieceCollider));
-                ob.layer = LayerMask.NameToLayer("Board");
-                ob.GetComponent<BoardPieceCollider>().X = i;
-                ob.GetComponent<BoardPieceCollider>().Y = j;
-                ob.GetComponent<BoxCollider>().size = new Vector3(1f, 0.5f, 1f);
-                ob.transform.SetParent(transform,false);
+                GameObject cell = new GameObject(i + "x" + j,typeof(BoxCollider),typeof(BoardPieceCollider));
+                cell.layer = LayerMask.NameToLayer("Board");
+                cell.GetComponent<BoardPieceCollider>().X = i;
+                cell.GetComponent<BoardPieceCollider>().Y = j;
+                cell.GetComponent<BoxCollider>().size = new Vector3(1f, 0.5f, 1f);
+                cell.transform.SetParent(transform,false);
                 // Cells are 1 unit apart and centred on this transform: index 0 sits at -4 and
                 // index 8 at +4. The 0.06 lift keeps colliders just above the board surface.
-                ob.transform.localPosition = new Vector3(-4 + i , 0.06f, -4 + j);
-                Coordinates[i, j] = ob;
+                cell.transform.localPosition = new Vector3(-4 + i , 0.06f, -4 + j);
+                Coordinates[i, j] = cell;
             }
         }
         // Buttons start hidden and unclickable until a piece is being manipulated.

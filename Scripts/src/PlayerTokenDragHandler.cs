@@ -63,13 +63,13 @@ public class PlayerTokenDragHandler : MonoBehaviour, IDragHandler, IBeginDragHan
         }        
         else if (DragState == DragState.Dragging)
         {
-            Ray mouseover = Camera.main.ScreenPointToRay(Input.mousePosition);
+            Ray ray = Camera.main.ScreenPointToRay(Input.mousePosition);
             float dist;
-            if (zfMonoBehaviourSingleton<MainGameScreenManager>.Instance.GroundPlane.Raycast(mouseover, out dist))
+            if (zfMonoBehaviourSingleton<MainGameScreenManager>.Instance.GroundPlane.Raycast(ray, out dist))
             {
                 // The point is pulled 2 units back along the ray toward the camera from where it
                 // hits the ground plane, so the token hovers above the board.
-                draggedObject.transform.position = mouseover.GetPoint(dist-2f);
+                draggedObject.transform.position = ray.GetPoint(dist-2f);
             };
         };
     }

@@ -18,17 +18,17 @@ public class PrefabHolder : zfMonoBehaviourSingleton<PrefabHolder> {
     protected override void Awake()
     {
         base.Awake();
-        foreach (GameObject pPiece in PuzzlePieces)
+        foreach (GameObject prefab in PuzzlePieces)
         {
             // Piece names must parse as integers, otherwise Convert throws. A duplicate name
             // overwrites the earlier entry.
-            PuzzlePiecesDict[Convert.ToInt32(pPiece.name)] = pPiece;
+            PuzzlePiecesDict[Convert.ToInt32(prefab.name)] = prefab;
         }
 
-        foreach (GameObject pPiece in HUDPuzzlePieces)
+        foreach (GameObject prefab in HUDPuzzlePieces)
         {
             // HUD piece names need an "_". The text before it is the key, so "12_hud" gives 12.
-            HUDPuzzlePiecesDict[Convert.ToInt32(pPiece.name.Remove(pPiece.name.IndexOf("_")))] = pPiece;
+            HUDPuzzlePiecesDict[Convert.ToInt32(prefab.name.Remove(prefab.name.IndexOf("_")))] = prefab;
         }
 	}
 }

@@ -35,15 +35,15 @@ public class PriceTag : MonoBehaviour {
 		follow3DObject.ObjectToFollow = newfollowTarget;
 	}
 
-    public void FlyToNewTarget(Transform newPosition)
+    public void FlyToNewTarget(Transform newTarget)
     {
         // Following is turned off first so it does not fight the 0.2 s tween.
         follow3DObject.Follow = false;
         Go.to(transform, 0.2f, new GoTweenConfig()
-			.position(newPosition.position,false)
+			.position(newTarget.position,false)
             );
         // Reparented at once, while the tween is still moving the tag toward the new position.
-        transform.parent = newPosition;
+        transform.parent = newTarget;
     }
 
     public void ResumeFollow()

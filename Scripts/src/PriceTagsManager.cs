@@ -5,16 +5,16 @@ using System.Collections.Generic;
 public class PriceTagsManager : zfMonoBehaviourSingleton<PriceTagsManager> {
     public void Clear()
     {
-        List<GameObject> obs = new List<GameObject>();
+        List<GameObject> children = new List<GameObject>();
         // Children are collected first, because despawning reparents or removes them while the
         // transform is being enumerated.
-        foreach (Transform ch in transform)
+        foreach (Transform child in transform)
         {
-            obs.Add(ch.gameObject);
+            children.Add(child.gameObject);
         }
-        foreach (GameObject ob in obs)
+        foreach (GameObject child in children)
         {
-            TrashMan.despawn(ob);
+            TrashMan.despawn(child);
         }
     }
 }
