@@ -54,10 +54,10 @@ public class Circleplacer : MonoBehaviour
 
             // Keeps InertiaSpeed * Dampening, so with 0.9 a speed of 1 becomes 0.9, then 0.81, and
             // stops once below 0.1.
-            var s = InertiaSpeed - (InertiaSpeed * Dampening);
-            InertiaSpeed -= s;
+            var speedLost = InertiaSpeed - (InertiaSpeed * Dampening);
+            InertiaSpeed -= speedLost;
 
-            if (Mathf.Abs(0 + InertiaSpeed) < 0.1)
+            if (Mathf.Abs(InertiaSpeed) < 0.1)
                 Inertia = false;
         }
         // Any change beyond a small tolerance counts as turning, which keeps the swipe sound

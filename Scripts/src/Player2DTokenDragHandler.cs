@@ -131,9 +131,7 @@ public class Player2DTokenDragHandler : MonoBehaviour, IDragHandler, IBeginDragH
 
     public void OnEndDrag(PointerEventData eventData)
     {
-        DragState thisState = DragState;
-
-        if (thisState == DragState.Waiting)
+        if (DragState == DragState.Waiting)
         {
             SoundManager.Instance.Play("ReleaseTile");
             transform.position = new Vector3(startXPosition, startEndYPosition, 0.0f);
