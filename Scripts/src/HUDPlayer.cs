@@ -1,5 +1,6 @@
 using garvoVo.Logic.PXW;
 using garvoVo.Logic.PXW.Model;
+using garvoVo.Logic.PXW.Controller;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -48,8 +49,8 @@ public class HUDPlayer : MonoBehaviour
         bonusScore.text = bonus.ToString();
         int free = 0;
         // Counts empty cells on the 9x9 board, 81 in all.
-        for (int x = 0; x < 9; x++)
-            for (int y = 0; y < 9; y++)
+        for (int x = 0; x < BoardController.BOARDLENGTH; x++)
+            for (int y = 0; y < BoardController.BOARDLENGTH; y++)
                 if (player.Board.Fields[x, y].PieceID == 0)
                     free++;
         fieldScore.text = free.ToString();

@@ -2,6 +2,7 @@ using System.Text;
 using UnityEngine;
 using UnityEngine.UI;
 using garvoVo.Logic.PXW.Model;
+using garvoVo.Logic.PXW.Controller;
 
 /// <summary>
 /// A player's board in small, on the in-game HUD and in the running-games list: shows the 81
@@ -20,13 +21,13 @@ public class MinimapController : MonoBehaviour
     public void UpdateMap(GameBoard board)
     {
         var map = new StringBuilder();
-        for (int y = 0; y < 9; y++)
+        for (int y = 0; y < BoardController.BOARDLENGTH; y++)
         {
             if (y > 0)
             {
                 map.Append('\n');
             }
-            for (int x = 0; x < 9; x++)
+            for (int x = 0; x < BoardController.BOARDLENGTH; x++)
             {
                 // A PieceID of 0 marks an empty field.
                 map.Append(board.Fields[x, y].PieceID == 0 ? '.' : '#');

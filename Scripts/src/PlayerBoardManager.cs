@@ -1,6 +1,7 @@
 using UnityEngine;
 using System;
 using garvoVo.Logic.PXW.Model;
+using garvoVo.Logic.PXW.Controller;
 using garvoVo.Logic.PXW.AI;
 using Promises;
 using garvoVo.BaseLogic;
@@ -27,13 +28,13 @@ public class PlayerBoardManager : MonoBehaviour {
     public zfTransformTweener TurnRightButton;
     public zfTransformTweener FlipButton;
     public zfTransformTweener PlaceButton;
-    public GameObject[,] Coordinates = new GameObject[9, 9];
+    public GameObject[,] Coordinates = new GameObject[BoardController.BOARDLENGTH, BoardController.BOARDLENGTH];
 
     void Start()
     {
-        for (int i = 0; i < 9; i++)
+        for (int i = 0; i < BoardController.BOARDLENGTH; i++)
         {
-            for (int j = 0; j < 9; j++)
+            for (int j = 0; j < BoardController.BOARDLENGTH; j++)
             {
                 // One collider per cell, named "ixj"; BoardPieceCollider carries the same X and Y
                 // so hits can be mapped back to the cell.

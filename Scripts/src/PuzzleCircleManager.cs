@@ -130,12 +130,12 @@ public class PuzzleCircleManager : zfMonoBehaviourSingleton<PuzzleCircleManager>
 
 
         //Init Center Pieces
-        for (var i = 1000; i < 1005; i++)
+        for (var i = PieceController.BONUSPIECEBASEID; i < PieceController.BONUSPIECEBASEID + PieceController.BONUSPIECECOUNT; i++)
         {
             var go = TrashMan.spawn(PrefabHolder.Instance.PuzzlePiecesDict[i]);
             //Re position to center place
             go.name = go.name.Replace("(Clone)",string.Empty);
-            go.transform.SetParent(CenterTimelineManager.Instance.PieceSpaces[i - 1000], false);
+            go.transform.SetParent(CenterTimelineManager.Instance.PieceSpaces[i - PieceController.BONUSPIECEBASEID], false);
             go.transform.localRotation = Quaternion.identity;
             go.transform.localScale = new Vector3(1f, 1f, 1f);
             go.GetComponent<PieceHandler>().PieceIndex = i;
@@ -168,7 +168,7 @@ public class PuzzleCircleManager : zfMonoBehaviourSingleton<PuzzleCircleManager>
             c.Clear();
         }
 
-        for (var i = 1000; i < 1005; i++)
+        for (var i = PieceController.BONUSPIECEBASEID; i < PieceController.BONUSPIECEBASEID + PieceController.BONUSPIECECOUNT; i++)
         {
             if (PuzzlePieces.ContainsKey(i))
             {

@@ -138,7 +138,7 @@ public class PuzzlePieceDragHandler : MonoBehaviour, IDragHandler, IBeginDragHan
             int pieceIndex = draggedObject.GetComponent<PieceHandler>().PieceIndex;
             float multiplier = 1f;
             // Indices of 1000 and above get 1.5 times the vertical finger offset.
-            if (pieceIndex >= 1000)
+            if (pieceIndex >= PieceController.BONUSPIECEBASEID)
             {
                 multiplier = 1.5f;
             }
