@@ -1,15 +1,3 @@
-using garvoVo.BaseLogic;
-using garvoVo.BaseLogic.BaseController;
-using garvoVo.BaseLogic.BaseModel;
-using garvoVo.BaseLogic.garvoVoMessaging.Signals;
-using garvoVo.Logic.Base.garvoVoMessaging;
-using garvoVo.Logic.PXW.Controller;
-using garvoVo.Logic.PXW.Messages.Messages;
-using garvoVo.Logic.PXW.Messages.Signals;
-using garvoVo.Logic.PXW.Model;
-using garvoVo.Logic.PXW.MatchMaking;
-using garvoVo.Logic.PXW.Model.Dummies;
-
 namespace garvoVo.Logic.PXW
 {
     /// <summary>

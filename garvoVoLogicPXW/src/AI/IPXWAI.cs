@@ -1,7 +1,5 @@
 namespace garvoVo.Logic.PXW.AI
 {
-    using garvoVo.Logic.PXW.Model;
-
     /// <summary>
     /// Contract for computer players: one call to choose buy or advance, another to place a bought
     /// piece.

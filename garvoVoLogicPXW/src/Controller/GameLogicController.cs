@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using System.Collections.Generic;
-using System.Xml.Serialization;
 
 using garvoVo.BaseLogic.BaseController;
 using garvoVo.BaseLogic.BaseModel;

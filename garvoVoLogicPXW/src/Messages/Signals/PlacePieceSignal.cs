@@ -1,6 +1,5 @@
 using System;
 using garvoVo.BaseLogic.garvoVoMessaging.Signals;
-using garvoVo.Logic.Base.garvoVoMessaging;
 using garvoVo.Logic.PXW.Model;
 
 namespace garvoVo.Logic.PXW.Messages.Signals

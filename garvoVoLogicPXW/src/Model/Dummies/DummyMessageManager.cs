@@ -2,10 +2,7 @@ using System;
 using System.Collections.Generic;
 using garvoVo.BaseLogic.BaseModel;
 using garvoVo.BaseLogic.Mechanics.ELO_Rating;
-using garvoVo.Logic.Base.garvoVoMessaging;
 using garvoVo.Logic.PXW.Controller;
-using garvoVo.Logic.PXW.Model;
-using garvoVo.Logic.PXW.MatchMaking;
 
 namespace garvoVo.Logic.PXW.Model.Dummies
 {
