@@ -140,56 +140,56 @@ namespace garvoVo.Logic.PXW.Controller
         private static int Calculate7x7FromLine(GameBoard board, int startline)
         {
             var count = 0;
-            var lastmin = -1;
-            var lastmax = int.MaxValue;
+            var overlapStart = -1;
+            var overlapEnd = int.MaxValue;
 
-            for (var startx = startline; startx < startline + 7; startx++)
+            for (var x = startline; x < startline + 7; x++)
             {
-                var tmpcount = 0;
-                var tmpmin = -1;
-                var tmpmax = -1;
+                var runLength = 0;
+                var runStart = -1;
+                var runEnd = -1;
 
-                for (var tmpstarty = 0; tmpstarty < 9; tmpstarty++)
+                for (var y = 0; y < BOARDLENGTH; y++)
                 {
                     // Counting stops at the first empty cell after a run of 7 or more, so only the
                     // first such run in a column is used.
-                    if (board.Fields[startx, tmpstarty].PieceID != 0)
+                    if (board.Fields[x, y].PieceID != 0)
                     {
-                        if (tmpmin == -1)
-                            tmpmin = tmpstarty;
+                        if (runStart == -1)
+                            runStart = y;
 
-                        if (tmpmax == -1)
-                            tmpcount++;
+                        if (runEnd == -1)
+                            runLength++;
                     }
                     else
                     {
                         // A run shorter than 7 is thrown away, and the search begins again after
                         // the gap.
-                        if (tmpcount >= 7)
+                        if (runLength >= 7)
                         {
-                            tmpmax = tmpstarty-1;
+                            runEnd = y-1;
                             break;
                         }
-                        tmpmin = -1;
-                        tmpmax = -1;
-                        tmpcount = 0;
+                        runStart = -1;
+                        runEnd = -1;
+                        runLength = 0;
                     }
                 }
 
-                if (tmpcount >= 7)
+                if (runLength >= 7)
                 {
                     // A run that reaches the bottom edge has no empty cell after it, so its end is
                     // set to the last row, 8.
-                    if (tmpmax == -1)
-                        tmpmax = 8;
+                    if (runEnd == -1)
+                        runEnd = 8;
 
                     // The shared row span narrows to the overlap of every column so far. For
                     // example, rows 0-7 and 1-8 leave 1-7, a span of 6, so the column still
                     // counts.
-                    lastmin = Math.Max(lastmin, tmpmin);
-                    lastmax = Math.Min(lastmax, tmpmax);
+                    overlapStart = Math.Max(overlapStart, runStart);
+                    overlapEnd = Math.Min(overlapEnd, runEnd);
 
-                    if (lastmax - lastmin >= 6)
+                    if (overlapEnd - overlapStart >= 6)
                         count++;
                     else
                         return count;
