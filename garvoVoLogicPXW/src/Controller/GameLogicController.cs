@@ -68,8 +68,7 @@ namespace garvoVo.Logic.PXW.Controller {
 
             game.CurrentPlayer = player1.Id;
 
-            var ran = new Random();
-            game.StartSeed = ran.Next();
+            game.StartSeed = new Random().Next();
 
             return game;
         }
@@ -117,7 +116,7 @@ namespace garvoVo.Logic.PXW.Controller {
             var player = game.Players[playerID];
             var oldIndex = player.TimeIndex;
             var newIndex = player.TimeIndex + amount;
-            var bonuspiece = -1;
+            var bonusIndex = -1;
             // Board and button changes happen inside the loop, but the messages are deferred so
             // that DisplayPlayerMoved is sent before any income or bonus message.
             var actions = new List<Action>(); // these will be stored and later executed, so that they can be executed in the right order
@@ -140,8 +139,8 @@ namespace garvoVo.Logic.PXW.Controller {
                     // Bonus pieces are identified as 1000 plus their position in
                     // BonusPieceIndexes, which keeps them apart from the ids of the regular
                     // pieces.
-                    bonuspiece = game.BonusPieceIndexes.IndexOf(i);
-                    var bonuspiece1 = bonuspiece;
+                    bonusIndex = game.BonusPieceIndexes.IndexOf(i);
+                    var queuedBonusIndex = bonusIndex;
                     var hasFreeFields = false;
                     for (var x = 0; x < 9; x++) {
                         for (var y = 0; y < 9; y++) {
@@ -155,12 +154,12 @@ namespace garvoVo.Logic.PXW.Controller {
                     }
                     // If player has no free space for bonus piece it immediately discards it:
                     if (hasFreeFields) {
-                        actions.Add(() => messageManager.DisplayEarnedBonusPiece(playerID, bonuspiece1 + 1000));
+                        actions.Add(() => messageManager.DisplayEarnedBonusPiece(playerID, queuedBonusIndex + 1000));
                         // If two bonus fields are crossed in one move, this value is overwritten,
                         // so only the last earned bonus piece stays pending.
-                        game.PieceToPlace = bonuspiece1 + 1000;
+                        game.PieceToPlace = queuedBonusIndex + 1000;
                     } else {
-                        actions.Add(() => messageManager.DisplayDiscardBonusPiece(bonuspiece1 + 1000));
+                        actions.Add(() => messageManager.DisplayDiscardBonusPiece(queuedBonusIndex + 1000));
                     }
                 }
             }
@@ -199,17 +198,16 @@ namespace garvoVo.Logic.PXW.Controller {
             if (game.PieceToPlace != -1) throw new Exception("Expecting Piece placement");
 
             var piece = game.AllPieces[pieceID];
-            var piecesLeftIndex = game.PiecesLeft.IndexOf(pieceID);
-            var i = piecesLeftIndex;
+            var piecesInFront = game.PiecesLeft.IndexOf(pieceID);
             // Pieces in front of the chosen one are rotated to the back one at a time, so the
             // circle continues after the bought piece. Example: buying at index 2 moves two pieces
             // to the back, and the bought piece is then at index 0 before it is removed.
-            while (i > 0) {
-                var toFront = game.PiecesLeft[0];
-                game.PiecesLeft.Remove(toFront);
-                game.PiecesLeft.Add(toFront);
-                messageManager.DisplayMovedPieceToBack(toFront);
-                i--;
+            while (piecesInFront > 0) {
+                var frontPiece = game.PiecesLeft[0];
+                game.PiecesLeft.Remove(frontPiece);
+                game.PiecesLeft.Add(frontPiece);
+                messageManager.DisplayMovedPieceToBack(frontPiece);
+                piecesInFront--;
             }
             game.PiecesLeft.Remove(pieceID);
             player.Buttons -= piece.ButtonCost;
@@ -280,7 +278,7 @@ namespace garvoVo.Logic.PXW.Controller {
                 DoEndGame(game, messageManager);
             }
             else {
-                var seeIfContinue = false;
+                var canBuyPiece = false;
                 // This checks whether the current player can place and afford at least one of the
                 // three reachable pieces.
                 for (var i = 0; i < 3; i++) {
@@ -288,14 +286,14 @@ namespace garvoVo.Logic.PXW.Controller {
                     var piece = game.AllPieces[game.PiecesLeft[i]];
                     if (PieceController.CanPlacePiece(piece, game.Players[game.CurrentPlayer], game, messageManager)) {
                         if (game.Players[game.CurrentPlayer].Buttons < piece.ButtonCost) continue;
-                        seeIfContinue = true;
+                        canBuyPiece = true;
                         break;
                     }
                 }
                 // A turn that cannot buy anything is skipped only in the listed online and email
                 // game types, and only for version 108 or later. In every other case the turn is
                 // shown normally.
-                if (game.NetworkGameInfos.Version < 108 || seeIfContinue || (game.MetaGameInfos.GameType != GameType.OnlineQuickGame && game.MetaGameInfos.GameType != GameType.OnlineFriendGame && game.MetaGameInfos.GameType != GameType.EmailComputerGame)) messageManager.DisplayPlayerTurn(game.CurrentPlayer);
+                if (game.NetworkGameInfos.Version < 108 || canBuyPiece || (game.MetaGameInfos.GameType != GameType.OnlineQuickGame && game.MetaGameInfos.GameType != GameType.OnlineFriendGame && game.MetaGameInfos.GameType != GameType.EmailComputerGame)) messageManager.DisplayPlayerTurn(game.CurrentPlayer);
                 else {
                     messageManager.DisplayPlayerSkipTurn(game.CurrentPlayer);
                     // A forced skip advances the player and can call this method again through
@@ -379,7 +377,7 @@ namespace garvoVo.Logic.PXW.Controller {
 
         public static void Surrender(PXWGame game, Guid surrenderId, IPXWMessageManager messageManager) {
             // This throws if no other player exists, because 'other' would be null.
-            var other = game.Players.Values.FirstOrDefault(arg1 => arg1.Id != surrenderId);
+            var other = game.Players.Values.FirstOrDefault(p => p.Id != surrenderId);
             game.MetaGameInfos.WinnerId = other.Id;
             game.MetaGameInfos.GameEnded = true;
             game.MetaGameInfos.GameEndDate = DateTime.UtcNow;
@@ -412,16 +410,16 @@ namespace garvoVo.Logic.PXW.Controller {
             // Returns whether undoing hands the turn back to the other player.
             var newPlayer = game.CurrentPlayer != game.PreviousState.CurrentPlayer;
 
-            var g = game.PreviousState;
-            game.Players = g.Players;
-            game.CurrentPlayer = g.CurrentPlayer;
+            var previousState = game.PreviousState;
+            game.Players = previousState.Players;
+            game.CurrentPlayer = previousState.CurrentPlayer;
 
-            game.PiecesLeft = g.PiecesLeft;
-            game.Bonus7x7 = g.Bonus7x7;
+            game.PiecesLeft = previousState.PiecesLeft;
+            game.Bonus7x7 = previousState.Bonus7x7;
             // Only one step is kept, so a second undo in a row reaches the branch above.
             game.PreviousState = null;
 
-            game.PieceToPlace = g.PieceToPlace;
+            game.PieceToPlace = previousState.PieceToPlace;
 
             // A restored regular placement is cleared rather than left pending. The buttons
             // restored with the players cover the cost of that piece.
