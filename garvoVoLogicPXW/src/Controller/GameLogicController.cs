@@ -142,8 +142,8 @@ namespace garvoVo.Logic.PXW.Controller {
                     bonusIndex = game.BonusPieceIndexes.IndexOf(i);
                     var queuedBonusIndex = bonusIndex;
                     var hasFreeFields = false;
-                    for (var x = 0; x < 9; x++) {
-                        for (var y = 0; y < 9; y++) {
+                    for (var x = 0; x < BoardController.BOARDLENGTH; x++) {
+                        for (var y = 0; y < BoardController.BOARDLENGTH; y++) {
                             // A PieceID of 0 marks an empty field on the 9x9 board.
                             if (player.Board.Fields[x, y].PieceID == 0) {
                                 hasFreeFields = true;
@@ -154,12 +154,12 @@ namespace garvoVo.Logic.PXW.Controller {
                     }
                     // If player has no free space for bonus piece it immediately discards it:
                     if (hasFreeFields) {
-                        actions.Add(() => messageManager.DisplayEarnedBonusPiece(playerID, queuedBonusIndex + 1000));
+                        actions.Add(() => messageManager.DisplayEarnedBonusPiece(playerID, queuedBonusIndex + PieceController.BONUSPIECEBASEID));
                         // If two bonus fields are crossed in one move, this value is overwritten,
                         // so only the last earned bonus piece stays pending.
-                        game.PieceToPlace = queuedBonusIndex + 1000;
+                        game.PieceToPlace = queuedBonusIndex + PieceController.BONUSPIECEBASEID;
                     } else {
-                        actions.Add(() => messageManager.DisplayDiscardBonusPiece(queuedBonusIndex + 1000));
+                        actions.Add(() => messageManager.DisplayDiscardBonusPiece(queuedBonusIndex + PieceController.BONUSPIECEBASEID));
                     }
                 }
             }
@@ -325,8 +325,8 @@ namespace garvoVo.Logic.PXW.Controller {
                     player.Stats.BonusScore = 7;
                 }
 
-                for (var x = 0; x < 9; x++) {
-                    for (var y = 0; y < 9; y++) {
+                for (var x = 0; x < BoardController.BOARDLENGTH; x++) {
+                    for (var y = 0; y < BoardController.BOARDLENGTH; y++) {
                         if (player.Board.Fields[x, y].PieceID != 0) {
                             // PatchScore is not reset here, unlike the other stats, so it adds to
                             // whatever value it already holds.
@@ -403,7 +403,7 @@ namespace garvoVo.Logic.PXW.Controller {
             if (game.PreviousState == null) {
                 // With no stored state, only a pending regular piece is dropped. A pending bonus
                 // piece (1000 or more) always stays.
-                if (game.PieceToPlace < 1000) game.PieceToPlace = -1; // bonuspieces could not be undone.
+                if (game.PieceToPlace < PieceController.BONUSPIECEBASEID) game.PieceToPlace = -1; // bonuspieces could not be undone.
                 return false;
             }
 
@@ -423,7 +423,7 @@ namespace garvoVo.Logic.PXW.Controller {
 
             // A restored regular placement is cleared rather than left pending. The buttons
             // restored with the players cover the cost of that piece.
-            if (game.PieceToPlace < 1000) game.PieceToPlace = -1; // bonuspieces could not be undone.
+            if (game.PieceToPlace < PieceController.BONUSPIECEBASEID) game.PieceToPlace = -1; // bonuspieces could not be undone.
             return newPlayer;
         }
 
