@@ -31,11 +31,11 @@ namespace garvoVo.Logic.PXW.AI
             {
                 // Counts income spaces still ahead of this player, so a patch with 2 button gain
                 // and 3 income spaces ahead adds 12.
-                int buttonsInline = 0;
+                int incomesAhead = 0;
                 foreach (var income in game.IncomeIndexes)
                 {
                     if (income > player.TimeIndex)
-                        buttonsInline++;
+                        incomesAhead++;
                 }
 
                 // Distance to the other player's time marker; First assumes exactly one other
@@ -47,16 +47,16 @@ namespace garvoVo.Logic.PXW.AI
                 foreach (var plan in planaWhatToTake)
                 {
                     int tempscore = 0;
-                    bool falseplan = false;
+                    bool placeable = false;
                     if (CheckIfCanPlace(game, player, game.AllPieces[plan], messageManager))
                     {
                         // Only placeable candidates may be chosen; int.MinValue ensures any
                         // placeable one beats the start value.
-                        falseplan = true;
+                        placeable = true;
                         tempscore -= game.AllPieces[plan].TimeCost; //dont pick high time cost 
                         tempscore -= game.AllPieces[plan].ButtonCost; //pick low button cost
                         tempscore += game.AllPieces[plan].ShapeCoordinates.Count * 2; //pick large shapes
-                        tempscore += game.AllPieces[plan].ButtonGain * buttonsInline * 2; //buy round before income
+                        tempscore += game.AllPieces[plan].ButtonGain * incomesAhead * 2; //buy round before income
                         tempscore += GetFitScore(game, player, plan, messageManager);//get best potential for placement
                         // A patch whose time cost keeps the player behind the opponent earns back
                         // half its time cost, since integer division rounds down; cost 5 adds 2.
@@ -64,7 +64,7 @@ namespace garvoVo.Logic.PXW.AI
                             tempscore += (game.AllPieces[plan].TimeCost / 2);
 
                     }
-                    if (falseplan)
+                    if (placeable)
                         if (tempscore > bestscore)
                         {
                             bestscore = tempscore;
@@ -180,18 +180,18 @@ namespace garvoVo.Logic.PXW.AI
                 {
                     if (board.Fields[x, y].PieceID != 0)
                         continue;
-                    int n = 0;
+                    int closedSides = 0;
                     // A board edge counts as a closed side, so an empty corner cell next to two
                     // filled cells counts as a hole.
                     if ((x > 0 && board.Fields[x - 1, y].PieceID != 0) || x == 0)
-                        n++;
+                        closedSides++;
                     if ((x < 9 - 1 && board.Fields[x + 1, y].PieceID != 0) || x == 9 - 1)
-                        n++;
+                        closedSides++;
                     if ((y > 0 && board.Fields[x, y - 1].PieceID != 0) || y == 0)
-                        n++;
+                        closedSides++;
                     if ((y < 9 - 1 && board.Fields[x, y + 1].PieceID != 0) || y == 9 - 1)
-                        n++;
-                    if (n == 4)
+                        closedSides++;
+                    if (closedSides == 4)
                         count++;//holes
                 }
             return count;

@@ -57,7 +57,6 @@ namespace garvoVo.Logic.PXW.AI
         /// </summary>
         protected bool CheckIfCanPlace(garvoVo.Logic.PXW.Model.PXWGame game, garvoVo.Logic.PXW.Model.PXWPlayer player, garvoVo.Logic.PXW.Model.Piece piece, garvoVo.Logic.PXW.Model.IPXWMessageManager messageManager)
         {
-            var board = player.Board;
             //Board Rotation
             for (int c = 0; c < 4; c++)//orientation
             {
