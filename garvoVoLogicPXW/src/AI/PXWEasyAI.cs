@@ -72,9 +72,9 @@ namespace garvoVo.Logic.PXW.AI
             for (int c = 0; c < 4; c++)//orientation
             {
 
-                for (int y = 0; y < 9; y++)
+                for (int y = 0; y < BoardController.BOARDLENGTH; y++)
                 {
-                    for (int x = 0; x < 9; x++)
+                    for (int x = 0; x < BoardController.BOARDLENGTH; x++)
                     {
                         var coor = new Coordinate
                         {
@@ -116,9 +116,9 @@ namespace garvoVo.Logic.PXW.AI
 
             for (int c = 0; c < 4; c++)//orientation
             {
-                for (int y = 0; y < 9; y++)
+                for (int y = 0; y < BoardController.BOARDLENGTH; y++)
                 {
-                    for (int x = 0; x < 9; x++)
+                    for (int x = 0; x < BoardController.BOARDLENGTH; x++)
                     {
                         var coor = new Coordinate
                         {

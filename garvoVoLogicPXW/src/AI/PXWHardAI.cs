@@ -96,9 +96,9 @@ namespace garvoVo.Logic.PXW.AI
             for (int c = 0; c < 4; c++)//orientation
             {
 
-                for (int y = 0; y < 9; y++)
+                for (int y = 0; y < BoardController.BOARDLENGTH; y++)
                 {
-                    for (int x = 0; x < 9; x++)
+                    for (int x = 0; x < BoardController.BOARDLENGTH; x++)
                     {
                         var coor = new Coordinate
                         {
@@ -128,9 +128,9 @@ namespace garvoVo.Logic.PXW.AI
 
             for (int c = 0; c < 4; c++)//orientation
             {
-                for (int y = 0; y < 9; y++)
+                for (int y = 0; y < BoardController.BOARDLENGTH; y++)
                 {
-                    for (int x = 0; x < 9; x++)
+                    for (int x = 0; x < BoardController.BOARDLENGTH; x++)
                     {
                         var coor = new Coordinate
                         {
@@ -175,8 +175,8 @@ namespace garvoVo.Logic.PXW.AI
         {
             var board = player.Board;
             int count = 0;
-            for (int x = 0; x < 9; x++)
-                for (int y = 0; y < 9; y++)
+            for (int x = 0; x < BoardController.BOARDLENGTH; x++)
+                for (int y = 0; y < BoardController.BOARDLENGTH; y++)
                 {
                     if (board.Fields[x, y].PieceID != 0)
                         continue;
@@ -185,11 +185,11 @@ namespace garvoVo.Logic.PXW.AI
                     // filled cells counts as a hole.
                     if ((x > 0 && board.Fields[x - 1, y].PieceID != 0) || x == 0)
                         closedSides++;
-                    if ((x < 9 - 1 && board.Fields[x + 1, y].PieceID != 0) || x == 9 - 1)
+                    if ((x < BoardController.BOARDLENGTH - 1 && board.Fields[x + 1, y].PieceID != 0) || x == BoardController.BOARDLENGTH - 1)
                         closedSides++;
                     if ((y > 0 && board.Fields[x, y - 1].PieceID != 0) || y == 0)
                         closedSides++;
-                    if ((y < 9 - 1 && board.Fields[x, y + 1].PieceID != 0) || y == 9 - 1)
+                    if ((y < BoardController.BOARDLENGTH - 1 && board.Fields[x, y + 1].PieceID != 0) || y == BoardController.BOARDLENGTH - 1)
                         closedSides++;
                     if (closedSides == 4)
                         count++;//holes
@@ -210,9 +210,9 @@ namespace garvoVo.Logic.PXW.AI
             for (int c = 0; c < 4; c++)//orientation
             {
 
-                for (int y = 0; y < 9; y++)
+                for (int y = 0; y < BoardController.BOARDLENGTH; y++)
                 {
-                    for (int x = 0; x < 9; x++)
+                    for (int x = 0; x < BoardController.BOARDLENGTH; x++)
                     {
                         var coor = new Coordinate
                         {
@@ -240,9 +240,9 @@ namespace garvoVo.Logic.PXW.AI
 
             for (int c = 0; c < 4; c++)//orientation
             {
-                for (int y = 0; y < 9; y++)
+                for (int y = 0; y < BoardController.BOARDLENGTH; y++)
                 {
-                    for (int x = 0; x < 9; x++)
+                    for (int x = 0; x < BoardController.BOARDLENGTH; x++)
                     {
                         var coor = new Coordinate
                         {

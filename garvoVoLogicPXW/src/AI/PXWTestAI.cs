@@ -60,9 +60,9 @@ namespace garvoVo.Logic.PXW.AI
             //Board Rotation
             for (int c = 0; c < 4; c++)//orientation
             {
-                for (int y = 0; y < 9; y++)
+                for (int y = 0; y < BoardController.BOARDLENGTH; y++)
                 {
-                    for (int x = 0; x < 9; x++)
+                    for (int x = 0; x < BoardController.BOARDLENGTH; x++)
                     {
                         var coor = new Coordinate
                         {
@@ -86,9 +86,9 @@ namespace garvoVo.Logic.PXW.AI
 
             for (int c = 0; c < 4; c++)//orientation
             {
-                for (int y = 0; y < 9; y++)
+                for (int y = 0; y < BoardController.BOARDLENGTH; y++)
                 {
-                    for (int x = 0; x < 9; x++)
+                    for (int x = 0; x < BoardController.BOARDLENGTH; x++)
                     {
                         var coor = new Coordinate
                         {
@@ -124,9 +124,9 @@ namespace garvoVo.Logic.PXW.AI
             for (int c = 0; c < 4; c++)//orientation
             {
 
-                for (int y = 0; y < 9; y++)
+                for (int y = 0; y < BoardController.BOARDLENGTH; y++)
                 {
-                    for (int x = 0; x < 9; x++)
+                    for (int x = 0; x < BoardController.BOARDLENGTH; x++)
                     {
                         var coor = new Coordinate
                         {
@@ -156,9 +156,9 @@ namespace garvoVo.Logic.PXW.AI
 
             for (int c = 0; c < 4; c++)//orientation
             {
-                for (int y = 0; y < 9; y++)
+                for (int y = 0; y < BoardController.BOARDLENGTH; y++)
                 {
-                    for (int x = 0; x < 9; x++)
+                    for (int x = 0; x < BoardController.BOARDLENGTH; x++)
                     {
                         var coor = new Coordinate
                         {
@@ -205,11 +205,11 @@ namespace garvoVo.Logic.PXW.AI
                 Coordinate absCoor = new Coordinate() { X = coor.X + coordinate.X, Y = coor.Y + coordinate.Y };
                 // The edge test comes first so the short-circuit keeps the array index inside 0 to
                 // 8.
-                if (absCoor.X + 1 == 9 || board.Fields[absCoor.X + 1, absCoor.Y].PieceID != 0)
+                if (absCoor.X + 1 == BoardController.BOARDLENGTH || board.Fields[absCoor.X + 1, absCoor.Y].PieceID != 0)
                     count++;
                 if (absCoor.X - 1 < 0 || board.Fields[absCoor.X - 1, absCoor.Y].PieceID != 0)
                     count++;
-                if (absCoor.Y + 1 == 9 || board.Fields[absCoor.X, absCoor.Y + 1].PieceID != 0)
+                if (absCoor.Y + 1 == BoardController.BOARDLENGTH || board.Fields[absCoor.X, absCoor.Y + 1].PieceID != 0)
                     count++;
                 if (absCoor.Y - 1 < 0 || board.Fields[absCoor.X, absCoor.Y - 1].PieceID != 0)
                     count++;
