@@ -277,9 +277,9 @@ public class MessageManager : ClientMessageManagerBase<PXWGame, PXWPlayer, PXWSt
     /// </summary>
     protected override void RegisterListeners()
     {
-        (LPManager._).AddListener(typeof(garvoVo.BaseLogic.garvoVoMessaging.NotifyChatMessage), ReceiveChat);
-        (LPManager._).AddListener(typeof(garvoVo.BaseLogic.garvoVoMessaging.NotifyGameEnded), ReceiveGameEnded);
-        (LPManager._).AddListener(typeof(RequestBuyPieceMessage), (sender, feedArgs) =>
+        LPManager._.AddListener(typeof(garvoVo.BaseLogic.garvoVoMessaging.NotifyChatMessage), ReceiveChat);
+        LPManager._.AddListener(typeof(garvoVo.BaseLogic.garvoVoMessaging.NotifyGameEnded), ReceiveGameEnded);
+        LPManager._.AddListener(typeof(RequestBuyPieceMessage), (sender, feedArgs) =>
         {
             var data = (RequestBuyPieceMessage) feedArgs.Message;
 
@@ -299,7 +299,7 @@ public class MessageManager : ClientMessageManagerBase<PXWGame, PXWPlayer, PXWSt
             }
         });
         
-        (LPManager._).AddListener(typeof(RequestAdvanceAndEarnMessage), (sender, feedArgs) =>
+        LPManager._.AddListener(typeof(RequestAdvanceAndEarnMessage), (sender, feedArgs) =>
         {
             var data = (RequestAdvanceAndEarnMessage)feedArgs.Message;
 
@@ -324,7 +324,7 @@ public class MessageManager : ClientMessageManagerBase<PXWGame, PXWPlayer, PXWSt
             }
         });
 
-        (LPManager._).AddListener(typeof(RequestPlacePieceMessage), (sender, feedArgs) =>
+        LPManager._.AddListener(typeof(RequestPlacePieceMessage), (sender, feedArgs) =>
         {
             var data = (RequestPlacePieceMessage)feedArgs.Message;
 

@@ -44,19 +44,19 @@ public class PXWDLCManager : DLCManagerBase<garvoVo.Logic.PXW.Model.PXWGame, gar
         ClearContent();
 
         // WAIT SCREEN !!
-        zfMonoBehaviourSingleton<LoadingBlockerManager>.Instance.ShowBlock(
+        LoadingBlockerManager.Instance.ShowBlock(
             ScriptLocalization.Get("Loading"),
             ScriptLocalization.Get("Cancel"),
             () =>
             {
                 // Cancelling the 5 second blocker leaves this screen through the menu's play
                 // action instead of waiting for the store.
-                zfMonoBehaviourSingleton<MenuScreenManagerBase<garvoVo.Logic.PXW.Model.PXWGame, garvoVo.Logic.PXW.Model.PXWPlayer, garvoVo.Logic.PXW.Model.PXWStatistics>>.Instance.PlayClicked();
+                MenuScreenManagerBase<garvoVo.Logic.PXW.Model.PXWGame, garvoVo.Logic.PXW.Model.PXWPlayer, garvoVo.Logic.PXW.Model.PXWStatistics>.Instance.PlayClicked();
             },
             5f
         );
 
-        zfMonoBehaviourSingleton<IAPStore>.Instance.AvailableProducts().Done(result =>
+        IAPStore.Instance.AvailableProducts().Done(result =>
         {
             // request current skin from hub, cause before release version setting may be not reliable
             MessageManager.GameHub.GetGameSetting(new StringSignal("iap_selectedskin")).Done(signal =>
@@ -67,7 +67,7 @@ public class PXWDLCManager : DLCManagerBase<garvoVo.Logic.PXW.Model.PXWGame, gar
             }).Always(()=> 
             {
                 // STOP WAIT SCREEN !!
-                zfMonoBehaviourSingleton<LoadingBlockerManager>.Instance.HideBlock();
+                LoadingBlockerManager.Instance.HideBlock();
                 // This runs in Always, so the list is shown even when the hub lookup fails. In
                 // that case the locally stored skin is used.
                 ShowDLC(result);
@@ -90,15 +90,15 @@ public class PXWDLCManager : DLCManagerBase<garvoVo.Logic.PXW.Model.PXWGame, gar
     {
         var skuPrefix = "com.ixmetia.pxw.default";
 
-        zfMonoBehaviourSingleton<IAPDownloadManager>.Instance.GetIAP(skuPrefix + ".1").Done(d =>
+        IAPDownloadManager.Instance.GetIAP(skuPrefix + ".1").Done(d =>
         {
             ChangeBackgroundMats(d);
         });
-        zfMonoBehaviourSingleton<IAPDownloadManager>.Instance.GetIAP(skuPrefix + ".2").Done(d =>
+        IAPDownloadManager.Instance.GetIAP(skuPrefix + ".2").Done(d =>
         {
             ChangePatchesMat1(d);
         });
-        zfMonoBehaviourSingleton<IAPDownloadManager>.Instance.GetIAP(skuPrefix + ".2").Done(d =>
+        IAPDownloadManager.Instance.GetIAP(skuPrefix + ".2").Done(d =>
         {
             ChangePatchesMat2(d);
         });
@@ -107,15 +107,15 @@ public class PXWDLCManager : DLCManagerBase<garvoVo.Logic.PXW.Model.PXWGame, gar
         // the first.
         var currentSku = PlayerPrefs.GetString("iap_selectedskin", skuPrefix);
 
-        zfMonoBehaviourSingleton<IAPDownloadManager>.Instance.GetIAP(currentSku + ".1").Done(d =>
+        IAPDownloadManager.Instance.GetIAP(currentSku + ".1").Done(d =>
         {
             ChangeBackgroundMats(d);
         });
-        zfMonoBehaviourSingleton<IAPDownloadManager>.Instance.GetIAP(currentSku + ".2").Done(d =>
+        IAPDownloadManager.Instance.GetIAP(currentSku + ".2").Done(d =>
         {
             ChangePatchesMat1(d);
         });
-        zfMonoBehaviourSingleton<IAPDownloadManager>.Instance.GetIAP(currentSku + ".2").Done(d =>
+        IAPDownloadManager.Instance.GetIAP(currentSku + ".2").Done(d =>
         {
             ChangePatchesMat2(d);
         });
@@ -135,17 +135,17 @@ public class PXWDLCManager : DLCManagerBase<garvoVo.Logic.PXW.Model.PXWGame, gar
         currentIAP = PlayerPrefs.GetString("iap_selectedskin", "com.ixmetia.pxw.default");
 
         // START WAIT SCREEN !!
-        zfMonoBehaviourSingleton<LoadingBlockerManager>.Instance.ShowBlock(
+        LoadingBlockerManager.Instance.ShowBlock(
            ScriptLocalization.Get("Loading"),
          ScriptLocalization.Get("Cancel"),
           () =>
           {
-              zfMonoBehaviourSingleton<MenuScreenManagerBase<garvoVo.Logic.PXW.Model.PXWGame, garvoVo.Logic.PXW.Model.PXWPlayer, garvoVo.Logic.PXW.Model.PXWStatistics>>.Instance.PlayClicked();
+              MenuScreenManagerBase<garvoVo.Logic.PXW.Model.PXWGame, garvoVo.Logic.PXW.Model.PXWPlayer, garvoVo.Logic.PXW.Model.PXWStatistics>.Instance.PlayClicked();
           },
            5f
        );
 
-        zfMonoBehaviourSingleton<IAPStore>.Instance.MyOfflineIAPS().Done(ShowDLC);
+        IAPStore.Instance.MyOfflineIAPS().Done(ShowDLC);
 
     }
 
@@ -188,7 +188,7 @@ public class PXWDLCManager : DLCManagerBase<garvoVo.Logic.PXW.Model.PXWGame, gar
         }
 
         // STOP WAIT SCREEN !!
-        zfMonoBehaviourSingleton<LoadingBlockerManager>.Instance.HideBlock();
+        LoadingBlockerManager.Instance.HideBlock();
     }
 
     public void ChangeBackgroundMats(Texture2D newtex)
@@ -230,15 +230,15 @@ public class PXWDLCManager : DLCManagerBase<garvoVo.Logic.PXW.Model.PXWGame, gar
         // Defaults are requested first, so a skin that never loads still leaves the default
         // textures in place. The requests run independently, so whichever finishes last sets the
         // material.
-        zfMonoBehaviourSingleton<IAPDownloadManager>.Instance.GetIAP(skuPrefix + ".1").Done(d =>
+        IAPDownloadManager.Instance.GetIAP(skuPrefix + ".1").Done(d =>
         {
             ChangeBackgroundMats(d);
         });
-        zfMonoBehaviourSingleton<IAPDownloadManager>.Instance.GetIAP(skuPrefix + ".2").Done(d =>
+        IAPDownloadManager.Instance.GetIAP(skuPrefix + ".2").Done(d =>
         {
             ChangePatchesMat1(d);
         });
-        zfMonoBehaviourSingleton<IAPDownloadManager>.Instance.GetIAP(skuPrefix + ".2").Done(d =>
+        IAPDownloadManager.Instance.GetIAP(skuPrefix + ".2").Done(d =>
         {
             ChangePatchesMat2(d);
         });
@@ -257,15 +257,15 @@ public class PXWDLCManager : DLCManagerBase<garvoVo.Logic.PXW.Model.PXWGame, gar
             background = skuPrefix;
         }
 
-        zfMonoBehaviourSingleton<IAPDownloadManager>.Instance.GetIAP(background + ".1").Done(d =>
+        IAPDownloadManager.Instance.GetIAP(background + ".1").Done(d =>
         {
             ChangeBackgroundMats(d);
         });
-        zfMonoBehaviourSingleton<IAPDownloadManager>.Instance.GetIAP(ownSkin + ".2").Done(d =>
+        IAPDownloadManager.Instance.GetIAP(ownSkin + ".2").Done(d =>
         {
             ChangePatchesMat1(d);
         });
-        zfMonoBehaviourSingleton<IAPDownloadManager>.Instance.GetIAP(otherSkin + ".2").Done(d =>
+        IAPDownloadManager.Instance.GetIAP(otherSkin + ".2").Done(d =>
         {
             ChangePatchesMat2(d);
         });

@@ -15,7 +15,7 @@ public class PXWIntroManager : IntroManagerBase<PXWGame, PXWPlayer, PXWStatistic
 	/// </summary>
 	protected override void OnLoadComplete()
 	{
-		MonoBehaviourSingleton<SoundManager>.Instance.Play("Theme");
+		SoundManager.Instance.Play("Theme");
 
 		base.OnLoadComplete();
 	}
@@ -38,11 +38,11 @@ public class PXWIntroManager : IntroManagerBase<PXWGame, PXWPlayer, PXWStatistic
 			{ ProductLogo.alpha = logoalpha; }).onComplete(delegate (AbstractGoTween tween)
 				{
 					ProductLogo.gameObject.SetActive(false);
-					zfMonoBehaviourSingleton<zfTransitionQueueManager>.Instance.Play("ExitSideBars", delegate
+					zfTransitionQueueManager.Instance.Play("ExitSideBars", delegate
 					{
 						if (AfterStartAction == null)
 						{
-							zfMonoBehaviourSingleton<MenuScreenManagerBase<PXWGame, PXWPlayer, PXWStatistics>>.Instance.FullyLoaded(true);
+							MenuManager.Instance.FullyLoaded(true);
 						}
 						else
 						{

@@ -39,7 +39,7 @@ public class PXWNewGameManager : NewGameManager
 			var newplayer = (GameObject)Instantiate(MenuPlayerPrefab);
 			newplayer.GetComponent<MenuPlayer>().Init(
 				true, false, 0, profilename, null,
-				PlayerPrefs.GetString("ProfileImage", zfMonoBehaviourSingleton<garvoVoIdentityManager>._.GamePrefix + "_STD")
+				PlayerPrefs.GetString("ProfileImage", garvoVoIdentityManager._.GamePrefix + "_STD")
 			);
 			// The slot's drop handler must know its content before CheckContent and SetPlayer run.
 			newplayer.transform.SetParent(DropHandlers[0].transform);
@@ -58,7 +58,7 @@ public class PXWNewGameManager : NewGameManager
 			GameObject player = (GameObject)Instantiate(MenuPlayerPrefab);
 			player.GetComponent<MenuPlayer>().Init(
 				true, false, 0, ScriptLocalization.Get("Guest"), null,
-				zfMonoBehaviourSingleton<garvoVoIdentityManager>._.GamePrefix + "_STD"
+				garvoVoIdentityManager._.GamePrefix + "_STD"
 			);
 			player.transform.SetParent(PlayerContainer);
 			player.transform.localScale = new Vector3(1f, 1f, 1f);

@@ -23,7 +23,7 @@ public class PXWOnlinePlayManager : OnlinePlayManagerBase<PXWGame, PXWPlayer, PX
 	/// </summary>
 	public override void UpdateGame(Guid gameid)
 	{
-		if(!zfMonoBehaviourSingleton<GameHolderBase<PXWGame, PXWPlayer, PXWStatistics>>.Instance.Games.ContainsKey(gameid)) {
+		if(!GameHolder.Instance.Games.ContainsKey(gameid)) {
 			_GarvoVoLibs.Db.LogError("OnlinePlayManagerBase::UpdateGame with GameId that is not in gameslist.");
 			return;
 		}
@@ -39,7 +39,7 @@ public class PXWOnlinePlayManager : OnlinePlayManagerBase<PXWGame, PXWPlayer, PX
 
 				// Make sure we have the right instance of the PXWGame:
 
-				if(!zfMonoBehaviourSingleton<GameHolderBase<PXWGame, PXWPlayer, PXWStatistics>>.Instance.Games.ContainsKey(gameid)) {
+				if(!GameHolder.Instance.Games.ContainsKey(gameid)) {
 					_GarvoVoLibs.Db.LogError("OnlinePlayManagerBase::UpdateGame::MessageManager.GameHub.Game::Done with GameId that is not in gameslist.");
 					return;
 				}
@@ -50,16 +50,16 @@ public class PXWOnlinePlayManager : OnlinePlayManagerBase<PXWGame, PXWPlayer, PX
 
 				// Update game in game holder:
 
-				zfMonoBehaviourSingleton<GameHolderBase<PXWGame, PXWPlayer, PXWStatistics>>.Instance.Games[gameid].Data = reply.Game;
+				GameHolder.Instance.Games[gameid].Data = reply.Game;
 
 				// Now distribute the updated game to all listeners
 
 				base.UpdateGame(gameid);
 
 				// The next-game helper is refreshed only while a game is open.
-				if (zfMonoBehaviourSingleton<GameHolderBase<PXWGame, PXWPlayer, PXWStatistics>>.Instance.CurrentGameGuid != Guid.Empty)
+				if (GameHolder.Instance.CurrentGameGuid != Guid.Empty)
 				{
-					zfMonoBehaviourSingleton<GoToNextGameManager>.Instance.UpdateData();
+					GoToNextGameManager.Instance.UpdateData();
 				}
 			}
 		);
@@ -71,27 +71,27 @@ public class PXWOnlinePlayManager : OnlinePlayManagerBase<PXWGame, PXWPlayer, PX
 	/// </summary>
 	public override void MyGamesAPICall(Guid focusid)
 	{
-		zfMonoBehaviourSingleton<garvoVoIdentityManager>.Instance.RegisterOrLogin()
+		garvoVoIdentityManager.Instance.RegisterOrLogin()
 		.Done(() => {
 
 			// Wait screen!
-			zfMonoBehaviourSingleton<LoadingBlockerManager>.Instance.ShowBlock(
+			LoadingBlockerManager.Instance.ShowBlock(
 				ScriptLocalization.Get("Loading running games"),
 				ScriptLocalization.Get("Cancel"),
-				() => { zfMonoBehaviourSingleton<MessageManager>._.RestartApp(); },
+				() => { MessageManager._.RestartApp(); },
 				7f
 			);
 
 			MessageManager.GameHub.MyGames(new EmptySignal()).Done(signal => {
 				Assets._GarvoVoLibs.Net.Net.Social.RequestNotificationsThreadForUser(
-					new StringSignal(zfMonoBehaviourSingleton<garvoVoIdentityManager>._.GamePrefix)
+					new StringSignal(garvoVoIdentityManager._.GamePrefix)
 				).Done(chatThreadSignal => {
 
-					zfMonoBehaviourSingleton<ServerTimeHolder>.Instance.Time = signal.ServerTime.ToUniversalTime();
+					ServerTimeHolder.Instance.Time = signal.ServerTime.ToUniversalTime();
 
-					zfMonoBehaviourSingleton<AccountInformationHolder>.Instance.Id = signal.UserId;
+					AccountInformationHolder.Instance.Id = signal.UserId;
 
-					var garvoVoId = zfMonoBehaviourSingleton<garvoVoIdentityManager>._.garvoVoId;
+					var garvoVoId = garvoVoIdentityManager._.garvoVoId;
 
 					// mind that PXW may contain special local ("fake message") games with gameType==2
 
@@ -144,7 +144,7 @@ public class PXWOnlinePlayManager : OnlinePlayManagerBase<PXWGame, PXWPlayer, PX
 						else
 						{
 							var notification = chatMsg.Notification as NotifyCustomTwoPlayerGameCreated;
-							if (notification.GamePrefix != zfMonoBehaviourSingleton<ParameterHolder>._.Prefix)
+							if (notification.GamePrefix != ParameterHolder._.Prefix)
 							{
 								continue;
 							} else
@@ -157,7 +157,7 @@ public class PXWOnlinePlayManager : OnlinePlayManagerBase<PXWGame, PXWPlayer, PX
 					
 
 				}).Always(() => {
-					zfMonoBehaviourSingleton<LoadingBlockerManager>.Instance.HideBlock();
+					LoadingBlockerManager.Instance.HideBlock();
 				});
 			});
 		});

@@ -15,21 +15,21 @@ public class PXWProfileManager : ProfileManagerBase
 	/// </summary>
 	protected override void LoadStatistics()
 	{
-		zfMonoBehaviourSingleton<StatisticsManager<PXWStatistics>>.Instance.Clear();
+		StatisticsManager<PXWStatistics>.Instance.Clear();
 
 		MessageManager.GameHub.Statistics(new GuidSignal(ID))
 		.Done(signal =>
 		{
-			var highestELOText = zfMonoBehaviourSingleton<StatisticsManager<PXWStatistics>>.Instance.HighestELOText;
+			var highestELOText = StatisticsManager<PXWStatistics>.Instance.HighestELOText;
 			ELOText.text = highestELOText.text = signal.GameStatistics.CurrentELOScore.ToString();
 
-			var wonMatchesText = zfMonoBehaviourSingleton<StatisticsManager<PXWStatistics>>.Instance.WonMatchesText;
+			var wonMatchesText = StatisticsManager<PXWStatistics>.Instance.WonMatchesText;
 			GamesWonText.text = wonMatchesText.text = signal.GameStatistics.WonMatches.ToString();
 
-			var lostMatchesText = zfMonoBehaviourSingleton<StatisticsManager<PXWStatistics>>.Instance.LostMatchesText;
+			var lostMatchesText = StatisticsManager<PXWStatistics>.Instance.LostMatchesText;
 			GamesLostText.text = lostMatchesText.text = signal.GameStatistics.LostMatches.ToString();
 
-			var playedMatchesText = zfMonoBehaviourSingleton<StatisticsManager<PXWStatistics>>.Instance.PlayedMatchesText;
+			var playedMatchesText = StatisticsManager<PXWStatistics>.Instance.PlayedMatchesText;
 			GamesPlayedText.text = playedMatchesText.text = signal.GameStatistics.PlayedMatches.ToString();
 
 			FriendlyGamesLostText.text = signal.GameStatistics.LostFriendlyMatches.ToString();
@@ -37,7 +37,7 @@ public class PXWProfileManager : ProfileManagerBase
 			FriendlyGamesWonText.text = signal.GameStatistics.WonFriendlyMatches.ToString();
 
 			// This cast requires the server to return the PXW statistics type, or it throws.
-			zfMonoBehaviourSingleton<StatisticsManager<PXWStatistics>>.Instance.Init((PXWStatistics)signal.GameStatistics);
+			StatisticsManager<PXWStatistics>.Instance.Init((PXWStatistics)signal.GameStatistics);
 		})
 		.Fail(reply =>
 		{
@@ -45,9 +45,9 @@ public class PXWProfileManager : ProfileManagerBase
 
 			// A delay of 0 shows the error at once. Confirming it closes the blocker and reopens
 			// the profile.
-			zfMonoBehaviourSingleton<LoadingBlockerManager>.Instance.ShowBlock(message, "Ok", () =>
+			LoadingBlockerManager.Instance.ShowBlock(message, "Ok", () =>
 			{
-				zfMonoBehaviourSingleton<LoadingBlockerManager>.Instance.HideBlock();
+				LoadingBlockerManager.Instance.HideBlock();
 				ProfileClicked();
 			}, 0f);
 		});

@@ -108,7 +108,7 @@ public class PXWTopPanelManager : TopPanelManager
 
     public override void MatchMakerClicked()
     {
-        MonoBehaviourSingleton<SoundManager>.Instance.Play("Click");
+        SoundManager.Instance.Play("Click");
         MatchmakingSelectManager.Instance.Init(false);
     }
 

@@ -60,7 +60,7 @@ public class PlayerBoardManager : MonoBehaviour {
     public Promise PieceAnimation(int PieceID,bool moveTimeCounter,bool movePiece,Transform timecounterTarget)
     {
         Deferred def = new Deferred();
-        GameObject piece = zfMonoBehaviourSingleton<PuzzleCircleManager>.Instance.PuzzlePieces[PieceID];
+        GameObject piece = PuzzleCircleManager.Instance.PuzzlePieces[PieceID];
         
 
         // The midpoint between the piece and bonusPiecePlace, raised by 2 units, so the piece
@@ -71,14 +71,14 @@ public class PlayerBoardManager : MonoBehaviour {
         // before the piece is reparented below.
         if (timecounterTarget == null)
         {
-            timecounterTarget = zfMonoBehaviourSingleton<PuzzleCircleManager>.Instance.PuzzlePieces[PieceID].transform.parent;
+            timecounterTarget = PuzzleCircleManager.Instance.PuzzlePieces[PieceID].transform.parent;
         }
 
         Action moveaction = () =>
         {
             if (moveTimeCounter)
             {
-                zfMonoBehaviourSingleton<PuzzleCircleManager>.Instance.SetMarkerTo(timecounterTarget).Done(() =>
+                PuzzleCircleManager.Instance.SetMarkerTo(timecounterTarget).Done(() =>
                 {
                     def.Resolve();
                 });
@@ -95,13 +95,13 @@ public class PlayerBoardManager : MonoBehaviour {
         {
             // Two half-length tweens, rising with SineOut and then falling with SineIn, add up to
             // one GUIMovementDuration.
-            Go.to(piece.transform, zfMonoBehaviourSingleton<ParameterHolder>.Instance.GUIMovementDuration / 2f, new GoTweenConfig()
+            Go.to(piece.transform, ParameterHolder.Instance.GUIMovementDuration / 2f, new GoTweenConfig()
                 .position(target, false)
                 .rotation(Quaternion.identity, false)
                 .setEaseType(GoEaseType.SineOut)
                 .onComplete((tween) =>
                 {
-                    Go.to(piece.transform, zfMonoBehaviourSingleton<ParameterHolder>.Instance.GUIMovementDuration / 2f, new GoTweenConfig()
+                    Go.to(piece.transform, ParameterHolder.Instance.GUIMovementDuration / 2f, new GoTweenConfig()
                         .position(bonusPiecePlace.position, false)
                         .setEaseType(GoEaseType.SineIn)
                         .onComplete((goTween) =>
@@ -128,18 +128,18 @@ public class PlayerBoardManager : MonoBehaviour {
     {
 
         Deferred def = new Deferred();
-        GameObject piece = zfMonoBehaviourSingleton<CenterTimelineManager>.Instance.Piece7X7;
+        GameObject piece = CenterTimelineManager.Instance.Piece7X7;
         SoundManager.Instance.Play("7x7Score");
         // The space's "EnterIn" transition must finish before the piece flies there. It then
         // switches to "Enter" once the piece has landed.
-        zfMonoBehaviourSingleton<CenterTimelineManager>.Instance.Piece7X7Space.GetComponent<zfTransformTweener>().StartTransition("EnterIn", () => {
-            Go.to(piece.transform, zfMonoBehaviourSingleton<ParameterHolder>.Instance.GUIMovementDuration, new GoTweenConfig()
+        CenterTimelineManager.Instance.Piece7X7Space.GetComponent<zfTransformTweener>().StartTransition("EnterIn", () => {
+            Go.to(piece.transform, ParameterHolder.Instance.GUIMovementDuration, new GoTweenConfig()
                 .position(piece7x7Place.position, false)
                 .rotation(Quaternion.identity, false)
                 .onComplete((tween) =>
                 {
                     piece.transform.SetParent(piece7x7Place);
-                    zfMonoBehaviourSingleton<CenterTimelineManager>.Instance.Piece7X7Space.GetComponent<zfTransformTweener>().StartTransition("Enter", null);
+                    CenterTimelineManager.Instance.Piece7X7Space.GetComponent<zfTransformTweener>().StartTransition("Enter", null);
                     def.Resolve();
                 })
             );
@@ -182,7 +182,7 @@ public class PlayerBoardManager : MonoBehaviour {
     public void EnterManipulationButtons(bool canplace,bool showCancel)
     {
         // While reloading, or when the AI always plays, no manipulation buttons are shown.
-        if (MainGameScreenManager.Instance.Reloading || zfMonoBehaviourSingleton<AIHolderBase<IAIObject<IpxwAI>, IpxwAI>>.Instance.AlwaysAI)
+        if (MainGameScreenManager.Instance.Reloading || AIHolderBase<IAIObject<IpxwAI>, IpxwAI>.Instance.AlwaysAI)
         {
             return;
         }

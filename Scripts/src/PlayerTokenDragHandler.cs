@@ -44,7 +44,7 @@ public class PlayerTokenDragHandler : MonoBehaviour, IDragHandler, IBeginDragHan
             Vector3 dist = (Input.mousePosition - startMousePosition);
             // The horizontal axis is checked first; y is still checked when x passed the threshold
             // but only vertical dragging is allowed.
-            if (Math.Abs(dist.x) >= zfMonoBehaviourSingleton<ParameterHolder>.Instance.DragTriggerDist)
+            if (Math.Abs(dist.x) >= ParameterHolder.Instance.DragTriggerDist)
             {
                 if (DragTriggerDir == DragTriggerDir.Both || DragTriggerDir == DragTriggerDir.Horizontal)
                 {
@@ -52,7 +52,7 @@ public class PlayerTokenDragHandler : MonoBehaviour, IDragHandler, IBeginDragHan
                     DragState = DragState.Dragging;
                 }
             }
-            if (DragState == DragState.TriggerDist && Math.Abs(dist.y) >= zfMonoBehaviourSingleton<ParameterHolder>.Instance.DragTriggerDist)
+            if (DragState == DragState.TriggerDist && Math.Abs(dist.y) >= ParameterHolder.Instance.DragTriggerDist)
             {
                 if (DragTriggerDir == DragTriggerDir.Both || DragTriggerDir == DragTriggerDir.Vertical)
                 {
@@ -65,7 +65,7 @@ public class PlayerTokenDragHandler : MonoBehaviour, IDragHandler, IBeginDragHan
         {
             Ray ray = Camera.main.ScreenPointToRay(Input.mousePosition);
             float dist;
-            if (zfMonoBehaviourSingleton<MainGameScreenManager>.Instance.GroundPlane.Raycast(ray, out dist))
+            if (MainGameScreenManager.Instance.GroundPlane.Raycast(ray, out dist))
             {
                 // The point is pulled 2 units back along the ray toward the camera from where it
                 // hits the ground plane, so the token hovers above the board.
@@ -91,7 +91,7 @@ public class PlayerTokenDragHandler : MonoBehaviour, IDragHandler, IBeginDragHan
             draggedObject.transform.position = startPosition;
         }
         else {
-            Go.to(draggedObject.transform, zfMonoBehaviourSingleton<ParameterHolder>.Instance.GUIMovementDuration, new GoTweenConfig()
+            Go.to(draggedObject.transform, ParameterHolder.Instance.GUIMovementDuration, new GoTweenConfig()
                 .position(startPosition, false)
                 );
         }

@@ -26,7 +26,7 @@ public class PriceTag : MonoBehaviour {
 		buttonAmount.text = piece.ButtonCost.ToString ();
         timeAmount.text = piece.TimeCost.ToString ();
 		follow3DObject.ObjectToFollow = followTarget;
-		follow3DObject.ObjectCanvas = zfMonoBehaviourSingleton<zfTransitionQueueManager>.Instance.GetComponent<Canvas> ();
+		follow3DObject.ObjectCanvas = zfTransitionQueueManager.Instance.GetComponent<Canvas> ();
         // Saves the parent at Init so ResumeFollow can restore it after FlyToNewTarget.
         originalParent = transform.parent;
     }

@@ -35,7 +35,7 @@ public class PuzzlePieceDragHandler : MonoBehaviour, IDragHandler, IBeginDragHan
             return;
         }
 
-        zfMonoBehaviourSingleton<TutorialScreenManager>.Instance.Hide();
+        TutorialScreenManager.Instance.Hide();
 
         startMousePosition = Input.mousePosition;
         this.DragState = DragState.TriggerDist;
@@ -49,7 +49,7 @@ public class PuzzlePieceDragHandler : MonoBehaviour, IDragHandler, IBeginDragHan
             draggedObject.transform.parent.GetComponent<CircleRotatorDragHandler>().OnBeginDrag(eventData);
         }
 
-        var gameData = zfMonoBehaviourSingleton<GameHolderBase<PXWGame, PXWPlayer, PXWStatistics>>.Instance.GetCurrentGameData().Data;
+        var gameData = GameHolder.Instance.GetCurrentGameData().Data;
         int interactingPlayer = 0;
         // Board managers are indexed 0 for player one and 1 for anyone else.
         if (gameData.CurrentPlayer != gameData.PlayerOneID)
@@ -59,7 +59,7 @@ public class PuzzlePieceDragHandler : MonoBehaviour, IDragHandler, IBeginDragHan
 
         // A transition remembered by an earlier drag is not replayed for this one.
         currentPlaceTransition = null;
-        if (zfMonoBehaviourSingleton<MainGameScreenManager>.Instance.InteractionState == InteractionState.Idle)
+        if (MainGameScreenManager.Instance.InteractionState == InteractionState.Idle)
         {
             // Pieces with no trigger direction still become draggedObject but skip the board
             // transitions.
@@ -68,17 +68,17 @@ public class PuzzlePieceDragHandler : MonoBehaviour, IDragHandler, IBeginDragHan
                 return;
             }
 
-            zfMonoBehaviourSingleton<PuzzleCircleManager>.Instance.DraggedParent = draggedObject.transform.parent;
+            PuzzleCircleManager.Instance.DraggedParent = draggedObject.transform.parent;
             // The current player's board slides in and the other one slides out, the other chosen
             // by (i + 1) % 2, so 0 pairs with 1.
-            zfMonoBehaviourSingleton<MainGameScreenManager>.Instance.PlayerBoardManagers[interactingPlayer].GetComponent<zfTransformTweener>().StartTransition("Enter", null, false);
-            zfMonoBehaviourSingleton<MainGameScreenManager>.Instance.PlayerBoardManagers[(interactingPlayer + 1) % 2].GetComponent<zfTransformTweener>().StartTransition("Exit", null, false);
+            MainGameScreenManager.Instance.PlayerBoardManagers[interactingPlayer].GetComponent<zfTransformTweener>().StartTransition("Enter", null, false);
+            MainGameScreenManager.Instance.PlayerBoardManagers[(interactingPlayer + 1) % 2].GetComponent<zfTransformTweener>().StartTransition("Exit", null, false);
         }
         else
         {
             // Remembered so the place button can be returned to this transition if the drag is
             // abandoned.
-            currentPlaceTransition = zfMonoBehaviourSingleton<MainGameScreenManager>.Instance.PlayerBoardManagers[interactingPlayer].PlaceButton.CurrentTransition;
+            currentPlaceTransition = MainGameScreenManager.Instance.PlayerBoardManagers[interactingPlayer].PlaceButton.CurrentTransition;
         }
     }
 
@@ -95,7 +95,7 @@ public class PuzzlePieceDragHandler : MonoBehaviour, IDragHandler, IBeginDragHan
             // Each axis is tested on its own against DragTriggerDist, so a horizontal-only piece
             // ignores purely vertical motion.
             Vector3 diff = (Input.mousePosition - startMousePosition);
-            if (Math.Abs(diff.x) >= zfMonoBehaviourSingleton<ParameterHolder>.Instance.DragTriggerDist)
+            if (Math.Abs(diff.x) >= ParameterHolder.Instance.DragTriggerDist)
             {
                 if (this.DragTriggerDir == DragTriggerDir.Both || this.DragTriggerDir == DragTriggerDir.Horizontal)
                 {
@@ -112,7 +112,7 @@ public class PuzzlePieceDragHandler : MonoBehaviour, IDragHandler, IBeginDragHan
             }
 
             // A drag already started by the horizontal check is not started again.
-            if (this.DragState == DragState.TriggerDist && Math.Abs(diff.y) >= zfMonoBehaviourSingleton<ParameterHolder>.Instance.DragTriggerDist)
+            if (this.DragState == DragState.TriggerDist && Math.Abs(diff.y) >= ParameterHolder.Instance.DragTriggerDist)
             {
                 if (this.DragTriggerDir == DragTriggerDir.Both || this.DragTriggerDir == DragTriggerDir.Vertical)
                 {
@@ -158,19 +158,19 @@ public class PuzzlePieceDragHandler : MonoBehaviour, IDragHandler, IBeginDragHan
                 // beside the finger; for example, DragDisplacement.y 0.1 on a 1000 px tall screen
                 // raises it 100 px, or 150 px with the 1.5 multiplier.
                 rayStart = new Vector3(
-                    Input.mousePosition.x + Screen.width * zfMonoBehaviourSingleton<ParameterHolder>.Instance.DragDisplacement.x,
-                    Input.mousePosition.y + zfMonoBehaviourSingleton<ParameterHolder>.Instance.DragDisplacement.y * Screen.height * multiplier,
+                    Input.mousePosition.x + Screen.width * ParameterHolder.Instance.DragDisplacement.x,
+                    Input.mousePosition.y + ParameterHolder.Instance.DragDisplacement.y * Screen.height * multiplier,
                     Input.mousePosition.z);
             }
 
             Ray ray = Camera.main.ScreenPointToRay(rayStart);
 
-            if (zfMonoBehaviourSingleton<MainGameScreenManager>.Instance.InteractionState == InteractionState.Idle)
+            if (MainGameScreenManager.Instance.InteractionState == InteractionState.Idle)
             {
-                var gameData = zfMonoBehaviourSingleton<GameHolderBase<PXWGame, PXWPlayer, PXWStatistics>>.Instance.GetCurrentGameData().Data;
+                var gameData = GameHolder.Instance.GetCurrentGameData().Data;
                 var dragPiece = gameData.AllPieces[draggedObject.GetComponent<PieceHandler>().PieceIndex];
                 float enter;
-                if (zfMonoBehaviourSingleton<MainGameScreenManager>.Instance.GroundPlane.Raycast(ray, out enter))
+                if (MainGameScreenManager.Instance.GroundPlane.Raycast(ray, out enter))
                 {
                     // The piece is held 2 units in front of the ground plane along the ray, toward
                     // the camera.
@@ -202,7 +202,7 @@ public class PuzzlePieceDragHandler : MonoBehaviour, IDragHandler, IBeginDragHan
                     // The final true argument is passed to this check on every drag frame; a legal
                     // spot parents the piece to the cell, and otherwise it is unparented so the
                     // release logic sees it as off the board.
-                    if (BoardController.PlacePiece(gameData, gameData.CurrentPlayer, currentPiece, new Coordinate {X=cell.X, Y=cell.Y }, true, zfMonoBehaviourSingleton<MessageManager>.Instance, zfMonoBehaviourSingleton<AchievementsManager>.Instance))
+                    if (BoardController.PlacePiece(gameData, gameData.CurrentPlayer, currentPiece, new Coordinate {X=cell.X, Y=cell.Y }, true, MessageManager.Instance, AchievementsManager.Instance))
                     {
                         draggedObject.transform.position = hit.transform.position;
                         draggedObject.transform.SetParent(hit.transform);
@@ -219,9 +219,9 @@ public class PuzzlePieceDragHandler : MonoBehaviour, IDragHandler, IBeginDragHan
             }
             else
             {
-                var gameData = zfMonoBehaviourSingleton<GameHolderBase<PXWGame, PXWPlayer, PXWStatistics>>.Instance.GetCurrentGameData().Data;
+                var gameData = GameHolder.Instance.GetCurrentGameData().Data;
 
-                var currentPiece = gameData.AllPieces[zfMonoBehaviourSingleton<MainGameScreenManager>._.PieceToPlace];
+                var currentPiece = gameData.AllPieces[MainGameScreenManager._.PieceToPlace];
 
                 int interactingPlayer = 0;
                 if (gameData.CurrentPlayer == gameData.PlayerTwoID)
@@ -232,7 +232,7 @@ public class PuzzlePieceDragHandler : MonoBehaviour, IDragHandler, IBeginDragHan
                 float enter;
                 // In placing mode the ground plane of the current player's own board is used, with
                 // a 0.5 offset instead of 2.
-                if (zfMonoBehaviourSingleton<MainGameScreenManager>.Instance.PlayerBoardManagers[interactingPlayer].GroundPlane.Raycast(ray, out enter))
+                if (MainGameScreenManager.Instance.PlayerBoardManagers[interactingPlayer].GroundPlane.Raycast(ray, out enter))
                 {
                     draggedObject.transform.position = ray.GetPoint(enter - 0.5f);
                 }
@@ -254,7 +254,7 @@ public class PuzzlePieceDragHandler : MonoBehaviour, IDragHandler, IBeginDragHan
                 {
                     var cell = hit.transform.GetComponent<BoardPieceCollider>();
 
-                    if (BoardController.PlacePiece(gameData, gameData.CurrentPlayer, gameData.AllPieces[draggedObject.GetComponent<PieceHandler>().PieceIndex], new Coordinate { X = cell.X, Y = cell.Y }, true, zfMonoBehaviourSingleton<MessageManager>.Instance, zfMonoBehaviourSingleton<AchievementsManager>.Instance))
+                    if (BoardController.PlacePiece(gameData, gameData.CurrentPlayer, gameData.AllPieces[draggedObject.GetComponent<PieceHandler>().PieceIndex], new Coordinate { X = cell.X, Y = cell.Y }, true, MessageManager.Instance, AchievementsManager.Instance))
                     {
                         draggedObject.transform.position = hit.transform.position;
                         draggedObject.transform.SetParent(hit.transform);
@@ -279,16 +279,16 @@ public class PuzzlePieceDragHandler : MonoBehaviour, IDragHandler, IBeginDragHan
             return;
         }
 
-        zfMonoBehaviourSingleton<TutorialScreenManager>._.DisableAnims();
+        TutorialScreenManager._.DisableAnims();
 
-        MonoBehaviourSingleton<SoundManager>.Instance.Play("TilePutDown");
+        SoundManager.Instance.Play("TilePutDown");
 
         // Parent and local position are saved so an unplaced release can tween the piece back.
         startTransform = draggedObject.transform.parent;
 
-        if (zfMonoBehaviourSingleton<MainGameScreenManager>._.InteractionState == InteractionState.Idle)
+        if (MainGameScreenManager._.InteractionState == InteractionState.Idle)
         {
-            zfMonoBehaviourSingleton<MainGameScreenManager>._.EmptyCircleSpot = startTransform;
+            MainGameScreenManager._.EmptyCircleSpot = startTransform;
         }
 
         startLocalPosition = draggedObject.transform.localPosition;
@@ -297,7 +297,7 @@ public class PuzzlePieceDragHandler : MonoBehaviour, IDragHandler, IBeginDragHan
         // path.
         draggedObject.GetComponent<BoxCollider>().enabled = false;
 
-        zfMonoBehaviourSingleton<AdvanceInteractionManager>.Instance.Hide();
+        AdvanceInteractionManager.Instance.Hide();
     }
     
 
@@ -330,36 +330,36 @@ public class PuzzlePieceDragHandler : MonoBehaviour, IDragHandler, IBeginDragHan
         if (this.DragState == DragState.Waiting)
         {
             draggedObject.GetComponent<BoxCollider>().enabled = true;
-            MonoBehaviourSingleton<SoundManager>.Instance.Play("ReleaseTile");
+            SoundManager.Instance.Play("ReleaseTile");
 
             aftermovement();
         }
         else 
         {
-            var gameData = zfMonoBehaviourSingleton<GameHolderBase<PXWGame, PXWPlayer, PXWStatistics>>.Instance.GetCurrentGameData().Data;
+            var gameData = GameHolder.Instance.GetCurrentGameData().Data;
 
             // Being parented to a Board-layer object means the last drag frame found a legal cell.
             bool placing = draggedObject.transform.parent != null && draggedObject.transform.parent.gameObject.layer == LayerMask.NameToLayer("Board");
 
-            if (placing && zfMonoBehaviourSingleton<MainGameScreenManager>.Instance.InteractionState == InteractionState.Idle)
+            if (placing && MainGameScreenManager.Instance.InteractionState == InteractionState.Idle)
             {
                 int pieceIndex = draggedObject.GetComponent<PieceHandler>().PieceIndex;
 
                 // In idle mode the release commits the placement at once.
-                zfMonoBehaviourSingleton<PuzzleCircleManager>.Instance.ClearDragging();
+                PuzzleCircleManager.Instance.ClearDragging();
 
                 draggedObject.DragState = DragState.Waiting;
                 draggedObject.GetComponent<BoxCollider>().enabled = true;
-                zfMonoBehaviourSingleton<MainGameScreenManager>.Instance.InteractionPlacePiece(
-                    zfMonoBehaviourSingleton<GameHolderBase<PXWGame, PXWPlayer, PXWStatistics>>.Instance.GetCurrentGameData().Data.CurrentPlayer,
+                MainGameScreenManager.Instance.InteractionPlacePiece(
+                    GameHolder.Instance.GetCurrentGameData().Data.CurrentPlayer,
                     pieceIndex
                     ,false);
 
-                zfMonoBehaviourSingleton<TutorialScreenManager>.Instance.DisableAnims();
+                TutorialScreenManager.Instance.DisableAnims();
 
                 aftermovement();
             }
-            else if (placing && zfMonoBehaviourSingleton<MainGameScreenManager>.Instance.InteractionState == InteractionState.PiecePlacing)
+            else if (placing && MainGameScreenManager.Instance.InteractionState == InteractionState.PiecePlacing)
             {
                 int interactingPlayer = 0;
                 if (gameData.CurrentPlayer == gameData.PlayerTwoID)
@@ -373,9 +373,9 @@ public class PuzzlePieceDragHandler : MonoBehaviour, IDragHandler, IBeginDragHan
                 // button to confirm.
                 draggedObject.transform.localPosition = Vector3.zero;
 
-                zfMonoBehaviourSingleton<PuzzleCircleManager>.Instance.HidePriceTags();
+                PuzzleCircleManager.Instance.HidePriceTags();
 
-                zfMonoBehaviourSingleton<MainGameScreenManager>.Instance.PlayerBoardManagers[interactingPlayer].PlaceButton.StartTransition("Enter", null, true);
+                MainGameScreenManager.Instance.PlayerBoardManagers[interactingPlayer].PlaceButton.StartTransition("Enter", null, true);
 
                 aftermovement();
             }
@@ -392,21 +392,21 @@ public class PuzzlePieceDragHandler : MonoBehaviour, IDragHandler, IBeginDragHan
                 }
 
                 draggedObject.transform.SetParent(startTransform);
-                Go.to(draggedObject.transform, zfMonoBehaviourSingleton<ParameterHolder>.Instance.GUIMovementDuration, new GoTweenConfig().localPosition(startLocalPosition).onComplete((AbstractGoTween tween) =>
+                Go.to(draggedObject.transform, ParameterHolder.Instance.GUIMovementDuration, new GoTweenConfig().localPosition(startLocalPosition).onComplete((AbstractGoTween tween) =>
                 {
                     draggedObject.GetComponent<BoxCollider>().enabled = true;
                     aftermovement();
                 }));
 
                 // Make Place Button Pop Back
-                if (zfMonoBehaviourSingleton<GameHolderBase<PXWGame, PXWPlayer, PXWStatistics>>._.GetCurrentGameData().LocalPlayers.Contains(gameData.CurrentPlayer) && zfMonoBehaviourSingleton<MainGameScreenManager>.Instance.InteractionState == InteractionState.Idle)
+                if (GameHolder._.GetCurrentGameData().LocalPlayers.Contains(gameData.CurrentPlayer) && MainGameScreenManager.Instance.InteractionState == InteractionState.Idle)
                 {
-                    zfMonoBehaviourSingleton<AdvanceInteractionManager>.Instance.Show();
+                    AdvanceInteractionManager.Instance.Show();
                 }
 
                 if (currentPlaceTransition != null)
                 {
-                    zfMonoBehaviourSingleton<MainGameScreenManager>.Instance.PlayerBoardManagers[interactingPlayer].PlaceButton.StartTransition(currentPlaceTransition, null, true);
+                    MainGameScreenManager.Instance.PlayerBoardManagers[interactingPlayer].PlaceButton.StartTransition(currentPlaceTransition, null, true);
                 }
             }
             else

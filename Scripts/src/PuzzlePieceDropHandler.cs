@@ -21,23 +21,23 @@ public class PuzzlePieceDropHandler : MonoBehaviour, IDropHandler
 
         // The same commit logic as the release path, so whichever of the drop and the end of the
         // drag runs first makes the placement.
-        if (zfMonoBehaviourSingleton<MainGameScreenManager>.Instance.InteractionState == InteractionState.Idle)
+        if (MainGameScreenManager.Instance.InteractionState == InteractionState.Idle)
         {
             int pieceIndex = PuzzlePieceDragHandler.draggedObject.GetComponent<PieceHandler>().PieceIndex;
 
-            zfMonoBehaviourSingleton<PuzzleCircleManager>.Instance.ClearDragging();
+            PuzzleCircleManager.Instance.ClearDragging();
 
             PuzzlePieceDragHandler.draggedObject.DragState = DragState.Waiting;
             PuzzlePieceDragHandler.draggedObject.GetComponent<BoxCollider>().enabled = true;
 
-            zfMonoBehaviourSingleton<MainGameScreenManager>.Instance.InteractionPlacePiece(
-                zfMonoBehaviourSingleton<GameHolderBase<PXWGame, PXWPlayer, PXWStatistics>>.Instance.GetCurrentGameData().Data.CurrentPlayer,
+            MainGameScreenManager.Instance.InteractionPlacePiece(
+                GameHolder.Instance.GetCurrentGameData().Data.CurrentPlayer,
                 pieceIndex
                 ,false);
         }
-        else if (zfMonoBehaviourSingleton<MainGameScreenManager>.Instance.InteractionState == InteractionState.PiecePlacing)
+        else if (MainGameScreenManager.Instance.InteractionState == InteractionState.PiecePlacing)
         {
-            var gameData = zfMonoBehaviourSingleton<GameHolderBase<PXWGame, PXWPlayer, PXWStatistics>>.Instance.GetCurrentGameData().Data;
+            var gameData = GameHolder.Instance.GetCurrentGameData().Data;
 
             int interactingPlayer = 0;
             if (gameData.CurrentPlayer == gameData.PlayerTwoID)
@@ -51,9 +51,9 @@ public class PuzzlePieceDropHandler : MonoBehaviour, IDropHandler
                 PuzzlePieceDragHandler.draggedObject.DragState = DragState.Waiting;
                 PuzzlePieceDragHandler.draggedObject.transform.localPosition = Vector3.zero;
 
-                zfMonoBehaviourSingleton<PuzzleCircleManager>.Instance.HidePriceTags();
+                PuzzleCircleManager.Instance.HidePriceTags();
 
-                zfMonoBehaviourSingleton<MainGameScreenManager>.Instance.PlayerBoardManagers[interactingPlayer].PlaceButton.StartTransition("Enter", null, true);
+                MainGameScreenManager.Instance.PlayerBoardManagers[interactingPlayer].PlaceButton.StartTransition("Enter", null, true);
             }
         }
     }

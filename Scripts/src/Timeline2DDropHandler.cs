@@ -20,15 +20,15 @@ public class Timeline2DDropHandler : MonoBehaviour, IDropHandler {
             return;
         }
 
-        zfMonoBehaviourSingleton<AdvanceInteractionManager>.Instance.Hide();
+        AdvanceInteractionManager.Instance.Hide();
 
         Player2DTokenDragHandler.draggedObject.DragState = DragState.Waiting;
         // Raycasts are restored on the token so it can be grabbed again after the drop.
         Player2DTokenDragHandler.draggedObject.GetComponent<CanvasGroup>().blocksRaycasts = true;
         // Requested for the current player; the result comes back from the message layer.
-        zfMonoBehaviourSingleton<MessageManager>.Instance.RequestAdvanceAndEarn(zfMonoBehaviourSingleton<GameHolderBase<PXWGame, PXWPlayer, PXWStatistics>>.Instance.GetCurrentGameData().Data.CurrentPlayer, zfMonoBehaviourSingleton<AchievementsManager>.Instance);
+        MessageManager.Instance.RequestAdvanceAndEarn(GameHolder.Instance.GetCurrentGameData().Data.CurrentPlayer, AchievementsManager.Instance);
 
-        zfMonoBehaviourSingleton<TutorialScreenManager>.Instance.DisableAnims();
+        TutorialScreenManager.Instance.DisableAnims();
     }
 
 }

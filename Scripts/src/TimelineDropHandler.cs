@@ -23,7 +23,7 @@ public class TimelineDropHandler : MonoBehaviour, IDropHandler {
         PlayerTokenDragHandler.draggedObject.DragState = DragState.Waiting;
         // The token's collider is turned back on before the request goes out.
         PlayerTokenDragHandler.draggedObject.GetComponent<BoxCollider>().enabled = true;
-        zfMonoBehaviourSingleton<MessageManager>.Instance.RequestAdvanceAndEarn(zfMonoBehaviourSingleton<GameHolderBase<PXWGame, PXWPlayer, PXWStatistics>>.Instance.GetCurrentGameData().Data.CurrentPlayer, zfMonoBehaviourSingleton<AchievementsManager>.Instance);
+        MessageManager.Instance.RequestAdvanceAndEarn(GameHolder.Instance.GetCurrentGameData().Data.CurrentPlayer, AchievementsManager.Instance);
     }
 
 }

@@ -17,8 +17,8 @@ public class TutorialMenuManager : zfMonoBehaviourSingleton<TutorialMenuManager>
 
     public void StartTutorial()
     {
-        MonoBehaviourSingleton<SoundManager>.Instance.Stop("Theme");
-        MonoBehaviourSingleton<SoundManager>.Instance.StartPlayingGameMusic();
+        SoundManager.Instance.Stop("Theme");
+        SoundManager.Instance.StartPlayingGameMusic();
         // The tutorial starts only after the loading-screen transition has finished playing.
         zfTransitionQueueManager.Instance.Play("ToLoadingScreen", () => {
             MessageManager.Instance.DisplayStartTutorial();

@@ -84,11 +84,11 @@ namespace Assets.Scripts.GameScreen
             Camera.main.GetComponent<zfTransformTweener>().StartTransition("GameView");
             var def = new Deferred();
 
-            zfMonoBehaviourSingleton<ReplayManager>.Instance.ToggleControls(false);
+            ReplayManager.Instance.ToggleControls(false);
             // Speed is set three times during setup: 99 here, then 0 in the tutorial or -1
             // otherwise, and -1 again once both boards are arranged. The tutorial value therefore
             // only covers the arrangement phase.
-            zfMonoBehaviourSingleton<OptionsManager>.Instance.SetSpeed(99);
+            OptionsManager.Instance.SetSpeed(99);
 
             // Particle objects left from earlier placements are destroyed before new ones are
             // spawned below.
@@ -99,22 +99,22 @@ namespace Assets.Scripts.GameScreen
 
             Reloading = reload;
 
-            zfMonoBehaviourSingleton<PriceTagsManager>._.Clear();
+            PriceTagsManager._.Clear();
             InTutorial = tutorial;
             TutorialStep = 0;
 
-            zfMonoBehaviourSingleton<NextPiecesManager>.Instance.Hide();
+            NextPiecesManager.Instance.Hide();
 
             if (InTutorial)
             {
-                zfMonoBehaviourSingleton<OptionsManager>.Instance.SetSpeed(0);
+                OptionsManager.Instance.SetSpeed(0);
             }
             else
             {
-                zfMonoBehaviourSingleton<OptionsManager>.Instance.SetSpeed(-1);
+                OptionsManager.Instance.SetSpeed(-1);
             }
 
-            var currentgame = zfMonoBehaviourSingleton<GameHolderBase<PXWGame, PXWPlayer, PXWStatistics>>.Instance.GetCurrentGameData();
+            var currentgame = GameHolder.Instance.GetCurrentGameData();
             // Only local games get a save target, and SaveLocalGame returns early while gameToSave
             // is null.
             if (currentgame.IsLocal)
@@ -122,9 +122,9 @@ namespace Assets.Scripts.GameScreen
                 gameToSave = currentgame.Data;
             }
 
-            zfMonoBehaviourSingleton<GameChatManager>.Instance.AvailableCharMessageImage.gameObject.SetActive(false);
-            zfMonoBehaviourSingleton<GameChatManager>.Instance.Shown = false;
-            zfMonoBehaviourSingleton<AdvanceInteractionManager>.Instance.Hide();
+            GameChatManager.Instance.AvailableCharMessageImage.gameObject.SetActive(false);
+            GameChatManager.Instance.Shown = false;
+            AdvanceInteractionManager.Instance.Hide();
             PlayerBoardManagers[0].ExitAllButtons();
             PlayerBoardManagers[1].ExitAllButtons();
 
@@ -139,11 +139,11 @@ namespace Assets.Scripts.GameScreen
                     {
                         playernumber = 1;
                     }
-                    zfMonoBehaviourSingleton<GameChatManager>.Instance.Setup(currentgame.Data.Players[currentgame.LocalPlayers[0]].Name, currentgame.Data.Id, playernumber, true, currentgame.LocalPlayers[0]);
+                    GameChatManager.Instance.Setup(currentgame.Data.Players[currentgame.LocalPlayers[0]].Name, currentgame.Data.Id, playernumber, true, currentgame.LocalPlayers[0]);
                 }
                 // The chat is cleared before the history request goes out, so the fetched messages
                 // fill an empty list when the request completes.
-                zfMonoBehaviourSingleton<GameChatManager>.Instance.Clear();
+                GameChatManager.Instance.Clear();
                 MessageManager.GameHub.RequestChatThreadForGame(new GuidSignal(gameid)).Done(delegate(ChatThreadSignal signal)
                 {
                     foreach (var message in signal.ChatThread.ChatMessages)
@@ -156,11 +156,11 @@ namespace Assets.Scripts.GameScreen
                         {
                             otherplayernumber = 1;
                         }
-                        zfMonoBehaviourSingleton<GameChatManager>.Instance.AddChat(message.Message, otherplayernumber, otherplayer.Name, false);
+                        GameChatManager.Instance.AddChat(message.Message, otherplayernumber, otherplayer.Name, false);
                     }
                 });
             }
-            zfMonoBehaviourSingleton<PuzzleCircleManager>.Instance.Init(zfMonoBehaviourSingleton<GameHolderBase<PXWGame, PXWPlayer, PXWStatistics>>.Instance.GetCurrentGameData().Data.PiecesLeft);
+            PuzzleCircleManager.Instance.Init(GameHolder.Instance.GetCurrentGameData().Data.PiecesLeft);
 
             // HUD slot 0 shows the local player's side. When only player two is local, that player
             // goes into slot 0 but keeps color 1, so colors follow the seat while slots follow who
@@ -209,7 +209,7 @@ namespace Assets.Scripts.GameScreen
             }
             menuShown = false;
 
-            zfMonoBehaviourSingleton<CenterTimelineManager>.Instance.Init(currentgame.Data);
+            CenterTimelineManager.Instance.Init(currentgame.Data);
 
             {
                 // A local current player who still holds a piece to place has it parked on their
@@ -224,8 +224,8 @@ namespace Assets.Scripts.GameScreen
                         {
                             boardnumber = 1;
                         }
-                        zfMonoBehaviourSingleton<PuzzleCircleManager>._.PuzzlePieces[currentgame.Data.PieceToPlace].transform.SetParent(PlayerBoardManagers[boardnumber].bonusPiecePlace);
-                        zfMonoBehaviourSingleton<PuzzleCircleManager>._.PuzzlePieces[currentgame.Data.PieceToPlace].transform.localPosition = new Vector3();
+                        PuzzleCircleManager._.PuzzlePieces[currentgame.Data.PieceToPlace].transform.SetParent(PlayerBoardManagers[boardnumber].bonusPiecePlace);
+                        PuzzleCircleManager._.PuzzlePieces[currentgame.Data.PieceToPlace].transform.localPosition = new Vector3();
                     }
                 }
             }
@@ -236,7 +236,7 @@ namespace Assets.Scripts.GameScreen
                 var playerone = currentgame.Data.Players[currentgame.Data.PlayerOneID];
                 playerHuds[0].Minimap.UpdateMap(playerone.Board);
                 // The third argument is true for the player who is not on turn.
-                zfMonoBehaviourSingleton<CenterTimelineManager>.Instance.SetPiece(playerone.Id, playerone.TimeIndex, currentgame.Data.CurrentPlayer != playerone.Id);
+                CenterTimelineManager.Instance.SetPiece(playerone.Id, playerone.TimeIndex, currentgame.Data.CurrentPlayer != playerone.Id);
                 var tuplescount = playerone.Board.PieceTuples.Count;
                 Action afterarrangement = () =>
                 {
@@ -244,32 +244,32 @@ namespace Assets.Scripts.GameScreen
                     {
                         var playertwo = currentgame.Data.Players[currentgame.Data.PlayerTwoID];
                         playerHuds[1].Minimap.UpdateMap(playertwo.Board);
-                        zfMonoBehaviourSingleton<CenterTimelineManager>.Instance.SetPiece(playertwo.Id, playertwo.TimeIndex, currentgame.Data.CurrentPlayer != playertwo.Id);
+                        CenterTimelineManager.Instance.SetPiece(playertwo.Id, playertwo.TimeIndex, currentgame.Data.CurrentPlayer != playertwo.Id);
                         var tuplescount2 = playertwo.Board.PieceTuples.Count;
                         Action afterarrangement2 = () =>
                         {
 
                             // The blockers are lifted only after both boards are arranged.
                             Blocker.SetActive(false);
-                            zfMonoBehaviourSingleton<PuzzleCircleManager>.Instance.HideBlocker();
+                            PuzzleCircleManager.Instance.HideBlocker();
 
                             if (InTutorial)
                             {
-                                zfMonoBehaviourSingleton<PuzzleCircleManager>.Instance.RotateToMarker();
+                                PuzzleCircleManager.Instance.RotateToMarker();
                                 AdvanceTutorial();
-                                zfMonoBehaviourSingleton<TopPanelManager>.Instance.ChangeState(GameState.InGame);
+                                TopPanelManager.Instance.ChangeState(GameState.InGame);
                                 InteractionState = InteractionState.PlayerTurn;
                             }
                             else
                             {
-                                zfMonoBehaviourSingleton<TopPanelManager>.Instance.ChangeState(GameState.InGame);
+                                TopPanelManager.Instance.ChangeState(GameState.InGame);
                             }
                             // The replay controls are shown only for replay games.
-                            zfMonoBehaviourSingleton<ReplayManager>.Instance.gameObject.SetActive(currentgame.Data.MetaGameInfos.GameType == GameType.Replay);
+                            ReplayManager.Instance.gameObject.SetActive(currentgame.Data.MetaGameInfos.GameType == GameType.Replay);
 
-                            zfMonoBehaviourSingleton<PuzzleCircleManager>.Instance.PreparePatchesToAnimate();
+                            PuzzleCircleManager.Instance.PreparePatchesToAnimate();
 
-                            zfMonoBehaviourSingleton<CenterTimelineManager>.Instance.GetComponent<zfTransformTweener>().StartTransition("Enter");
+                            CenterTimelineManager.Instance.GetComponent<zfTransformTweener>().StartTransition("Enter");
                             Bonus7x7CenterTransform.StartTransition("Enter");
 
                             {
@@ -287,24 +287,24 @@ namespace Assets.Scripts.GameScreen
                                 Bonus7x7Transforms[(boardnumber + 1) % 2].StartTransition("Exit");
                             }
 
-                            zfMonoBehaviourSingleton<PuzzleCircleManager>.instance.ClearDragging();
-                            zfMonoBehaviourSingleton<PuzzleCircleManager>.Instance.ClearEffects(false);
-                            zfMonoBehaviourSingleton<OptionsManager>.Instance.SetSpeed(-1);
+                            PuzzleCircleManager.instance.ClearDragging();
+                            PuzzleCircleManager.Instance.ClearEffects(false);
+                            OptionsManager.Instance.SetSpeed(-1);
                             blockInterface = false;
-                            zfMonoBehaviourSingleton<CenterTimelineManager>.Instance.Piece7X7.GetComponent<InOutToggler>().enabled = false;
-                            zfMonoBehaviourSingleton<GoToNextGameManager>.Instance.UpdateData();
+                            CenterTimelineManager.Instance.Piece7X7.GetComponent<InOutToggler>().enabled = false;
+                            GoToNextGameManager.Instance.UpdateData();
 
                             // The 7x7 bonus is moved onto its holder's board. When neither player
                             // holds it, it stays in the centre.
                             if (currentgame.Data.Bonus7x7 == playerone.Id)
                             {
-                                zfMonoBehaviourSingleton<CenterTimelineManager>.Instance.Piece7X7.transform.SetParent(PlayerBoardManagers[0].piece7x7Place);
-                                zfMonoBehaviourSingleton<CenterTimelineManager>.instance.Piece7X7.transform.localPosition = new Vector3();
+                                CenterTimelineManager.Instance.Piece7X7.transform.SetParent(PlayerBoardManagers[0].piece7x7Place);
+                                CenterTimelineManager.instance.Piece7X7.transform.localPosition = new Vector3();
                             }
                             else if (currentgame.Data.Bonus7x7 == playertwo.Id)
                             {
-                                zfMonoBehaviourSingleton<CenterTimelineManager>.Instance.Piece7X7.transform.SetParent(PlayerBoardManagers[1].piece7x7Place);
-                                zfMonoBehaviourSingleton<CenterTimelineManager>.instance.Piece7X7.transform.localPosition = new Vector3();
+                                CenterTimelineManager.Instance.Piece7X7.transform.SetParent(PlayerBoardManagers[1].piece7x7Place);
+                                CenterTimelineManager.instance.Piece7X7.transform.localPosition = new Vector3();
                             }
                             // This is the only place the promise resolves, so callers wait for the
                             // full arrangement.
@@ -322,7 +322,7 @@ namespace Assets.Scripts.GameScreen
                             var tuplesdone = 0;
                             foreach (var tuple in playertwo.Board.PieceTuples)
                             {
-                                var piecego = zfMonoBehaviourSingleton<PuzzleCircleManager>.Instance.PuzzlePieces[tuple.PieceId];
+                                var piecego = PuzzleCircleManager.Instance.PuzzlePieces[tuple.PieceId];
                                 // Rotation is reset first because DoOrientation applies relative
                                 // turns starting from the identity pose. SetParent keeps the world
                                 // position by default, so the piece stays on the cell's position.
@@ -338,7 +338,7 @@ namespace Assets.Scripts.GameScreen
                                     // Effect lifetime shrinks as the animation speed rises. At a
                                     // multiplier of 2 it lasts 0.6 seconds, and at 0.5 it lasts
                                     // 2.4 seconds.
-                                    part.lifetime = 1.2f / zfMonoBehaviourSingleton<OptionsManager>.Instance.CurrentAnimationSpeedMultiplier;
+                                    part.lifetime = 1.2f / OptionsManager.Instance.CurrentAnimationSpeedMultiplier;
                                     placedEffects.Add(effect);
                                     part.sourceTransforms.Clear();
                                     foreach (var sourcetransform in piecego.GetComponent<PieceHandler>().EffectTransforms)
@@ -375,7 +375,7 @@ namespace Assets.Scripts.GameScreen
                     var tuplesdone = 0;
                     foreach (var tuple in playerone.Board.PieceTuples)
                     {
-                        var piecego = zfMonoBehaviourSingleton<PuzzleCircleManager>.Instance.PuzzlePieces[tuple.PieceId];
+                        var piecego = PuzzleCircleManager.Instance.PuzzlePieces[tuple.PieceId];
                         // Rotation is reset first because DoOrientation applies relative turns
                         // starting from the identity pose. SetParent keeps the world position by
                         // default, so the piece stays on the cell's position.
@@ -390,7 +390,7 @@ namespace Assets.Scripts.GameScreen
                             var effect = (GameObject)Instantiate(PlaceEffect, piecego.transform.position, piecego.transform.rotation);
                             effect.transform.SetParent(piecego.transform);
                             var part = effect.GetComponent<ParticlePlayground.PlaygroundParticlesC>();
-                            part.lifetime = 1.2f / zfMonoBehaviourSingleton<OptionsManager>.Instance.CurrentAnimationSpeedMultiplier;
+                            part.lifetime = 1.2f / OptionsManager.Instance.CurrentAnimationSpeedMultiplier;
                             placedEffects.Add(effect);
                             part.sourceTransforms.Clear();
                             foreach (var sourcetransform in piecego.GetComponent<PieceHandler>().EffectTransforms)
@@ -450,8 +450,8 @@ namespace Assets.Scripts.GameScreen
                             // flag, so only one manipulation runs at a time.
                             ManipulationButton.Manipulating = true;
 
-                            var currentgame = zfMonoBehaviourSingleton<GameHolderBase<PXWGame, PXWPlayer, PXWStatistics>>.Instance.GetCurrentGameData();
-                            var pieceGO = zfMonoBehaviourSingleton<PuzzleCircleManager>.Instance.PuzzlePieces[currentgame.Data.AllPieces[PieceToPlace].ID];
+                            var currentgame = GameHolder.Instance.GetCurrentGameData();
+                            var pieceGO = PuzzleCircleManager.Instance.PuzzlePieces[currentgame.Data.AllPieces[PieceToPlace].ID];
                             // The model turns first and synchronously. The view then animates, and
                             // the UI check afterwards reads the already turned model.
                             PieceController.TurnClockwise(currentgame.Data.AllPieces[PieceToPlace]);
@@ -470,8 +470,8 @@ namespace Assets.Scripts.GameScreen
                             acumgesturerotation = 0;
                             ManipulationButton.Manipulating = true;
 
-                            var currentgame = zfMonoBehaviourSingleton<GameHolderBase<PXWGame, PXWPlayer, PXWStatistics>>.Instance.GetCurrentGameData();
-                            var pieceGO = zfMonoBehaviourSingleton<PuzzleCircleManager>.Instance.PuzzlePieces[currentgame.Data.AllPieces[PieceToPlace].ID];
+                            var currentgame = GameHolder.Instance.GetCurrentGameData();
+                            var pieceGO = PuzzleCircleManager.Instance.PuzzlePieces[currentgame.Data.AllPieces[PieceToPlace].ID];
                             PieceController.TurnCounterClockwise(currentgame.Data.AllPieces[PieceToPlace]);
 
                             pieceGO.GetComponent<PieceHandler>().TurnCounterClockwise().Done(() =>
@@ -518,30 +518,30 @@ namespace Assets.Scripts.GameScreen
                 return def.Promise();
             }
             InteractionState = InteractionState.PlayerTurn;
-            zfMonoBehaviourSingleton<CurrentPriceTagManager>.Instance.Exit();
-            zfMonoBehaviourSingleton<PuzzleCircleManager>.Instance.DraggedParent = null;
-            zfMonoBehaviourSingleton<AdvanceInteractionManager>.Instance.Hide();
+            CurrentPriceTagManager.Instance.Exit();
+            PuzzleCircleManager.Instance.DraggedParent = null;
+            AdvanceInteractionManager.Instance.Hide();
 
-            var currentgame = zfMonoBehaviourSingleton<GameHolderBase<PXWGame, PXWPlayer, PXWStatistics>>.Instance.GetCurrentGameData();
+            var currentgame = GameHolder.Instance.GetCurrentGameData();
             if (currentgame == null)
             {
                 def.Resolve();
                 return def.Promise();
             }
-            zfMonoBehaviourSingleton<PuzzleCircleManager>.Instance.RecenterAllPieces();
+            PuzzleCircleManager.Instance.RecenterAllPieces();
             // The interface stays blocked from here until the marker rotation completes.
             blockInterface = true;
             Action showturn = delegate
             {
                 // The advance controls are offered only to a local player, never while reloading,
                 // and never when the AI always plays.
-                if (currentgame.LocalPlayers.Contains(playerId) && !Reloading && !zfMonoBehaviourSingleton<AIHolderBase<IAIObject<garvoVo.Logic.PXW.AI.IpxwAI>, garvoVo.Logic.PXW.AI.IpxwAI>>.Instance.AlwaysAI)
+                if (currentgame.LocalPlayers.Contains(playerId) && !Reloading && !AIHolderBase<IAIObject<garvoVo.Logic.PXW.AI.IpxwAI>, garvoVo.Logic.PXW.AI.IpxwAI>.Instance.AlwaysAI)
                 {
                     if (PuzzlePieceDragHandler.draggedObject != null)
                     {
                         PuzzlePieceDragHandler.draggedObject.DragState = DragState.Waiting;
                     }
-                    zfMonoBehaviourSingleton<AdvanceInteractionManager>.Instance.Show();
+                    AdvanceInteractionManager.Instance.Show();
                 }
 
                 UpdatePlayerHUD(currentgame.Data.PlayerOneID, false, true);
@@ -569,9 +569,9 @@ namespace Assets.Scripts.GameScreen
                 {
                     boardnumber = 1;
                 }
-                zfMonoBehaviourSingleton<PuzzleCircleManager>.Instance.HideBlocker();
+                PuzzleCircleManager.Instance.HideBlocker();
                 Bonus7x7CenterTransform.StartTransition("Enter");
-                zfMonoBehaviourSingleton<CenterTimelineManager>.Instance.GetComponent<zfTransformTweener>().StartTransition("Enter", delegate
+                CenterTimelineManager.Instance.GetComponent<zfTransformTweener>().StartTransition("Enter", delegate
                 {
                     playerHuds[hudnumber].MarkerAnimator.SetBool("Play", true);
                     playerHuds[(hudnumber + 1) % 2].MarkerAnimator.SetBool("Play", false);
@@ -579,25 +579,25 @@ namespace Assets.Scripts.GameScreen
                     PlayerBoardManagers[boardnumber].GetComponent<zfTransformTweener>().StartTransition("Enter", delegate
                     {
                         Blocker.SetActive(false);
-                        zfMonoBehaviourSingleton<PuzzleCircleManager>.Instance.HideBlocker();
+                        PuzzleCircleManager.Instance.HideBlocker();
                     });
                     Bonus7x7Transforms[(boardnumber + 1) % 2].StartTransition("Exit");
                     PlayerBoardManagers[(boardnumber + 1) % 2].GetComponent<zfTransformTweener>().StartTransition("Exit");
 
-                    zfMonoBehaviourSingleton<PuzzleCircleManager>.Instance.RotateToMarker().Done(() =>
+                    PuzzleCircleManager.Instance.RotateToMarker().Done(() =>
                     {
                         // Purchase dragging is enabled only for local players. Otherwise leftover
                         // effects and drag state are cleared.
                         if (currentgame.LocalPlayers.Contains(playerId))
                         {
-                            zfMonoBehaviourSingleton<PuzzleCircleManager>.Instance.EnablePurchaseDragging();
+                            PuzzleCircleManager.Instance.EnablePurchaseDragging();
                         }
                         else
                         {
-                            zfMonoBehaviourSingleton<PuzzleCircleManager>.Instance.ClearEffects(false);
-                            zfMonoBehaviourSingleton<PuzzleCircleManager>.Instance.ClearDragging();
+                            PuzzleCircleManager.Instance.ClearEffects(false);
+                            PuzzleCircleManager.Instance.ClearDragging();
                         }
-                        zfMonoBehaviourSingleton<PuzzleCircleManager>._.ShowPriceTags();
+                        PuzzleCircleManager._.ShowPriceTags();
 
                         if (InTutorial)
                         {
@@ -633,7 +633,7 @@ namespace Assets.Scripts.GameScreen
                 return def.Promise();
             }
 
-            var currentgame = zfMonoBehaviourSingleton<GameHolderBase<PXWGame, PXWPlayer, PXWStatistics>>.Instance.GetCurrentGameData();
+            var currentgame = GameHolder.Instance.GetCurrentGameData();
             blockInterface = true;
             var afteraction = new Action(() =>
                 {
@@ -643,7 +643,7 @@ namespace Assets.Scripts.GameScreen
                     // With two local players or none, the slot follows the seat.
                     if (currentgame.LocalPlayers.Contains(playerId) && currentgame.LocalPlayers.Count < 2)
                     {
-                        zfMonoBehaviourSingleton<ButtonMover>.Instance.MoveButtonFromBagToPlayer(0, amount, delegate
+                        ButtonMover.Instance.MoveButtonFromBagToPlayer(0, amount, delegate
                         {
                             playerHuds[0].ChangeButtonCount(amount);
                             def.Resolve();
@@ -652,7 +652,7 @@ namespace Assets.Scripts.GameScreen
                     }
                     else if (!currentgame.LocalPlayers.Contains(playerId) && currentgame.LocalPlayers.Count < 2)
                     {
-                        zfMonoBehaviourSingleton<ButtonMover>.Instance.MoveButtonFromBagToPlayer(1, amount, delegate
+                        ButtonMover.Instance.MoveButtonFromBagToPlayer(1, amount, delegate
                         {
                             playerHuds[1].ChangeButtonCount(amount);
                             def.Resolve();
@@ -665,7 +665,7 @@ namespace Assets.Scripts.GameScreen
                         {
                             playernumber = 1;
                         }
-                        zfMonoBehaviourSingleton<ButtonMover>.Instance.MoveButtonFromBagToPlayer(playernumber, amount, delegate
+                        ButtonMover.Instance.MoveButtonFromBagToPlayer(playernumber, amount, delegate
                         {
                             playerHuds[playernumber].ChangeButtonCount(amount);
                             def.Resolve();
@@ -681,18 +681,18 @@ namespace Assets.Scripts.GameScreen
                 {
                     playernumber = 1;
                 }
-                zfMonoBehaviourSingleton<PuzzleCircleManager>.Instance.HideBlocker();
-                zfMonoBehaviourSingleton<CenterTimelineManager>.Instance.GetComponent<zfTransformTweener>().StartTransition("Enter", delegate
+                PuzzleCircleManager.Instance.HideBlocker();
+                CenterTimelineManager.Instance.GetComponent<zfTransformTweener>().StartTransition("Enter", delegate
                 {
                     SoundManager.Instance.Play("ButtonCount");
 
-                    zfMonoBehaviourSingleton<CenterTimelineManager>.Instance.AnimateButton(buttonincomeindex).Done(() =>
+                    CenterTimelineManager.Instance.AnimateButton(buttonincomeindex).Done(() =>
                     {
                         SoundManager.Instance.Play("ButtonCount");
                         PlayerBoardManagers[playernumber].AnimateButtons();
                         // The pause before the transfer scales with speed: 1 second at multiplier
                         // 1 and 0.5 seconds at 2.
-                        Run.After(1f / zfMonoBehaviourSingleton<OptionsManager>.Instance.CurrentAnimationSpeedMultiplier, afteraction);
+                        Run.After(1f / OptionsManager.Instance.CurrentAnimationSpeedMultiplier, afteraction);
                     });
                 });
             }
@@ -716,7 +716,7 @@ namespace Assets.Scripts.GameScreen
                 return def.Promise();
             }
 
-            var currentgame = zfMonoBehaviourSingleton<GameHolderBase<PXWGame, PXWPlayer, PXWStatistics>>.Instance.GetCurrentGameData();
+            var currentgame = GameHolder.Instance.GetCurrentGameData();
 
             if (currentgame == null)
             {
@@ -726,20 +726,20 @@ namespace Assets.Scripts.GameScreen
 
             NextPiecesManager._.Hide();
             var playernumber = 0;
-            if (playerId == zfMonoBehaviourSingleton<GameHolderBase<PXWGame, PXWPlayer, PXWStatistics>>.Instance.GetCurrentGameData().Data.PlayerTwoID)
+            if (playerId == GameHolder.Instance.GetCurrentGameData().Data.PlayerTwoID)
             {
                 playernumber = 1;
             }
 
-            zfMonoBehaviourSingleton<PuzzleCircleManager>._.HideBlocker();
+            PuzzleCircleManager._.HideBlocker();
             // The zoom-out sound plays only when the timeline is not already in Enter, so a
             // transition that does not move stays silent.
-            if (zfMonoBehaviourSingleton<CenterTimelineManager>.Instance.GetComponent<zfTransformTweener>().CurrentTransition != "Enter")
+            if (CenterTimelineManager.Instance.GetComponent<zfTransformTweener>().CurrentTransition != "Enter")
             {
                 SoundManager.Instance.Play("ZoomOut");
             }
 
-            zfMonoBehaviourSingleton<CenterTimelineManager>.Instance.GetComponent<zfTransformTweener>().StartTransition("Enter", delegate
+            CenterTimelineManager.Instance.GetComponent<zfTransformTweener>().StartTransition("Enter", delegate
             {
                 if (PlayerBoardManagers[playernumber].GetComponent<zfTransformTweener>().CurrentTransition != "Enter")
                 {
@@ -749,13 +749,13 @@ namespace Assets.Scripts.GameScreen
                 PlayerBoardManagers[playernumber].GetComponent<zfTransformTweener>().StartTransition("Enter");
                 PlayerBoardManagers[(playernumber + 1) % 2].GetComponent<zfTransformTweener>().StartTransition("Exit", delegate
                 {
-                    zfMonoBehaviourSingleton<CurrentPriceTagManager>.Instance.AnimateButtons();
+                    CurrentPriceTagManager.Instance.AnimateButtons();
                     if (currentgame.LocalPlayers.Contains(playerId) && currentgame.LocalPlayers.Count < 2)
                     {
                         playerHuds[0].ChangeButtonCount(-amount);
-                        zfMonoBehaviourSingleton<ButtonMover>.Instance.MoveButtonFromPlayerToBag(0, amount, delegate
+                        ButtonMover.Instance.MoveButtonFromPlayerToBag(0, amount, delegate
                         {
-                            zfMonoBehaviourSingleton<CurrentPriceTagManager>.Instance.StopAnimations();
+                            CurrentPriceTagManager.Instance.StopAnimations();
                             def.Resolve();
 
                         });
@@ -763,9 +763,9 @@ namespace Assets.Scripts.GameScreen
                     else if (!currentgame.LocalPlayers.Contains(playerId) && currentgame.LocalPlayers.Count < 2)
                     {
                         playerHuds[1].ChangeButtonCount(-amount);
-                        zfMonoBehaviourSingleton<ButtonMover>.Instance.MoveButtonFromPlayerToBag(1, amount, delegate
+                        ButtonMover.Instance.MoveButtonFromPlayerToBag(1, amount, delegate
                         {
-                            zfMonoBehaviourSingleton<CurrentPriceTagManager>.Instance.StopAnimations();
+                            CurrentPriceTagManager.Instance.StopAnimations();
                             def.Resolve();
 
                         });
@@ -778,9 +778,9 @@ namespace Assets.Scripts.GameScreen
                             hudnumber = 1;
                         }
                         playerHuds[hudnumber].ChangeButtonCount(-amount);
-                        zfMonoBehaviourSingleton<ButtonMover>.Instance.MoveButtonFromPlayerToBag(hudnumber, amount, delegate
+                        ButtonMover.Instance.MoveButtonFromPlayerToBag(hudnumber, amount, delegate
                         {
-                            zfMonoBehaviourSingleton<CurrentPriceTagManager>.Instance.StopAnimations();
+                            CurrentPriceTagManager.Instance.StopAnimations();
                             def.Resolve();
                         });
                     }
@@ -797,7 +797,7 @@ namespace Assets.Scripts.GameScreen
         /// </summary>
         public void UpdatePlayerHUD(Guid playerId, bool onlymap, bool nocoins = false)
         {
-            var currentgame = zfMonoBehaviourSingleton<GameHolderBase<PXWGame, PXWPlayer, PXWStatistics>>.Instance.GetCurrentGameData();
+            var currentgame = GameHolder.Instance.GetCurrentGameData();
             if (currentgame == null)
             {
                 return;
@@ -873,14 +873,14 @@ namespace Assets.Scripts.GameScreen
         {
             var def = new Deferred();
 
-            zfMonoBehaviourSingleton<PuzzleCircleManager>.Instance.ClearEffects(false);
-            zfMonoBehaviourSingleton<PuzzleCircleManager>.Instance.RemovePriceTag(pieceId);
+            PuzzleCircleManager.Instance.ClearEffects(false);
+            PuzzleCircleManager.Instance.RemovePriceTag(pieceId);
             if (SkipAnimations)
             {
                 def.Resolve();
                 return def.Promise();
             }
-            var currentgame = zfMonoBehaviourSingleton<GameHolderBase<PXWGame, PXWPlayer, PXWStatistics>>.Instance.GetCurrentGameData();
+            var currentgame = GameHolder.Instance.GetCurrentGameData();
             if (currentgame == null)
             {
                 def.Resolve();
@@ -896,13 +896,13 @@ namespace Assets.Scripts.GameScreen
             blockInterface = true;
             UpdatePlayerHUD(currentgame.Data.PlayerOneID, false, true);
             UpdatePlayerHUD(currentgame.Data.PlayerTwoID, false, true);
-            zfMonoBehaviourSingleton<NextPiecesManager>.Instance.Hide();
+            NextPiecesManager.Instance.Hide();
             var playernumber = 0;
             if (playerId == currentgame.Data.PlayerTwoID)
             {
                 playernumber = 1;
             }
-            var piece = zfMonoBehaviourSingleton<PuzzleCircleManager>._.PuzzlePieces[pieceId];
+            var piece = PuzzleCircleManager._.PuzzlePieces[pieceId];
             var startparent = piece.transform.parent;
 
             // The piece is detached with its world position kept, so the flight below moves in
@@ -912,7 +912,7 @@ namespace Assets.Scripts.GameScreen
             Action afteraction = () =>
             {
                 piece.GetComponent<BoxCollider>().enabled = false;
-                zfMonoBehaviourSingleton<PuzzleCircleManager>._.ShowPriceTags();
+                PuzzleCircleManager._.ShowPriceTags();
 
                 blockInterface = false;
                 def.Resolve();
@@ -934,7 +934,7 @@ namespace Assets.Scripts.GameScreen
                         var effect = (GameObject)Instantiate(PlaceEffect, piece.transform.position, piece.transform.rotation);
                         effect.transform.SetParent(piece.transform);
                         var part = effect.GetComponent<ParticlePlayground.PlaygroundParticlesC>();
-                        part.lifetime = 1.2f / zfMonoBehaviourSingleton<OptionsManager>.Instance.CurrentAnimationSpeedMultiplier;
+                        part.lifetime = 1.2f / OptionsManager.Instance.CurrentAnimationSpeedMultiplier;
                         placedEffects.Add(effect);
                         part.sourceTransforms.Clear();
                         foreach (var sourcetransform in piecehandler.EffectTransforms)
@@ -945,10 +945,10 @@ namespace Assets.Scripts.GameScreen
                         SoundManager.Instance.Play("Sewing");
                         // The zoom-out waits three movement durations. With a duration of 0.5
                         // seconds that is 1.5 seconds.
-                        Run.After(zfMonoBehaviourSingleton<ParameterHolder>.Instance.GUIMovementDuration * 3f, delegate
+                        Run.After(ParameterHolder.Instance.GUIMovementDuration * 3f, delegate
                             {
                                 SoundManager.Instance.Play("ZoomOut");
-                                zfMonoBehaviourSingleton<PuzzleCircleManager>.Instance.HideBlocker();
+                                PuzzleCircleManager.Instance.HideBlocker();
                                 PlayerBoardManagers[playernumber].GetComponent<zfTransformTweener>().StartTransition("Enter", delegate
                                 {
                                     afteraction();
@@ -973,7 +973,7 @@ namespace Assets.Scripts.GameScreen
                             var effect = (GameObject)Instantiate(PlaceEffect, piece.transform.position, piece.transform.rotation);
                             effect.transform.SetParent(piece.transform);
                             var part = effect.GetComponent<ParticlePlayground.PlaygroundParticlesC>();
-                            part.lifetime = 1.2f / zfMonoBehaviourSingleton<OptionsManager>.Instance.CurrentAnimationSpeedMultiplier;
+                            part.lifetime = 1.2f / OptionsManager.Instance.CurrentAnimationSpeedMultiplier;
                             placedEffects.Add(effect);
                             part.sourceTransforms.Clear();
                             foreach (var sourcetransform in piecehandler.EffectTransforms)
@@ -981,10 +981,10 @@ namespace Assets.Scripts.GameScreen
                                 part.sourceTransforms.Add(new ParticlePlayground.PlaygroundTransformC { transform = sourcetransform.transform });
                             }
                             part.particleCount = piecehandler.EffectTransforms.Length * 5;
-                            Run.After(zfMonoBehaviourSingleton<ParameterHolder>.Instance.GUIMovementDuration * 3f, delegate
+                            Run.After(ParameterHolder.Instance.GUIMovementDuration * 3f, delegate
                                 {
                                     SoundManager.Instance.Play("ZoomOut");
-                                    zfMonoBehaviourSingleton<PuzzleCircleManager>.Instance.HideBlocker();
+                                    PuzzleCircleManager.Instance.HideBlocker();
                                     PlayerBoardManagers[playernumber].GetComponent<zfTransformTweener>().StartTransition("Enter", delegate
                                     {
                                         afteraction();
@@ -996,7 +996,7 @@ namespace Assets.Scripts.GameScreen
 
             // A local human's own placement is not flown in, only reparented. Pieces placed by the
             // AI or a remote player, and pieces coming from the bonus slot, fly in instead.
-            if (currentgame.LocalPlayers.Contains(playerId) && !zfMonoBehaviourSingleton<AIHolderBase<IAIObject<garvoVo.Logic.PXW.AI.IpxwAI>, garvoVo.Logic.PXW.AI.IpxwAI>>.Instance.AlwaysAI && startparent != PlayerBoardManagers[playernumber].bonusPiecePlace)
+            if (currentgame.LocalPlayers.Contains(playerId) && !AIHolderBase<IAIObject<garvoVo.Logic.PXW.AI.IpxwAI>, garvoVo.Logic.PXW.AI.IpxwAI>.Instance.AlwaysAI && startparent != PlayerBoardManagers[playernumber].bonusPiecePlace)
             {
                 aftermovement();
             }
@@ -1007,7 +1007,7 @@ namespace Assets.Scripts.GameScreen
                 // the piece passes through (2, 1, 1).
                 var target = piece.transform.position + (PlayerBoardManagers[playernumber].Coordinates[startCoordinate.X, startCoordinate.Y].transform.position - piece.transform.position) / 2;
                 target = new Vector3(target.x, target.y + 1, target.z);
-                Go.to(piece.transform, zfMonoBehaviourSingleton<ParameterHolder>.Instance.GUIMovementDuration / 2f, new GoTweenConfig().position(target).setEaseType(GoEaseType.SineOut).onComplete((firstleg) => Go.to(piece.transform, zfMonoBehaviourSingleton<ParameterHolder>.Instance.GUIMovementDuration / 2f, new GoTweenConfig().position(PlayerBoardManagers[playernumber].Coordinates[startCoordinate.X, startCoordinate.Y].transform.position).setEaseType(GoEaseType.SineOut).onComplete((secondleg) => aftermovement()))));
+                Go.to(piece.transform, ParameterHolder.Instance.GUIMovementDuration / 2f, new GoTweenConfig().position(target).setEaseType(GoEaseType.SineOut).onComplete((firstleg) => Go.to(piece.transform, ParameterHolder.Instance.GUIMovementDuration / 2f, new GoTweenConfig().position(PlayerBoardManagers[playernumber].Coordinates[startCoordinate.X, startCoordinate.Y].transform.position).setEaseType(GoEaseType.SineOut).onComplete((secondleg) => aftermovement()))));
             }
 
             return def.Promise();
@@ -1066,14 +1066,14 @@ namespace Assets.Scripts.GameScreen
             }
             blockInterface = true;
 
-            zfMonoBehaviourSingleton<PuzzleCircleManager>.Instance.ClearEffects(false);
-            zfMonoBehaviourSingleton<PuzzleCircleManager>.Instance.HidePriceTags();
-            zfMonoBehaviourSingleton<CurrentPriceTagManager>.Instance.AnimateTime();
+            PuzzleCircleManager.Instance.ClearEffects(false);
+            PuzzleCircleManager.Instance.HidePriceTags();
+            CurrentPriceTagManager.Instance.AnimateTime();
 
-            zfMonoBehaviourSingleton<CenterTimelineManager>.Instance.GetComponent<zfTransformTweener>().StartTransition("EnterIn", delegate
+            CenterTimelineManager.Instance.GetComponent<zfTransformTweener>().StartTransition("EnterIn", delegate
             {
-                zfMonoBehaviourSingleton<PuzzleCircleManager>.Instance.ShowBlocker();
-                zfMonoBehaviourSingleton<CenterTimelineManager>.Instance.AdvancePiece(playerId, destination).Done(() =>
+                PuzzleCircleManager.Instance.ShowBlocker();
+                CenterTimelineManager.Instance.AdvancePiece(playerId, destination).Done(() =>
                 {
                     if (InTutorial)
                     {
@@ -1085,7 +1085,7 @@ namespace Assets.Scripts.GameScreen
                     blockInterface = false;
                     // The promise resolves before the price tag animation is stopped.
                     def.Resolve();
-                    zfMonoBehaviourSingleton<CurrentPriceTagManager>.Instance.StopAnimations();
+                    CurrentPriceTagManager.Instance.StopAnimations();
                 });
             });
 
@@ -1108,27 +1108,27 @@ namespace Assets.Scripts.GameScreen
             }
             blockInterface = true;
             var playernumber = 0;
-            if (playerId == zfMonoBehaviourSingleton<GameHolderBase<PXWGame, PXWPlayer, PXWStatistics>>.Instance.GetCurrentGameData().Data.PlayerTwoID)
+            if (playerId == GameHolder.Instance.GetCurrentGameData().Data.PlayerTwoID)
             {
                 playernumber = 1;
             }
             SoundManager.Instance.Play("ZoomOut");
-            zfMonoBehaviourSingleton<PuzzleCircleManager>.Instance.HideBlocker();
-            if (zfMonoBehaviourSingleton<CenterTimelineManager>.Instance.GetComponent<zfTransformTweener>().CurrentTransition != "Enter")
+            PuzzleCircleManager.Instance.HideBlocker();
+            if (CenterTimelineManager.Instance.GetComponent<zfTransformTweener>().CurrentTransition != "Enter")
             {
                 SoundManager.Instance.Play("ZoomOut");
             }
 
-            zfMonoBehaviourSingleton<CenterTimelineManager>.Instance.GetComponent<zfTransformTweener>().StartTransition("Enter", delegate
+            CenterTimelineManager.Instance.GetComponent<zfTransformTweener>().StartTransition("Enter", delegate
             {
-                zfMonoBehaviourSingleton<PuzzleCircleManager>._.ShowPriceTags();
+                PuzzleCircleManager._.ShowPriceTags();
                 PlayerBoardManagers[playernumber].GetComponent<zfTransformTweener>().StartTransition("Enter");
                 PlayerBoardManagers[(playernumber + 1) % 2].GetComponent<zfTransformTweener>().StartTransition("Exit", delegate
                 {
                     SoundManager.Instance.Play("LeatherPatch");
                     PlayerBoardManagers[playernumber].PieceAnimation(pieceIndex, false, true, null).Done(() =>
                         {
-                            zfMonoBehaviourSingleton<PuzzleCircleManager>.Instance.PuzzlePieces[pieceIndex].transform.localRotation = Quaternion.identity;
+                            PuzzleCircleManager.Instance.PuzzlePieces[pieceIndex].transform.localRotation = Quaternion.identity;
                             blockInterface = false;
                             def.Resolve();
                         });
@@ -1153,22 +1153,22 @@ namespace Assets.Scripts.GameScreen
             }
 
             SoundManager.Instance.Play("ZoomOut");
-            zfMonoBehaviourSingleton<PuzzleCircleManager>.Instance.HideBlocker();
-            if (zfMonoBehaviourSingleton<CenterTimelineManager>.Instance.GetComponent<zfTransformTweener>().CurrentTransition != "Enter")
+            PuzzleCircleManager.Instance.HideBlocker();
+            if (CenterTimelineManager.Instance.GetComponent<zfTransformTweener>().CurrentTransition != "Enter")
             {
                 SoundManager.Instance.Play("ZoomOut");
             }
 
 
-            zfMonoBehaviourSingleton<CenterTimelineManager>.Instance.GetComponent<zfTransformTweener>().StartTransition("Enter", delegate
+            CenterTimelineManager.Instance.GetComponent<zfTransformTweener>().StartTransition("Enter", delegate
             {
-                zfMonoBehaviourSingleton<PuzzleCircleManager>._.ShowPriceTags();
+                PuzzleCircleManager._.ShowPriceTags();
                 SoundManager.Instance.Play("LeatherPatch");
-                var pieceGo = zfMonoBehaviourSingleton<PuzzleCircleManager>.Instance.PuzzlePieces[pieceID];
+                var pieceGo = PuzzleCircleManager.Instance.PuzzlePieces[pieceID];
                 var endposition = new Vector3(0, 0, 12);
                 var target = pieceGo.transform.position + (endposition - pieceGo.transform.position) / 2;
                 target = new Vector3(target.x, target.y + 2, target.z);
-                Go.to(pieceGo.transform, zfMonoBehaviourSingleton<ParameterHolder>.Instance.GUIMovementDuration, new GoTweenConfig().position(target).rotation(Quaternion.identity).setEaseType(GoEaseType.SineOut).onComplete((tween) => Go.to(pieceGo.transform, zfMonoBehaviourSingleton<ParameterHolder>.Instance.GUIMovementDuration / 2f, new GoTweenConfig().position(endposition).setEaseType(GoEaseType.SineIn).onComplete((goTween) =>
+                Go.to(pieceGo.transform, ParameterHolder.Instance.GUIMovementDuration, new GoTweenConfig().position(target).rotation(Quaternion.identity).setEaseType(GoEaseType.SineOut).onComplete((tween) => Go.to(pieceGo.transform, ParameterHolder.Instance.GUIMovementDuration / 2f, new GoTweenConfig().position(endposition).setEaseType(GoEaseType.SineIn).onComplete((goTween) =>
                         {
                             pieceGo.transform.SetParent(null);
                             def.Resolve();
@@ -1194,7 +1194,7 @@ namespace Assets.Scripts.GameScreen
                 def.Resolve();
                 return def.Promise();
             }
-            var currentgame = zfMonoBehaviourSingleton<GameHolderBase<PXWGame, PXWPlayer, PXWStatistics>>.Instance.GetCurrentGameData();
+            var currentgame = GameHolder.Instance.GetCurrentGameData();
             if (currentgame == null)
             {
                 def.Resolve();
@@ -1203,11 +1203,11 @@ namespace Assets.Scripts.GameScreen
             // Stored for the gesture and keyboard handlers, which index AllPieces with it.
             PieceToPlace = pieceIndex;
             blockInterface = true;
-            zfMonoBehaviourSingleton<AdvanceInteractionManager>.Instance.Hide();
+            AdvanceInteractionManager.Instance.Hide();
             InteractionState = InteractionState.PiecePlacing;
 
             var playernumber = 0;
-            if (playerId == zfMonoBehaviourSingleton<GameHolderBase<PXWGame, PXWPlayer, PXWStatistics>>.Instance.GetCurrentGameData().Data.PlayerTwoID)
+            if (playerId == GameHolder.Instance.GetCurrentGameData().Data.PlayerTwoID)
             {
                 playernumber = 1;
             }
@@ -1223,22 +1223,22 @@ namespace Assets.Scripts.GameScreen
                     {
                         if (pieceIndex < PieceController.BONUSPIECEBASEID)
                         {
-                            zfMonoBehaviourSingleton<CurrentPriceTagManager>._.Enter(currentgame.Data.AllPieces[pieceIndex].ButtonCost, currentgame.Data.AllPieces[pieceIndex].TimeCost);
+                            CurrentPriceTagManager._.Enter(currentgame.Data.AllPieces[pieceIndex].ButtonCost, currentgame.Data.AllPieces[pieceIndex].TimeCost);
                         }
-                        zfMonoBehaviourSingleton<PuzzleCircleManager>.Instance.HidePriceTags();
+                        PuzzleCircleManager.Instance.HidePriceTags();
                         SoundManager.Instance.Play("ZoomIn");
                         PlayerBoardManagers[playernumber].GetComponent<zfTransformTweener>().StartTransition("EnterIn", delegate
                         {
-                            zfMonoBehaviourSingleton<PuzzleCircleManager>.Instance.ShowBlocker();
+                            PuzzleCircleManager.Instance.ShowBlocker();
                             if (currentgame.LocalPlayers.Contains(playerId))
                             {
                                 ActivateGestures(playernumber);
-                                zfMonoBehaviourSingleton<NextPiecesManager>.Instance.Show();
+                                NextPiecesManager.Instance.Show();
 
                                 // The second argument is true only for pieces below 1000.
                                 PlayerBoardManagers[playernumber].EnterManipulationButtons(canplace, pieceIndex < PieceController.BONUSPIECEBASEID);
-                                zfMonoBehaviourSingleton<PuzzleCircleManager>.Instance.EnablePlaceDragging(pieceIndex);
-                                zfMonoBehaviourSingleton<PuzzleCircleManager>.Instance.PuzzlePieces[pieceIndex].GetComponent<BoxCollider>().enabled = true;
+                                PuzzleCircleManager.Instance.EnablePlaceDragging(pieceIndex);
+                                PuzzleCircleManager.Instance.PuzzlePieces[pieceIndex].GetComponent<BoxCollider>().enabled = true;
                             }
                             PlayerBoardManagers[playernumber].SetPlane();
                             // The tutorial moves on from step 7 once the board has zoomed in for
@@ -1253,12 +1253,12 @@ namespace Assets.Scripts.GameScreen
                         });
                     }
                 };
-            zfMonoBehaviourSingleton<PuzzleCircleManager>._.ShowBlocker();
-            if (zfMonoBehaviourSingleton<CenterTimelineManager>.Instance.GetComponent<zfTransformTweener>().CurrentTransition != "Enter")
+            PuzzleCircleManager._.ShowBlocker();
+            if (CenterTimelineManager.Instance.GetComponent<zfTransformTweener>().CurrentTransition != "Enter")
             {
                 SoundManager.Instance.Play("ZoomOut");
             }
-            zfMonoBehaviourSingleton<CenterTimelineManager>.Instance.GetComponent<zfTransformTweener>().StartTransition("Enter", delegate
+            CenterTimelineManager.Instance.GetComponent<zfTransformTweener>().StartTransition("Enter", delegate
             {
                 if (PlayerBoardManagers[playernumber].GetComponent<zfTransformTweener>().CurrentTransition != "Enter")
                 {
@@ -1274,18 +1274,18 @@ namespace Assets.Scripts.GameScreen
                     SoundManager.Instance.Play("TilePutDown");
                     // The piece is animated onto the board only when it has no parent or its
                     // parent is not on the Board layer.
-                    var movepiece = zfMonoBehaviourSingleton<PuzzleCircleManager>.Instance.PuzzlePieces[pieceIndex].transform.parent == null || zfMonoBehaviourSingleton<PuzzleCircleManager>.Instance.PuzzlePieces[pieceIndex].transform.parent.gameObject.layer != LayerMask.NameToLayer("Board");
+                    var movepiece = PuzzleCircleManager.Instance.PuzzlePieces[pieceIndex].transform.parent == null || PuzzleCircleManager.Instance.PuzzlePieces[pieceIndex].transform.parent.gameObject.layer != LayerMask.NameToLayer("Board");
                     // Pieces whose handler index is 1000 or above are never moved by the
                     // animation. Afterwards movepiece is forced true for them, so canplace ends up
                     // false. For other pieces, canplace is true only when the piece already sat
                     // under a Board-layer parent.
-                    if (zfMonoBehaviourSingleton<PuzzleCircleManager>.Instance.PuzzlePieces[pieceIndex].GetComponent<PieceHandler>().PieceIndex >= PieceController.BONUSPIECEBASEID)
+                    if (PuzzleCircleManager.Instance.PuzzlePieces[pieceIndex].GetComponent<PieceHandler>().PieceIndex >= PieceController.BONUSPIECEBASEID)
                     {
                         movepiece = false;
                     }
-                    PlayerBoardManagers[playernumber].PieceAnimation(pieceIndex, moveTimepiece, movepiece, zfMonoBehaviourSingleton<PuzzleCircleManager>.Instance.DraggedParent).Done(() =>
+                    PlayerBoardManagers[playernumber].PieceAnimation(pieceIndex, moveTimepiece, movepiece, PuzzleCircleManager.Instance.DraggedParent).Done(() =>
                     {
-                        if (zfMonoBehaviourSingleton<PuzzleCircleManager>.Instance.PuzzlePieces[pieceIndex].GetComponent<PieceHandler>().PieceIndex >= PieceController.BONUSPIECEBASEID)
+                        if (PuzzleCircleManager.Instance.PuzzlePieces[pieceIndex].GetComponent<PieceHandler>().PieceIndex >= PieceController.BONUSPIECEBASEID)
                         {
                             movepiece = true;
                         }
@@ -1311,21 +1311,21 @@ namespace Assets.Scripts.GameScreen
             }
             NextPiecesManager._.Hide();
             // The board is chosen from the player on turn, since no player id is passed in.
-            var playerid = zfMonoBehaviourSingleton<GameHolderBase<PXWGame, PXWPlayer, PXWStatistics>>.Instance.GetCurrentGameData().Data.CurrentPlayer;
+            var playerid = GameHolder.Instance.GetCurrentGameData().Data.CurrentPlayer;
             var playernumber = 0;
-            if (playerid == zfMonoBehaviourSingleton<GameHolderBase<PXWGame, PXWPlayer, PXWStatistics>>.Instance.GetCurrentGameData().Data.PlayerTwoID)
+            if (playerid == GameHolder.Instance.GetCurrentGameData().Data.PlayerTwoID)
             {
                 playernumber = 1;
             }
 
 
-            zfMonoBehaviourSingleton<PuzzleCircleManager>._.HideBlocker();
-            if (zfMonoBehaviourSingleton<CenterTimelineManager>.Instance.GetComponent<zfTransformTweener>().CurrentTransition != "Enter")
+            PuzzleCircleManager._.HideBlocker();
+            if (CenterTimelineManager.Instance.GetComponent<zfTransformTweener>().CurrentTransition != "Enter")
             {
                 SoundManager.Instance.Play("ZoomOut");
             }
 
-            zfMonoBehaviourSingleton<CenterTimelineManager>.Instance.GetComponent<zfTransformTweener>().StartTransition("Enter", delegate
+            CenterTimelineManager.Instance.GetComponent<zfTransformTweener>().StartTransition("Enter", delegate
             {
                 if (PlayerBoardManagers[playernumber].GetComponent<zfTransformTweener>().CurrentTransition != "Enter")
                 {
@@ -1335,9 +1335,9 @@ namespace Assets.Scripts.GameScreen
                 PlayerBoardManagers[(playernumber + 1) % 2].GetComponent<zfTransformTweener>().StartTransition("Exit", delegate
                 {
                     blockInterface = true;
-                    zfMonoBehaviourSingleton<PuzzleCircleManager>.Instance.ClearEffects(true);
+                    PuzzleCircleManager.Instance.ClearEffects(true);
                     SoundManager.Instance.Play("Move");
-                    zfMonoBehaviourSingleton<PuzzleCircleManager>.Instance.MoveToBack(pieceId).Done(() =>
+                    PuzzleCircleManager.Instance.MoveToBack(pieceId).Done(() =>
                     {
                         blockInterface = false;
                         def.Resolve();
@@ -1361,10 +1361,10 @@ namespace Assets.Scripts.GameScreen
                 return def.Promise();
             }
 
-            zfMonoBehaviourSingleton<CenterTimelineManager>.Instance.Piece7X7.GetComponent<InOutToggler>().enabled = false;
+            CenterTimelineManager.Instance.Piece7X7.GetComponent<InOutToggler>().enabled = false;
             blockInterface = true;
             var playernumber = 0;
-            if (playerId == zfMonoBehaviourSingleton<GameHolderBase<PXWGame, PXWPlayer, PXWStatistics>>.Instance.GetCurrentGameData().Data.PlayerTwoID)
+            if (playerId == GameHolder.Instance.GetCurrentGameData().Data.PlayerTwoID)
             {
                 playernumber = 1;
             }
@@ -1376,7 +1376,7 @@ namespace Assets.Scripts.GameScreen
 
             PlayerBoardManagers[playernumber].GetComponent<zfTransformTweener>().StartTransition("Enter", delegate
                                                                                                               {
-                                                                                                                  zfMonoBehaviourSingleton<PuzzleCircleManager>._.ShowPriceTags();
+                                                                                                                  PuzzleCircleManager._.ShowPriceTags();
                                                                                                               });
             PlayerBoardManagers[(playernumber + 1) % 2].GetComponent<zfTransformTweener>().StartTransition("Exit", delegate
             {
@@ -1402,7 +1402,7 @@ namespace Assets.Scripts.GameScreen
                 def.Resolve();
                 return def.Promise();
             }
-            var currentgame = zfMonoBehaviourSingleton<GameHolderBase<PXWGame, PXWPlayer, PXWStatistics>>.Instance.GetCurrentGameData();
+            var currentgame = GameHolder.Instance.GetCurrentGameData();
             if (currentgame == null)
             {
                 def.Resolve();
@@ -1412,13 +1412,13 @@ namespace Assets.Scripts.GameScreen
             {
                 if (currentgame.Data.MetaGameInfos.GameType != GameType.Tutorial && currentgame.Data.MetaGameInfos.GameType != GameType.Replay)
                 {
-                    zfMonoBehaviourSingleton<AchievementsManager>.Instance.UnlockQueuedAchievements(true, false);
+                    AchievementsManager.Instance.UnlockQueuedAchievements(true, false);
                 }
             }
             UpdatePlayerHUD(currentgame.Data.PlayerOneID, false);
             UpdatePlayerHUD(currentgame.Data.PlayerTwoID, false);
 
-            zfMonoBehaviourSingleton<PuzzleCircleManager>.Instance.HidePriceTags();
+            PuzzleCircleManager.Instance.HidePriceTags();
             CenterTimelineManager._.GetComponent<zfTransformTweener>().StartTransition("Enter");
             // If player one is local, their board goes left. In every other case, including games
             // without local players, player two's board goes left.
@@ -1433,14 +1433,14 @@ namespace Assets.Scripts.GameScreen
                 PlayerBoardManagers[0].GetComponent<zfTransformTweener>().StartTransition("EnterRight");
             }
 
-            zfMonoBehaviourSingleton<CurrentPriceTagManager>.Instance.Exit();
-            zfMonoBehaviourSingleton<NextPiecesManager>.Instance.Hide();
+            CurrentPriceTagManager.Instance.Exit();
+            NextPiecesManager.Instance.Hide();
             // A piece still being dragged is hidden.
             if (PuzzlePieceDragHandler.draggedObject != null)
             {
                 PuzzlePieceDragHandler.draggedObject.gameObject.SetActive(false);
             }
-            zfMonoBehaviourSingleton<PuzzleCircleManager>.Instance.ClearEffects(false);
+            PuzzleCircleManager.Instance.ClearEffects(false);
             PlayerBoardManagers[0].ExitAllButtons();
             PlayerBoardManagers[1].ExitAllButtons();
 
@@ -1459,12 +1459,12 @@ namespace Assets.Scripts.GameScreen
             {
                 Menu.StartTransition("EnterOut");
                 menuShown = false;
-                if (zfMonoBehaviourSingleton<GameHolderBase<PXWGame, PXWPlayer, PXWStatistics>>.Instance.GetCurrentGameData() != null && !zfMonoBehaviourSingleton<GameHolderBase<PXWGame, PXWPlayer, PXWStatistics>>.Instance.GetCurrentGameData().IsLocal)
+                if (GameHolder.Instance.GetCurrentGameData() != null && !GameHolder.Instance.GetCurrentGameData().IsLocal)
                 {
                     Chat.StartTransition("EnterOut");
                     chatShown = false;
                 }
-                zfMonoBehaviourSingleton<GoToNextGameManager>.Instance.UpdateData();
+                GoToNextGameManager.Instance.UpdateData();
             }
             else
             {
@@ -1472,7 +1472,7 @@ namespace Assets.Scripts.GameScreen
                 menuShown = true;
                 Chat.StartTransition("Exit");
                 chatShown = false;
-                zfMonoBehaviourSingleton<GoToNextGameManager>.Instance.GetComponent<zfUGUITweener>().StartTransition("Exit");
+                GoToNextGameManager.Instance.GetComponent<zfUGUITweener>().StartTransition("Exit");
             }
         }
 
@@ -1487,22 +1487,22 @@ namespace Assets.Scripts.GameScreen
             if (chatShown)
             {
                 Chat.StartTransition("EnterOut");
-                zfMonoBehaviourSingleton<GameChatManager>.Instance.Shown = false;
+                GameChatManager.Instance.Shown = false;
                 chatShown = false;
                 Menu.StartTransition("EnterOut");
                 menuShown = false;
-                zfMonoBehaviourSingleton<GoToNextGameManager>.Instance.UpdateData();
+                GoToNextGameManager.Instance.UpdateData();
             }
             else
             {
                 Chat.StartTransition("Enter");
-                zfMonoBehaviourSingleton<GameChatManager>.Instance.ChatButton.GetComponent<Animator>().SetBool("Running", false);
-                zfMonoBehaviourSingleton<GameChatManager>.Instance.AvailableCharMessageImage.gameObject.SetActive(false);
-                zfMonoBehaviourSingleton<GameChatManager>.Instance.Shown = true;
+                GameChatManager.Instance.ChatButton.GetComponent<Animator>().SetBool("Running", false);
+                GameChatManager.Instance.AvailableCharMessageImage.gameObject.SetActive(false);
+                GameChatManager.Instance.Shown = true;
                 chatShown = true;
                 Menu.StartTransition("Exit");
                 menuShown = false;
-                zfMonoBehaviourSingleton<GoToNextGameManager>.Instance.GetComponent<zfUGUITweener>().StartTransition("Exit");
+                GoToNextGameManager.Instance.GetComponent<zfUGUITweener>().StartTransition("Exit");
             }
         }
 
@@ -1520,7 +1520,7 @@ namespace Assets.Scripts.GameScreen
             }
             MinimapController.Moving = true;
             var counter = 0;
-            var currentgame = zfMonoBehaviourSingleton<GameHolderBase<PXWGame, PXWPlayer, PXWStatistics>>.Instance.GetCurrentGameData();
+            var currentgame = GameHolder.Instance.GetCurrentGameData();
             SoundManager.Instance.Play("ZoomIn");
             // Two boards report completion, one entering and one exiting, and Moving is cleared
             // only after both.
@@ -1609,14 +1609,14 @@ namespace Assets.Scripts.GameScreen
 
         public void ToRunningGamesClicked()
         {
-            zfMonoBehaviourSingleton<ReplayManager>.Instance.Pause();
-            zfMonoBehaviourSingleton<MessageManager>.Instance.RequestBackToMenu(true);
+            ReplayManager.Instance.Pause();
+            MessageManager.Instance.RequestBackToMenu(true);
         }
 
         public void ToMainMenuClicked()
         {
-            zfMonoBehaviourSingleton<ReplayManager>.Instance.Pause();
-            zfMonoBehaviourSingleton<MessageManager>.Instance.RequestBackToMenu(false);
+            ReplayManager.Instance.Pause();
+            MessageManager.Instance.RequestBackToMenu(false);
         }
 
 
@@ -1630,14 +1630,14 @@ namespace Assets.Scripts.GameScreen
                 ToMainMenuClicked();
                 return;
             }
-            zfMonoBehaviourSingleton<YesNoActionPanelManager>.Instance.Init(ScriptLocalization.Get("Surrender Popup"), delegate
+            YesNoActionPanelManager.Instance.Init(ScriptLocalization.Get("Surrender Popup"), delegate
                 {
 
                     // The surrendering player is the player on turn in a local game without AI. In
                     // a local game with AI, or in an online game, it is the first local player.
                     // With no local player, no request is sent.
                     Guid surrenderingplayer = Guid.Empty;
-                    var gamedata = zfMonoBehaviourSingleton<GameHolderBase<PXWGame, PXWPlayer, PXWStatistics>>.Instance.GetCurrentGameData();
+                    var gamedata = GameHolder.Instance.GetCurrentGameData();
                     if (gamedata.IsLocal)
                     {
                         if (gamedata.AiPlayers.Count == 0)
@@ -1659,7 +1659,7 @@ namespace Assets.Scripts.GameScreen
                         Db.Log("Dont know who is surrendering");
                         return;
                     }
-                    zfMonoBehaviourSingleton<MessageManager>.Instance.RequestSurrenderAction(surrenderingplayer, zfMonoBehaviourSingleton<GameHolderBase<PXWGame, PXWPlayer, PXWStatistics>>.Instance.CurrentGameGuid);
+                    MessageManager.Instance.RequestSurrenderAction(surrenderingplayer, GameHolder.Instance.CurrentGameGuid);
                 }, delegate { }, ScriptLocalization.Get("Yes"), ScriptLocalization.Get("No"), false);
         }
 
@@ -1669,7 +1669,7 @@ namespace Assets.Scripts.GameScreen
         /// </summary>
         public void SaveLocalGame()
         {
-            if (gameToSave == null || zfMonoBehaviourSingleton<GameHolderBase<PXWGame, PXWPlayer, PXWStatistics>>.Instance.GetCurrentGameData() == null || !zfMonoBehaviourSingleton<GameHolderBase<PXWGame, PXWPlayer, PXWStatistics>>.Instance.GetCurrentGameData().IsLocal || InTutorial || Reloading)
+            if (gameToSave == null || GameHolder.Instance.GetCurrentGameData() == null || !GameHolder.Instance.GetCurrentGameData().IsLocal || InTutorial || Reloading)
             {
                 return;
             }
@@ -1687,26 +1687,26 @@ namespace Assets.Scripts.GameScreen
         /// </summary>
         public void EndGame(bool toRunning)
         {
-            if (gameToSave != null && zfMonoBehaviourSingleton<GameHolderBase<PXWGame, PXWPlayer, PXWStatistics>>.Instance.Games[gameToSave.Id].IsLocal && !InTutorial)
+            if (gameToSave != null && GameHolder.Instance.Games[gameToSave.Id].IsLocal && !InTutorial)
             {
                 SaveLocalGame();
             }
             Blocker.SetActive(false);
             TutorialScreenManager._.Hide();
             TutorialScreenManager._.DisableAnims();
-            zfMonoBehaviourSingleton<GameHolderBase<PXWGame, PXWPlayer, PXWStatistics>>.Instance.CurrentGameGuid = Guid.Empty;
+            GameHolder.Instance.CurrentGameGuid = Guid.Empty;
             Menu.StartTransition("Exit");
             if (!toRunning)
             {
                 SoundManager.Instance.StopPlayingGameMusic();
-                zfMonoBehaviourSingleton<zfTransitionQueueManager>.Instance.Play("ToLoadingScreen", delegate
+                zfTransitionQueueManager.Instance.Play("ToLoadingScreen", delegate
                     {
-                        zfMonoBehaviourSingleton<PuzzleCircleManager>.Instance.Clear();
-                        zfMonoBehaviourSingleton<CenterTimelineManager>.Instance.GetComponent<zfTransformTweener>().StartTransition("Exit", delegate
+                        PuzzleCircleManager.Instance.Clear();
+                        CenterTimelineManager.Instance.GetComponent<zfTransformTweener>().StartTransition("Exit", delegate
                             {
-                                zfMonoBehaviourSingleton<zfTransitionQueueManager>.Instance.Play("ExitSideBars", delegate
+                                zfTransitionQueueManager.Instance.Play("ExitSideBars", delegate
                                     {
-                                        zfMonoBehaviourSingleton<MenuScreenManagerBase<PXWGame, PXWPlayer, PXWStatistics>>.Instance.FullyLoaded(true);
+                                        MenuManager.Instance.FullyLoaded(true);
                                     });
                             });
 
@@ -1714,10 +1714,10 @@ namespace Assets.Scripts.GameScreen
                         PlayerBoardManagers[1].GetComponent<zfTransformTweener>().StartTransition("Exit");
                         PlayerBoardManagers[0].ExitAllButtons();
                         PlayerBoardManagers[1].ExitAllButtons();
-                        zfMonoBehaviourSingleton<PuzzleCircleManager>.Instance.HideBlocker();
+                        PuzzleCircleManager.Instance.HideBlocker();
                         Bonus7x7Transforms[0].StartTransition("Exit");
                         Bonus7x7Transforms[1].StartTransition("Exit");
-                        zfMonoBehaviourSingleton<CenterTimelineManager>.Instance.Piece7X7Space.GetComponent<zfTransformTweener>().StartTransition("Exit");
+                        CenterTimelineManager.Instance.Piece7X7Space.GetComponent<zfTransformTweener>().StartTransition("Exit");
                         // The screen is deactivated last, inside the loading-screen callback,
                         // after its exit transitions have been started.
                         gameObject.SetActive(false);
@@ -1726,15 +1726,15 @@ namespace Assets.Scripts.GameScreen
             else
             {
                 SoundManager.Instance.StopPlayingGameMusic();
-                zfMonoBehaviourSingleton<zfTransitionQueueManager>.Instance.Play("ToLoadingScreen", delegate
+                zfTransitionQueueManager.Instance.Play("ToLoadingScreen", delegate
                     {
-                        zfMonoBehaviourSingleton<PuzzleCircleManager>.Instance.Clear();
-                        zfMonoBehaviourSingleton<CenterTimelineManager>.Instance.GetComponent<zfTransformTweener>().StartTransition("Exit", delegate
+                        PuzzleCircleManager.Instance.Clear();
+                        CenterTimelineManager.Instance.GetComponent<zfTransformTweener>().StartTransition("Exit", delegate
                             {
-                                zfMonoBehaviourSingleton<zfTransitionQueueManager>.Instance.Play("ExitSideBars", delegate
+                                zfTransitionQueueManager.Instance.Play("ExitSideBars", delegate
                                     {
-                                        zfMonoBehaviourSingleton<MenuScreenManagerBase<PXWGame, PXWPlayer, PXWStatistics>>.Instance.FullyLoaded(false);
-                                        zfMonoBehaviourSingleton<MenuScreenManagerBase<PXWGame, PXWPlayer, PXWStatistics>>.Instance.RunningClicked();
+                                        MenuManager.Instance.FullyLoaded(false);
+                                        MenuManager.Instance.RunningClicked();
                                     });
                             });
 
@@ -1742,10 +1742,10 @@ namespace Assets.Scripts.GameScreen
                         PlayerBoardManagers[1].GetComponent<zfTransformTweener>().StartTransition("Exit");
                         PlayerBoardManagers[0].ExitAllButtons();
                         PlayerBoardManagers[1].ExitAllButtons();
-                        zfMonoBehaviourSingleton<PuzzleCircleManager>.Instance.HideBlocker();
+                        PuzzleCircleManager.Instance.HideBlocker();
                         Bonus7x7Transforms[0].StartTransition("Exit");
                         Bonus7x7Transforms[1].StartTransition("Exit");
-                        zfMonoBehaviourSingleton<CenterTimelineManager>.Instance.Piece7X7Space.GetComponent<zfTransformTweener>().StartTransition("Exit");
+                        CenterTimelineManager.Instance.Piece7X7Space.GetComponent<zfTransformTweener>().StartTransition("Exit");
                         gameObject.SetActive(false);
                     });
             }
@@ -1769,7 +1769,7 @@ namespace Assets.Scripts.GameScreen
         void OnApplicationFocus(bool focusStatus)
         {
             Db.Log("Focus changed. Focusstatus: " + focusStatus);
-            if (!focusStatus && zfMonoBehaviourSingleton<GameHolderBase<PXWGame, PXWPlayer, PXWStatistics>>.Instance != null && zfMonoBehaviourSingleton<GameHolderBase<PXWGame, PXWPlayer, PXWStatistics>>.Instance.CurrentGameGuid != Guid.Empty)
+            if (!focusStatus && GameHolder.Instance != null && GameHolder.Instance.CurrentGameGuid != Guid.Empty)
             {
                 SaveLocalGame();
             }
@@ -1807,7 +1807,7 @@ namespace Assets.Scripts.GameScreen
                     TutorialScreenManager.Instance.Show(TutorialStep++, 20, true, true, string.Empty);
                     break;
                 case 5:
-                    zfMonoBehaviourSingleton<PuzzleCircleManager>.Instance.EnablePurchaseDragging();
+                    PuzzleCircleManager.Instance.EnablePurchaseDragging();
                     TutorialScreenManager.Instance.Show(TutorialStep++, 20, true, true, "TopRight");
                     break;
                 case 6:
@@ -1875,7 +1875,7 @@ namespace Assets.Scripts.GameScreen
         /// </summary>
         public void SmallProfileClicked(int index)
         {
-            var currentgame = zfMonoBehaviourSingleton<GameHolderBase<PXWGame, PXWPlayer, PXWStatistics>>.Instance.GetCurrentGameData();
+            var currentgame = GameHolder.Instance.GetCurrentGameData();
             var playerid = Guid.Empty;
             if (currentgame.LocalPlayers.Contains(currentgame.Data.PlayerOneID) || currentgame.LocalPlayers.Count == 0)
             {
@@ -1905,26 +1905,26 @@ namespace Assets.Scripts.GameScreen
 
             if (currentgame.Data.MetaGameInfos.GameType != GameType.Tutorial)
             {
-                var myid = zfMonoBehaviourSingleton<AccountInformationHolder>.Instance.Id;
-                zfMonoBehaviourSingleton<ProfileRepo>.Instance.Friends(myid).Done((infos) =>
+                var myid = AccountInformationHolder.Instance.Id;
+                ProfileRepo.Instance.Friends(myid).Done((infos) =>
                     {
                         FriendInfo friendinfo;
                         infos.TryGetValue(player.Id, out friendinfo);
                         // The add-friend button shows for players who have no friend entry and are
                         // not the viewer. Accept and reject show when an entry exists that the
                         // viewer has not yet accepted.
-                        var showfriendbutton = friendinfo == null && player.Id != zfMonoBehaviourSingleton<ProfileManagerBase>.Instance.myID;
+                        var showfriendbutton = friendinfo == null && player.Id != ProfileManagerBase.Instance.myID;
                         var showAcceptRejectFriend = !showfriendbutton && friendinfo != null && !friendinfo.AcceptedSelf;
-                        zfMonoBehaviourSingleton<zfTransitionQueueManager>.Instance.Play(
+                        zfTransitionQueueManager.Instance.Play(
                             "EnterSmallProfile", delegate
                                 {
-                                    zfMonoBehaviourSingleton<SmallProfileManager>.Instance.Init(false, false, player.Id, player.Name, player.ImageUrl, isown, showfriendbutton, showAcceptRejectFriend);
+                                    SmallProfileManager.Instance.Init(false, false, player.Id, player.Name, player.ImageUrl, isown, showfriendbutton, showAcceptRejectFriend);
                                 });
                     });
             }
             else
             {
-                zfMonoBehaviourSingleton<zfTransitionQueueManager>.Instance.Play("EnterSmallProfile", delegate { zfMonoBehaviourSingleton<SmallProfileManager>.Instance.Init(currentgame.AiPlayers.Contains(playerid), true, player.Id, player.Name, player.ImageUrl, true, false, false); });
+                zfTransitionQueueManager.Instance.Play("EnterSmallProfile", delegate { SmallProfileManager.Instance.Init(currentgame.AiPlayers.Contains(playerid), true, player.Id, player.Name, player.ImageUrl, true, false, false); });
             }
         }
 
@@ -1941,8 +1941,8 @@ namespace Assets.Scripts.GameScreen
             }
 
             InOutToggler.moving = true;
-            zfMonoBehaviourSingleton<CenterTimelineManager>.Instance.Piece7X7Space.GetComponent<zfTransformTweener>().StartTransition("Enter");
-            zfMonoBehaviourSingleton<CenterTimelineManager>.Instance.GetComponent<zfTransformTweener>().StartTransition("Enter");
+            CenterTimelineManager.Instance.Piece7X7Space.GetComponent<zfTransformTweener>().StartTransition("Enter");
+            CenterTimelineManager.Instance.GetComponent<zfTransformTweener>().StartTransition("Enter");
             foreach (var playerBoardManager in PlayerBoardManagers)
             {
                 var tweener = playerBoardManager.GetComponent<zfTransformTweener>();
@@ -1951,19 +1951,19 @@ namespace Assets.Scripts.GameScreen
                     tweener.StartTransition("Enter");
                 }
             }
-            Run.After(zfMonoBehaviourSingleton<ParameterHolder>.Instance.GUIMovementDuration, delegate
+            Run.After(ParameterHolder.Instance.GUIMovementDuration, delegate
                 {
                     InOutToggler.moving = false;
-                    zfMonoBehaviourSingleton<PuzzleCircleManager>.Instance.ShowPriceTags();
+                    PuzzleCircleManager.Instance.ShowPriceTags();
                 });
             Blocker.SetActive(false);
-            zfMonoBehaviourSingleton<PuzzleCircleManager>.Instance.HideBlocker();
+            PuzzleCircleManager.Instance.HideBlocker();
         }
 
         public Promise DoPatchAnimation()
         {
             var def = new Deferred();
-            zfMonoBehaviourSingleton<PuzzleCircleManager>.Instance.AnimatePatches().Done(() =>
+            PuzzleCircleManager.Instance.AnimatePatches().Done(() =>
                 {
                     def.Resolve();
                 });
@@ -1977,7 +1977,7 @@ namespace Assets.Scripts.GameScreen
         public Promise ShowPrice(int pieceId)
         {
             var def = new Deferred();
-            var currentgame = zfMonoBehaviourSingleton<GameHolderBase<PXWGame, PXWPlayer, PXWStatistics>>.Instance.GetCurrentGameData();
+            var currentgame = GameHolder.Instance.GetCurrentGameData();
             if (currentgame == null || pieceId >= PieceController.BONUSPIECEBASEID)
             {
                 def.Resolve();
@@ -1987,7 +1987,7 @@ namespace Assets.Scripts.GameScreen
             Debug.Log("Game.data: " + currentgame.Data);
             Debug.Log("Game.data.Allpieces" + currentgame.Data.AllPieces);
             var piece = currentgame.Data.AllPieces[pieceId];
-            zfMonoBehaviourSingleton<CurrentPriceTagManager>.Instance.Enter(piece.ButtonCost, piece.TimeCost).Done(() =>
+            CurrentPriceTagManager.Instance.Enter(piece.ButtonCost, piece.TimeCost).Done(() =>
                 {
                     def.Resolve();
                 });
@@ -2003,7 +2003,7 @@ namespace Assets.Scripts.GameScreen
             var def = new Deferred();
             MainGameScreenManager.Instance.DoPatchAnimation().Done(() =>
                 {
-                    zfMonoBehaviourSingleton<PuzzleCircleManager>.Instance.RotateToMarker().Done(() =>
+                    PuzzleCircleManager.Instance.RotateToMarker().Done(() =>
                         {
                             def.Resolve();
                         });
@@ -2075,8 +2075,8 @@ namespace Assets.Scripts.GameScreen
             if (Input.GetKeyUp(KeyCode.D) || Input.GetKeyUp(KeyCode.RightArrow))
             {
                 ManipulationButton.Manipulating = true;
-                var currentgame = zfMonoBehaviourSingleton<GameHolderBase<PXWGame, PXWPlayer, PXWStatistics>>.Instance.GetCurrentGameData();
-                var pieceGO = zfMonoBehaviourSingleton<PuzzleCircleManager>.Instance.PuzzlePieces[currentgame.Data.AllPieces[PieceToPlace].ID];
+                var currentgame = GameHolder.Instance.GetCurrentGameData();
+                var pieceGO = PuzzleCircleManager.Instance.PuzzlePieces[currentgame.Data.AllPieces[PieceToPlace].ID];
                 PieceController.TurnClockwise(currentgame.Data.AllPieces[PieceToPlace]);
 
                 pieceGO.GetComponent<PieceHandler>().TurnClockwise().Done(() =>
@@ -2088,8 +2088,8 @@ namespace Assets.Scripts.GameScreen
             else if (Input.GetKeyUp(KeyCode.A) || Input.GetKeyUp(KeyCode.LeftArrow))
             {
                 ManipulationButton.Manipulating = true;
-                var currentgame = zfMonoBehaviourSingleton<GameHolderBase<PXWGame, PXWPlayer, PXWStatistics>>.Instance.GetCurrentGameData();
-                var pieceGO = zfMonoBehaviourSingleton<PuzzleCircleManager>.Instance.PuzzlePieces[currentgame.Data.AllPieces[PieceToPlace].ID];
+                var currentgame = GameHolder.Instance.GetCurrentGameData();
+                var pieceGO = PuzzleCircleManager.Instance.PuzzlePieces[currentgame.Data.AllPieces[PieceToPlace].ID];
                 PieceController.TurnCounterClockwise(currentgame.Data.AllPieces[PieceToPlace]);
 
                 pieceGO.GetComponent<PieceHandler>().TurnCounterClockwise().Done(() =>
@@ -2101,8 +2101,8 @@ namespace Assets.Scripts.GameScreen
             else if (Input.GetKeyUp(KeyCode.W) || Input.GetKeyUp(KeyCode.S) || Input.GetKeyUp(KeyCode.UpArrow) || Input.GetKeyUp(KeyCode.DownArrow))
             {
                 ManipulationButton.Manipulating = true;
-                var currentgame = zfMonoBehaviourSingleton<GameHolderBase<PXWGame, PXWPlayer, PXWStatistics>>.Instance.GetCurrentGameData();
-                var pieceGO = zfMonoBehaviourSingleton<PuzzleCircleManager>.Instance.PuzzlePieces[currentgame.Data.AllPieces[PieceToPlace].ID];
+                var currentgame = GameHolder.Instance.GetCurrentGameData();
+                var pieceGO = PuzzleCircleManager.Instance.PuzzlePieces[currentgame.Data.AllPieces[PieceToPlace].ID];
                 // Read before the model flip, so the flip axis comes from the pose being flipped.
                 // Odd orientations pass true, which is the same rule the callers of DoOrientation
                 // use.

@@ -36,7 +36,7 @@ namespace Assets.Scripts.Misc
 
         protected virtual void Start()
         {
-            zfMonoBehaviourSingleton<MenuScreenManagerBase<TGame, TPlayer, TStatistics>>.Instance.gameObject.SetActive(false);
+            MenuScreenManagerBase<TGame, TPlayer, TStatistics>.Instance.gameObject.SetActive(false);
             MenuMask.SetActive(false);
             ProductLogo.gameObject.SetActive(true);
             logoalpha = ProductLogo.alpha = 1f;
@@ -79,11 +79,11 @@ namespace Assets.Scripts.Misc
             MenuMask.SetActive(true);
             logoalpha = ProductLogo.alpha = 0f;
             ProductLogo.gameObject.SetActive(false);
-            zfMonoBehaviourSingleton<zfTransitionQueueManager>.Instance.Play("ExitSideBars", delegate
+            zfTransitionQueueManager.Instance.Play("ExitSideBars", delegate
             {
                 if (AfterStartAction == null)
                 {
-                    zfMonoBehaviourSingleton<MenuScreenManagerBase<TGame, TPlayer, TStatistics>>.Instance.FullyLoaded(true);
+                    MenuScreenManagerBase<TGame, TPlayer, TStatistics>.Instance.FullyLoaded(true);
                 }
                 else
                 {

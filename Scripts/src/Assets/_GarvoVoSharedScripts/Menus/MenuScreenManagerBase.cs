@@ -32,7 +32,7 @@ public abstract class MenuScreenManagerBase<TGame, TPlayer, TStatistics> : zfMon
     {
         gameObject.SetActive(true);
         AdditionalSetup();
-        zfMonoBehaviourSingleton<TopPanelManager>.Instance.ChangeState(GameState.InMenu);
+        TopPanelManager.Instance.ChangeState(GameState.InMenu);
         SoundManager.Instance.PlayIfDone("Theme");
         if (showMain)
         {

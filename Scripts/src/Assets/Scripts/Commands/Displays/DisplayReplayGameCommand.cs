@@ -59,7 +59,7 @@ namespace Assets.Scripts.Commands.Displays
 			if (string.IsNullOrEmpty(playerOneSkin)) playerOneSkin = "com.ixmetia.pxw.default";
 			if (string.IsNullOrEmpty(playerTwoSkin)) playerTwoSkin = "com.ixmetia.pxw.default";
 
-			((PXWDLCManager)(PXWDLCManager.Instance)).SetSkins(playerOneSkin, playerTwoSkin, true);
+			((PXWDLCManager)PXWDLCManager.Instance).SetSkins(playerOneSkin, playerTwoSkin, true);
 
 
 			return game;

@@ -53,7 +53,7 @@ namespace Assets.Scripts.Commands.Displays
 				GameHolderBase<PXWGame, PXWPlayer, PXWStatistics>.Instance.Games[gameId].Data.NetworkGameInfos.AdditionalGameData = additionalGameData;
 				GameHolderBase<PXWGame, PXWPlayer, PXWStatistics>.Instance.Games[gameId].Data.PiecesLeft = additionalData.Pieces;
 
-				PXWDLCManager dlc = (PXWDLCManager)(PXWDLCManager.Instance);
+				PXWDLCManager dlc = (PXWDLCManager)PXWDLCManager.Instance;
 				// Throws if the local account has no entry. First() throws unless there is another
 				// player's entry.
 				var localSkin = additionalData.SelectedSkins[AccountInformationHolder.Instance.Id];
