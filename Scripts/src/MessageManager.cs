@@ -246,7 +246,7 @@ public class MessageManager : ClientMessageManagerBase<PXWGame, PXWPlayer, PXWSt
         else TryInteraction(new DisplayPlacePieceCommand(playerId, pieceId, orientation, flipped, startCoordinate));
     }
 
-    public override void DisplayEndGameBecauseOfDueTime(int winnerid, Guid gameid, bool priority = true)
+    public override void DisplayEndGameBecauseOfDueTime(int winnerIndex, Guid gameid, bool priority = true)
     {
         // Timeouts for a game other than the one on screen are dropped without being displayed.
         if (GameHolderBase<PXWGame, PXWPlayer, PXWStatistics>._.CurrentGameGuid != gameid) return;
@@ -254,7 +254,7 @@ public class MessageManager : ClientMessageManagerBase<PXWGame, PXWPlayer, PXWSt
         // The winner index is zero-based: 1 selects player two, and any other value, including 0,
         // falls back to player one.
         Guid winnerGuid = GameHolderBase<PXWGame, PXWPlayer, PXWStatistics>._.GetCurrentGameData().Data.PlayerOneID;
-        if (winnerid == 1) winnerGuid = GameHolderBase<PXWGame, PXWPlayer, PXWStatistics>._.GetCurrentGameData().Data.PlayerTwoID;
+        if (winnerIndex == 1) winnerGuid = GameHolderBase<PXWGame, PXWPlayer, PXWStatistics>._.GetCurrentGameData().Data.PlayerTwoID;
         // The first argument is regularwin, so a due-time end is never shown as a regular win, and
         // never as a surrender.
         if (priority) TryDisplay(new DisplayEndGameCommand(false, winnerGuid, false));

@@ -26,7 +26,7 @@ namespace garvoVo.Logic.PXW.Model.Dummies
 		{
 		}
 
-		public void DisplayEndGameBecauseOfDueTime(int winnerid,Guid gameid, bool priority)
+		public void DisplayEndGameBecauseOfDueTime(int winnerIndex,Guid gameid, bool priority)
 		{
 		}
 

@@ -66,7 +66,7 @@ namespace _GarvoVoSharedScripts.MessageManagerNamespace
             replayStep = false;
         }
 
-        public virtual void DisplayEndGameBecauseOfDueTime(int winnerid, Guid gameid, bool priority)
+        public virtual void DisplayEndGameBecauseOfDueTime(int winnerIndex, Guid gameid, bool priority)
         {
         }
 
