@@ -1,20 +1,14 @@
-using garvoVo.BaseLogic.BaseController;
 using garvoVo.Logic.PXW.Controller;
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using Promises;
 using Steamworks;
 using UnityEngine;
-using garvoVo.Logic.PXW.AI;
-using garvoVo.Logic.PXW.Model;
 using garvoVo.BaseLogic.Mechanics.Achievements;
 using garvoVo.BaseLogic.garvoVoMessaging.Signals;
-using garvoVo.BaseLogic.Profile;
 using Assets.Scripts.UIScripts;
 using System.Text.RegularExpressions;
 using I2.Loc;
-using Assets.Scripts.Net;
 using Assets._GarvoVoLibs.Net;
 
 /// <summary>

@@ -1,5 +1,4 @@
 using Assets.Scripts.GameScreen;
-using garvoVo.Logic.PXW;
 using garvoVo.Logic.PXW.Controller;
 using garvoVo.Logic.PXW.Model;
 using UnityEngine;

@@ -1,5 +1,4 @@
 using System;
-using garvoVo.Logic.PXW;
 using garvoVo.Logic.PXW.Model;
 using Promises;
 using UnityEngine;

@@ -1,7 +1,5 @@
 using System;
-using System.Collections.Generic;
 using UnityEngine;
-using Promises;
 using UnityEngine.UI;
 using garvoVo.Logic.PXW.Model;
 using System.Linq;

@@ -4,7 +4,6 @@ using UnityEngine;
 using garvoVo.Logic.PXW.Model;
 using garvoVo.Logic.PXW.Controller;
 using garvoVo.BaseLogic.garvoVoMessaging.Signals.Games;
-using Assets.Scripts.Net;
 using I2.Loc;
 
 /// <summary>

@@ -1,9 +1,5 @@
 using Assets.Scripts.Misc;
-using garvoVo.BaseLogic.BaseModel;
 using garvoVo.Logic.PXW.Model;
-using I2.Loc;
-using UnityEngine;
-using UnityEngine.UI;
 
 /// <summary>
 /// IntroManager, manages Intro screen and fades out the product logo on continue.

@@ -1,12 +1,6 @@
 using I2.Loc;
-using garvoVo.BaseLogic.BaseModel;
-using garvoVo.BaseLogic.garvoVoMessaging;
-using garvoVo.BaseLogic.garvoVoMessaging.Signals;
-using garvoVo.BaseLogic.Profile;
-using garvoVo.Logic.Base.garvoVoMessaging;
 using garvoVo.Logic.PXW.Model;
 using UnityEngine;
-using UnityEngine.Events;
 using UnityEngine.UI;
 
 /// <summary>

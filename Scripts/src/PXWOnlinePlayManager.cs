@@ -1,19 +1,13 @@
-using Assets._GarvoVoLibs.Net;
-using Assets._GarvoVoLibs.Net.Base;
 using garvoVo.BaseLogic.BaseModel;
 using garvoVo.BaseLogic.garvoVoMessaging;
 using garvoVo.BaseLogic.garvoVoMessaging.Signals;
-using garvoVo.BaseLogic.garvoVoMessaging.Signals.Chat;
 using garvoVo.BaseLogic.garvoVoMessaging.Signals.Games;
-using garvoVo.BaseLogic.garvoVoMessaging.Signals.Statistics;
-using garvoVo.BaseLogic.Profile;
 using garvoVo.Logic.PXW.Controller;
 using garvoVo.Logic.PXW.Model;
 using I2.Loc;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using UnityEngine;
 
 public class PXWOnlinePlayManager : OnlinePlayManagerBase<PXWGame, PXWPlayer, PXWStatistics> {
 

@@ -1,11 +1,5 @@
-using Assets._GarvoVoLibs.Net;
-using garvoVo.BaseLogic.BaseModel;
-using garvoVo.BaseLogic.garvoVoMessaging;
 using garvoVo.BaseLogic.garvoVoMessaging.Signals;
-using garvoVo.BaseLogic.garvoVoMessaging.Signals.Statistics;
 using garvoVo.Logic.PXW.Model;
-using I2.Loc;
-using UnityEngine.UI;
 
 public class PXWProfileManager : ProfileManagerBase
 {

@@ -5,7 +5,6 @@ using garvoVo.BaseLogic.BaseModel;
 using garvoVo.Logic.PXW.Model;
 using I2.Loc;
 using UnityEngine;
-using UnityEngine.UI;
 
 /// <summary>
 /// Fills one entry of the running-matches list for a match: opponent, turn state and both players'

@@ -1,6 +1,5 @@
 using System;
 using garvoVo.BaseLogic.garvoVoMessaging.Signals;
-using garvoVo.BaseLogic.garvoVoMessaging.Signals.Statistics;
 using garvoVo.Logic.PXW.Model;
 
 public class PXWSmallProfile : SmallProfileManager

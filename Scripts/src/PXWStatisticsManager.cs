@@ -1,5 +1,3 @@
-using garvoVo.BaseLogic.BaseModel;
-using garvoVo.BaseLogic.garvoVoMessaging.Signals.Statistics;
 using garvoVo.Logic.PXW.Model;
 
 /// <summary>

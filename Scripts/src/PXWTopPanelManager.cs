@@ -5,7 +5,6 @@ using garvoVo.BaseLogic.garvoVoMessaging.Signals;
 using garvoVo.Logic.PXW.Model;
 using I2.Loc;
 using UnityEngine;
-using UnityEngine.UI;
 
 public class PXWTopPanelManager : TopPanelManager
 {

@@ -1,7 +1,6 @@
 using UnityEngine;
 using Promises;
 using Assets.Scripts.GameScreen;
-using System;
 
 /// <summary>
 /// Tracks a piece's quarter-turn index (0..3) and flip state, and animates each change as a lift,

@@ -1,8 +1,3 @@
-using UnityEngine;
-using Assets.Scripts.GameScreen;
-using LitJson;
-using Newtonsoft.Json;
-
 public class PiggieBankManager : zfMonoBehaviourSingleton<PiggieBankManager>
 {
     /// <summary>

@@ -1,10 +1,8 @@
 using UnityEngine;
 using System;
-using garvoVo.Logic.PXW.Model;
 using garvoVo.Logic.PXW.Controller;
 using garvoVo.Logic.PXW.AI;
 using Promises;
-using garvoVo.BaseLogic;
 using Assets.Scripts.GameScreen;
 using Assets.Scripts.AIBehaveRuntime;
 /// <summary>

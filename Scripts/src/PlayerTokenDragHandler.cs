@@ -1,8 +1,5 @@
 using System;
 using UnityEngine;
-using garvoVo.Logic.PXW;
-using garvoVo.Logic.PXW.Model;
-using UnityEngine.UI;
 using UnityEngine.EventSystems;
 using Assets.Scripts.GameScreen;
 

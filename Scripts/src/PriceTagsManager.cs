@@ -1,4 +1,3 @@
-using garvoVo.Logic.PXW.Model;
 using UnityEngine;
 using System.Collections.Generic;
 

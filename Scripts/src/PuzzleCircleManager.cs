@@ -2,12 +2,10 @@ using System.Collections.Generic;
 using Promises;
 using UnityEngine;
 using garvoVo.Logic.PXW.Model;
-using System;
 using garvoVo.Logic.PXW.Controller;
 using garvoVo.Logic.PXW.AI;
 using Assets.Scripts.GameScreen;
 using Assets.Scripts.AIBehaveRuntime;
-using System.Linq;
 
 public class PuzzleCircleManager : zfMonoBehaviourSingleton<PuzzleCircleManager>
 {

@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using UnityEngine.EventSystems;
-using UnityEngine.UI;
 using Assets.Scripts.GameScreen;
 using garvoVo.Logic.PXW.Controller;
 using garvoVo.Logic.PXW.Model;

@@ -1,8 +1,6 @@
 using UnityEngine;
 using UnityEngine.EventSystems;
 using Assets.Scripts.GameScreen;
-using garvoVo.Logic.PXW.Controller;
-using garvoVo.Logic.PXW.Model;
 
 public class PuzzlePieceDropHandler : MonoBehaviour, IDropHandler
 {

@@ -1,8 +1,5 @@
 using UnityEngine;
 using UnityEngine.EventSystems;
-using garvoVo.Logic.PXW.Model;
-using garvoVo.Logic.PXW.Messages.Signals;
-using garvoVo.Logic.PXW.Messages;
 using Assets.Scripts.GameScreen;
 
 public class Timeline2DDropHandler : MonoBehaviour, IDropHandler {

@@ -1,8 +1,5 @@
 using UnityEngine;
 using UnityEngine.EventSystems;
-using garvoVo.Logic.PXW.Model;
-using garvoVo.Logic.PXW.Messages.Signals;
-using garvoVo.Logic.PXW.Messages;
 
 public class TimelineDropHandler : MonoBehaviour, IDropHandler {
 

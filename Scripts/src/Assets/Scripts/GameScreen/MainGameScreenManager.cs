@@ -1,17 +1,13 @@
-using garvoVo.BaseLogic;
 using garvoVo.BaseLogic.BaseModel;
 using garvoVo.BaseLogic.garvoVoMessaging.Signals;
 using garvoVo.BaseLogic.garvoVoMessaging.Signals.Chat;
 using garvoVo.BaseLogic.Profile;
-using garvoVo.Logic.PXW;
 using garvoVo.Logic.PXW.Controller;
 using garvoVo.Logic.PXW.Model;
 using I2.Loc;
 using Promises;
 using System;
 using System.Collections.Generic;
-using System.Linq;
-using Assets._GarvoVoLibs.Net;
 using Assets.Scripts.AIBehaveRuntime;
 using _GarvoVoLibs;
 using UnityEngine;

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using UnityEngine;
 
 /// <summary>
 /// Plays the screen transitions (to the loading screen, out of the side bars, into the game...)

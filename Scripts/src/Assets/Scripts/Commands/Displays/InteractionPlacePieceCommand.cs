@@ -1,8 +1,5 @@
 using System;
 using Promises;
-using UnityEngine;
-using I2.Loc;
-using garvoVo.Logic.PXW.Controller;
 using garvoVo.Logic.PXW.Model;
 using Assets.Scripts.GameScreen;
 using Assets.Scripts.AIBehaveRuntime;

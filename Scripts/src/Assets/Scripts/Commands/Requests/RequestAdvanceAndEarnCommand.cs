@@ -3,7 +3,6 @@ using garvoVo.BaseLogic.garvoVoMessaging.Signals.Games;
 using garvoVo.Logic.PXW.Messages.Signals;
 using garvoVo.Logic.PXW.Model;
 using Promises;
-using Assets.Scripts.GameScreen;
 
 namespace Assets.Scripts.Commands.Requests
 {

@@ -1,6 +1,4 @@
 using System;
-using garvoVo.Logic.PXW;
-using garvoVo.Logic.PXW.Controller;
 using garvoVo.Logic.PXW.Messages.Signals;
 using garvoVo.Logic.PXW.Model;
 using Promises;
