@@ -39,8 +39,7 @@ public class PXWTopPanelManager : TopPanelManager
         {
             // An all-zero game Guid means no current match, so the panel drops back to the menu
             // state.
-            if (GameHolderBase<PXWGame, PXWPlayer, PXWStatistics>.Instance.CurrentGameGuid ==
-                   new Guid("00000000-0000-0000-0000-000000000000"))
+            if (GameHolderBase<PXWGame, PXWPlayer, PXWStatistics>.Instance.CurrentGameGuid == Guid.Empty)
             {
                 ChangeState(GameState.InMenu);
                 return;

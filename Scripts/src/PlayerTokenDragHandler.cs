@@ -67,8 +67,8 @@ public class PlayerTokenDragHandler : MonoBehaviour, IDragHandler, IBeginDragHan
                 // The point is pulled 2 units back along the ray toward the camera from where it
                 // hits the ground plane, so the token hovers above the board.
                 draggedObject.transform.position = ray.GetPoint(dist-2f);
-            };
-        };
+            }
+        }
     }
 
     private void StartDragging()
